@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+
+namespace TelemetryInterfaces.F12023.Packets
+{
+    //
+    // [Packet]
+    // Packet Name = Event
+    // PacketId    = 3
+    // FrameRate   = Once per second
+    //
+    public class F12023_Partial_Event_StartLights
+    {
+        public byte NumLights { get; private set; }
+
+        /// <summary>
+        /// Reads one byte, then skips the union's remaining unionStructSize − 1 bytes.
+        /// </summary>
+        public void Populate(BinaryReader r, int unionStructSize)
+        {
+            NumLights = r.ReadByte();
+
+            // Deal with the right union size lurking...
+            if ((unionStructSize - sizeof(byte)) > 0)
+            {
+                r.ReadBytes(unionStructSize - sizeof(byte));
+            }
+        }
+
+        private void DebugOutput(String message)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TelemetryRendering
+{
+    public enum ComponentEditMode
+    {
+        None = 0,
+        Dragging,
+        Resizing,
+        Scrolling
+    }
+}

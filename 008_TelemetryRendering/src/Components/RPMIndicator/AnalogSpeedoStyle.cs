@@ -1,0 +1,11 @@
+namespace TelemetryRendering.Components.RPMIndicator
+{
+    /// <summary>
+    /// HalfCut is the cut-down alternative to the full dial.
+    /// </summary>
+    public enum AnalogSpeedoStyle
+    {
+        Full,
+        HalfCut
+    }
+}

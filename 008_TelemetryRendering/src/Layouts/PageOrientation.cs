@@ -1,0 +1,11 @@
+namespace TelemetryRendering.Layouts
+{
+    /// <summary>
+    /// Stored as one byte.
+    /// </summary>
+    public enum PageOrientation : byte
+    {
+        Landscape,
+        Portrait
+    }
+}

@@ -1,0 +1,193 @@
+namespace TelemetryRendering
+{
+    /// <summary>
+    /// Values are persisted by number, so renumbering breaks stored layouts. Gaps between groups
+    /// are left free.
+    /// </summary>
+    public enum TelemetryValueTypes
+    {
+        None = 0,
+
+        // driver info
+        Speed = 1,
+        RPM = 2,
+        Gear = 3,
+
+        // session info
+        Position = 4,
+        PositionOrdinal = 5,
+        PositionXOfY = 6,
+        LapNumber = 7,
+        LapsCompleted = 8,
+        LapXOfY = 9,
+        LapTime = 10,
+        LastLapTime = 11,
+        DriverAheadDelta = 12,
+        DriverAheadName = 13,
+        DriverBehindDelta = 14,
+        DriverBehindName = 15,
+        FastestLapTime = 16,
+        FastestLapNumber = 17,
+        ReferenceLapDelta = 18,
+        LapProgressPct = 19,
+        SessionName = 20,
+        SessionNameShort = 21,
+        SessionTimeRemaining = 22,
+        SessionTimeElapsed = 23,
+        SessionNumLaps = 24,
+        SessionNumPlayers = 25,
+        SessionLapsRemaining = 26,
+        SessionDistanceTravelled = 27,
+        SessionProgress = 28,
+
+        // car info
+        FullCarName = 30,
+        CarName = 31,
+        CarClass = 32,
+        CarClassShort = 33,
+        FullTrackName = 34,
+        TrackName = 35,
+        TrackVariation = 36,
+        TrackLength = 37,
+
+        // car & driver info
+        SuggestedGearWhenDifferent = 42,
+        SuggestedGear = 43,
+        SteeringAnglePct = 44,
+        ThrottlePct = 45,
+        BrakePct = 46,
+        ClutchPct = 47,
+
+        //car telemetry info
+        AmbientTemp = 48,
+        TrackTemp = 49,
+        WaterTemp = 50,
+        WaterPressure = 51,
+        OilTemp = 52,
+        OilPressure = 53,
+
+        FuelLevel = 54,
+        FuelLevelPct = 55,
+        FuelPressure = 56,
+        FuelUseLapAvg = 57,
+        FuelUseLapLast = 58,
+        FuelUseMinAvg = 59,
+        FuelUseMinLast = 60,
+        FuelLapsToEmptyAvg = 61,
+        FuelLapsToEmptyLast = 62,
+        FuelMinsToEmptyAvg = 63,
+        FuelMinsToEmptyLast = 64,
+        FuelTargetUsageToFinish = 65,
+        Horsepower = 66,
+        Torque = 67,
+        Odometer = 68,
+        GearChanges = 69,
+        TopSpeed = 70,
+        FuelMix = 71,
+        PitLaneSpeedLimitKPH = 72,
+        PitstopWindowIdealLap = 73,
+        PitstopWindowLatestLap = 74,
+        PitstopRejoinPosition = 75,
+        PitstopRejoinPositionOrdinal = 76,
+        TyreAgeSinceLastPitstop = 77,
+
+        // damage info
+        DamageAeroPct = 90,
+        DamageEnginePct = 91,
+        DamageTransmissionPct = 92,
+
+        // Unit of Measure Queries
+        UOM_Fuel = 96,
+        UOM_Pressure = 97,
+        UOM_Temperature = 98,
+        UOM_Speed = 99,
+
+        // Tyre Specific Values
+        // numbers are in increments of 100, one block per tyre
+        FL_TyreTemp = 1 * 100 + 0,
+        FL_TyrePressure = 1 * 100 + 1,
+        FL_TyreWearPct = 1 * 100 + 2,
+        FL_BrakeTemp = 1 * 100 + 3,
+        FL_BrakeWearPct = 1 * 100 + 4,
+        FL_SuspensionWearPct = 1 * 100 + 5,
+        FL_TyreSurfaceTemp = 1 * 100 + 6,
+        FL_TyreName = 1 * 100 + 7,
+        FR_TyreTemp = 2 * 100 + 0,
+        FR_TyrePressure = 2 * 100 + 1,
+        FR_TyreWearPct = 2 * 100 + 2,
+        FR_BrakeTemp = 2 * 100 + 3,
+        FR_BrakeWearPct = 2 * 100 + 4,
+        FR_SuspensionWearPct = 2 * 100 + 5,
+        FR_TyreSurfaceTemp = 2 * 100 + 6,
+        FR_TyreName = 2 * 100 + 7,
+        RL_TyreTemp = 3 * 100 + 0,
+        RL_TyrePressure = 3 * 100 + 1,
+        RL_TyreWearPct = 3 * 100 + 2,
+        RL_BrakeTemp = 3 * 100 + 3,
+        RL_BrakeWearPct = 3 * 100 + 4,
+        RL_SuspensionWearPct = 3 * 100 + 5,
+        RL_TyreSurfaceTemp = 3 * 100 + 6,
+        RL_TyreName = 3 * 100 + 7,
+        RR_TyreTemp = 4 * 100 + 0,
+        RR_TyrePressure = 4 * 100 + 1,
+        RR_TyreWearPct = 4 * 100 + 2,
+        RR_BrakeTemp = 4 * 100 + 3,
+        RR_BrakeWearPct = 4 * 100 + 4,
+        RR_SuspensionWearPct = 4 * 100 + 5,
+        RR_TyreSurfaceTemp = 4 * 100 + 6,
+        RR_TyreName = 4 * 100 + 7,
+
+        // Lap & Race Stat Values
+
+        // cumulative details for current lap
+        CurrentLap_LapNumber = 5 * 100 + 0,
+        CurrentLap_LapTime = 5 * 100 + 1,
+        CurrentLap_Sector1Time = 5 * 100 + 2,
+        CurrentLap_Sector2Time = 5 * 100 + 3,
+        CurrentLap_Sector3Time = 5 * 100 + 4,
+        CurrentLap_TyreSymbol = 5 * 100 + 10,
+        CurrentLap_MinSpeedKPH = 5 * 100 + 11,
+        CurrentLap_AvgSpeedKPH = 5 * 100 + 12,
+        CurrentLap_MaxSpeedKPH = 5 * 100 + 13,
+        CurrentLap_MaxRPM = 5 * 100 + 14,
+        CurrentLap_TopGearMaxRPM = 5 * 100 + 15,
+        CurrentLap_TopGear = 5 * 100 + 16,
+        CurrentLap_LapPctFullThrottle = 5 * 100 + 17,
+        CurrentLap_FuelUsageLPerLap = 5 * 100 + 18,
+        CurrentLap_FuelUsageLPerMin = 5 * 100 + 19,
+
+        // cumulative details for last completed lap
+        LastLap_LapNumber = 6 * 100 + 0,
+        LastLap_LapTime = 6 * 100 + 1,
+        LastLap_Sector1Time = 6 * 100 + 2,
+        LastLap_Sector2Time = 6 * 100 + 3,
+        LastLap_Sector3Time = 6 * 100 + 4,
+        LastLap_TyreSymbol = 6 * 100 + 10,
+        LastLap_MinSpeedKPH = 6 * 100 + 11,
+        LastLap_AvgSpeedKPH = 6 * 100 + 12,
+        LastLap_MaxSpeedKPH = 6 * 100 + 13,
+        LastLap_MaxRPM = 6 * 100 + 14,
+        LastLap_TopGearMaxRPM = 6 * 100 + 15,
+        LastLap_TopGear = 6 * 100 + 16,
+        LastLap_LapPctFullThrottle = 6 * 100 + 17,
+        LastLap_FuelUsageLPerLap = 6 * 100 + 18,
+        LastLap_FuelUsageLPerMin = 6 * 100 + 19,
+
+        // cumulative details for best lap
+        BestLap_LapNumber = 7 * 100 + 0,
+        BestLap_LapTime = 7 * 100 + 1,
+        BestLap_Sector1Time = 7 * 100 + 2,
+        BestLap_Sector2Time = 7 * 100 + 3,
+        BestLap_Sector3Time = 7 * 100 + 4,
+        BestLap_TyreSymbol = 7 * 100 + 10,
+        BestLap_MinSpeedKPH = 7 * 100 + 11,
+        BestLap_AvgSpeedKPH = 7 * 100 + 12,
+        BestLap_MaxSpeedKPH = 7 * 100 + 13,
+        BestLap_MaxRPM = 7 * 100 + 14,
+        BestLap_TopGearMaxRPM = 7 * 100 + 15,
+        BestLap_TopGear = 7 * 100 + 16,
+        BestLap_LapPctFullThrottle = 7 * 100 + 17,
+        BestLap_FuelUsageLPerLap = 7 * 100 + 18,
+        BestLap_FuelUsageLPerMin = 7 * 100 + 19
+    }
+}
