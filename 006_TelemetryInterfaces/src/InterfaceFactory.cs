@@ -1,0 +1,30 @@
+using System;
+using TelemetryEngine.Telemetry;
+
+namespace TelemetryInterfaces
+{
+    /// <summary>
+    /// Creates the reader for a game.
+    /// </summary>
+    public static class InterfaceFactory
+    {
+        /// <summary>
+        /// Throws NotSupportedException for a game that has no reader in this build, and for a
+        /// reader through the PC relay (RSTX), whose transport is not part of this build.
+        /// </summary>
+        public static IInterfaceReader NewInterface(GameInterfaces gameInterface, InterfaceReaderOptions options, string defaultPlayerName,
+            bool bCreateAsRSTXReader, IInterfaceLicensing licensing, string consoleIPAddress = null)
+        {
+            if (bCreateAsRSTXReader)
+            {
+                throw new NotSupportedException($"No relay (RSTX) reader for {gameInterface}");
+            }
+
+            switch (gameInterface)
+            {
+                default:
+                    throw new NotSupportedException($"No reader for {gameInterface}");
+            }
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using TelemetryEngine.Telemetry;
+using TelemetryInterfaces.CustomEventArgs;
+
+namespace TelemetryInterfaces
+{
+    /// <summary>
+    /// The common part of every reader: owns the telemetry model that the game's decoder writes,
+    /// and raises the reader's events.
+    /// </summary>
+    public abstract class InterfaceReaderBase : IInterfaceReader
+    {
+        protected readonly Telemetry _telemetry = new Telemetry();
+        protected readonly IInterfaceLicensing _licensing;
+
+        public event EventHandler<TelemetryUpdatedEventArgs> OnUpdateUI;
+        public event EventHandler<TelemetryUpdatedEventArgs> OnUpdateSelvoVan;
+        public event EventHandler OnReset;
+        public event EventHandler<InterfaceStatusEventArgs> OnInterfaceStatusUpdate;
+        public event EventHandler<TelemetryFormatInvalidEventArgs> OnTelemetryFormatInvalid;
+
+        public GameInterfaces GameInterface { get; }
+        public string GameName { get; }
+        public string GameIPAddress { get; }
+        public string DefaultPlayerName { get; }
+        public string InterfaceCode => Telemetry.ToInterfaceCode(GameInterface);
+        public abstract TelemetryInterfaceMethods TelemetryInterfaceMethod { get; }
+
+        /// <summary>
+        /// A missing licence allows nothing.
+        /// </summary>
+        public bool IsAnalysisAllowed => IsAnalysisSupported(GameInterface) && (_licensing?.IsLicensedForAnalysis(GameInterface) ?? false);
+
+        /// <summary>
+        /// A missing licence allows nothing.
+        /// </summary>
+        protected bool IsLicensed => _licensing?.IsLicensed(GameInterface) ?? false;
+
+        protected InterfaceReaderBase(GameInterfaces gameInterface, string gameName, string defaultPlayerName, IInterfaceLicensing licensing, string gameIPAddress)
+        {
+            GameInterface = gameInterface;
+            GameName = gameName;
+            DefaultPlayerName = defaultPlayerName;
+            GameIPAddress = gameIPAddress;
+            _licensing = licensing;
+            _telemetry.GameInterface = gameInterface;
+        }
+
+        public abstract void Start();
+
+        public abstract void Stop();
+
+        /// <summary>
+        /// Games without button telemetry name no buttons.
+        /// </summary>
+        public virtual string GetButtonName(long flags)
+        {
+            return "";
+        }
+
+        /// <summary>
+        /// Orders by the position the game reports; drivers with no position come last.
+        /// </summary>
+        public virtual IComparer<Driver> GetSessionResultsComparer(SessionTypes sessionType)
+        {
+            return Comparer<Driver>.Create((a, b) => (a.CurrentPosition <= 0 ? int.MaxValue : a.CurrentPosition).CompareTo(b.CurrentPosition <= 0 ? int.MaxValue : b.CurrentPosition));
+        }
+
+        public virtual void FinaliseForSelvoVan()
+        {
+        }
+
+        /// <summary>
+        /// True for games whose readers give what analysis laps need (positions, inputs and lap times).
+        /// </summary>
+        public static bool IsAnalysisSupported(GameInterfaces gameInterface)
+        {
+            return gameInterface != GameInterfaces.Player;
+        }
+
+        protected void RaiseUpdate(bool bIsLapIsBeingRepeated = false)
+        {
+            var args = new TelemetryUpdatedEventArgs(_telemetry, bIsLapIsBeingRepeated);
+            OnUpdateSelvoVan?.Invoke(this, args);
+            OnUpdateUI?.Invoke(this, args);
+        }
+
+        protected void RaiseReset()
+        {
+            OnReset?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected void RaiseInterfaceStatus(bool bIsListeningPortOpen)
+        {
+            OnInterfaceStatusUpdate?.Invoke(this, new InterfaceStatusEventArgs(bIsListeningPortOpen));
+        }
+
+        protected void RaiseTelemetryFormatInvalid(string userMessage)
+        {
+            OnTelemetryFormatInvalid?.Invoke(this, new TelemetryFormatInvalidEventArgs(userMessage));
+        }
+    }
+}
