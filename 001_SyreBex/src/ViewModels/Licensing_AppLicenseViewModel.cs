@@ -84,10 +84,10 @@ namespace SyreBex.ViewModels
         {
             // Yearly wins when both options exist; a licence with neither is treated as permanent,
             // never an active subscription.
-            SubscriptionPeriod = (appLicense.HasYearlyOption) ? LicenseSubscriptionPeriod.Yearly : (appLicense.HasMonthlyOption) ? LicenseSubscriptionPeriod.Monthly : LicenseSubscriptionPeriod.NotApplicable;
+            SubscriptionPeriod = (appLicense.HasYearlyOption) ? LicenseSubscriptionPeriod.Yearly : (appLicense.HasMonthlyOption) ? LicenseSubscriptionPeriod.Monthly : LicenseSubscriptionPeriod.None;
             // A canceled purchase never counts as active, so IsSubscriptionActive's canceled
             // branch is not reached from here.
-            IsActiveSubscription = (SubscriptionPeriod > LicenseSubscriptionPeriod.NotApplicable && purchase.LicenseState != LicensePurchaseState.Canceled) ? IsSubscriptionActive(purchase, expiresUTC, appLicense.GracePeriodDays) : false;
+            IsActiveSubscription = (SubscriptionPeriod > LicenseSubscriptionPeriod.None && purchase.LicenseState != LicensePurchaseState.Canceled) ? IsSubscriptionActive(purchase, expiresUTC, appLicense.GracePeriodDays) : false;
             // A purchase with no acknowledgement value counts as acknowledged.
             IsAcknowledged = purchase.IsAcknowledged ?? true;
             // An active subscription with auto-renew off is shown as cancelled, though it stays
