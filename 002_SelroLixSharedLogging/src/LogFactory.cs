@@ -17,7 +17,7 @@ namespace SelroLix.Shared.Logging
 
             _logWriter = new LogWriter();
 
-            _logWriter.AddLogger_ExceptionTrace(applicationName, LogSeverity.Debug, LogSeverity.Error, logFolder, deviceIdentifier);
+            _logWriter.AddLogger_ExceptionTrace(applicationName, LogSeverity.Error, LogSeverity.Debug, logFolder, deviceIdentifier);
 
             // Attaching the token here lets uploads use it from the first reconnect.
             if (tokenHelper is not null) // if I insert a logon token now, it will be ready for when if first reconnects!
