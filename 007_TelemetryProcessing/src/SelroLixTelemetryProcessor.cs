@@ -78,7 +78,7 @@ namespace TelemetryProcessing
             this._appVersion = appVersion ?? "";
             this._deviceID = deviceID ?? "";
 
-            this._log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Null, "SelroLixTelemetryProcessor", "", 16);
+            this._log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Telemetry, "SelroLixTelemetryProcessor", "", 16);
 
             // AutoReset is false, so the timer fires once per quiet spell and is started again by
             // the next accepted update.
@@ -307,9 +307,9 @@ namespace TelemetryProcessing
             }
 
             // Determine if Accepted or Rejected, or non deserialisable
-            if ((syncResult.ResultCode == SyncResultCode.Accepted) || (syncResult.ResultCode == SyncResultCode.ServerRejected))
+            if ((syncResult.ResultCode == SyncResultCode.Success) || (syncResult.ResultCode == SyncResultCode.ServerRejected))
             {
-                if (syncResult.ResultCode == SyncResultCode.Accepted)
+                if (syncResult.ResultCode == SyncResultCode.Success)
                 {
                     this.DebugOutput($"Session {loggingID} synchronised successfully.");
                 }
@@ -365,9 +365,9 @@ namespace TelemetryProcessing
             }
 
             // Determine if Accepted or Rejected, or non deserialisable
-            if ((syncResult.ResultCode == SyncResultCode.Accepted) || (syncResult.ResultCode == SyncResultCode.ServerRejected))
+            if ((syncResult.ResultCode == SyncResultCode.Success) || (syncResult.ResultCode == SyncResultCode.ServerRejected))
             {
-                if (syncResult.ResultCode == SyncResultCode.Accepted)
+                if (syncResult.ResultCode == SyncResultCode.Success)
                 {
                     this.DebugOutput($"Analysis Lap {loggingID} synchronised successfully.");
                 }
@@ -487,6 +487,12 @@ namespace TelemetryProcessing
         {
             lock(_pendingLock)
             {
+                // Without a sync interface no task is started; attaching one starts it.
+                if (this._syncInterface == null)
+                {
+                    return;
+                }
+
                 // A running sync task is only woken here, so at most one SyncWithServer loop sends
                 // items at a time.
                 if (this.SyncWithServerTask != null)
@@ -806,9 +812,9 @@ namespace TelemetryProcessing
             {
                 var sessionTimeRemaning = telemetry.SessionInfo.SessionTimeRemaining;
 
-                // Round up to 5 minutes, or 1 minute for F1 2020
+                // Round up to 5 minutes, or 1 minute for F1 games
                 var whatInt = 300;
-                if (this._telemetryInterface.GameInterface.ToString().StartsWith("F120"))
+                if (this._telemetryInterface.GameInterface.ToString().StartsWith("F1_20"))
                 {
                     whatInt = 60;
                 }
@@ -1478,7 +1484,7 @@ namespace TelemetryProcessing
             // because they are added to the queue during AddQueueItems
             // call below (moves them all out of the pending storage instead of the queue)
 
-            var pendingCount = await _storage.PendingCount();
+            var pendingCount = await _storage.PendingCount(null);
 
             this.SetStatus((int)pendingCount);
 

@@ -51,11 +51,15 @@ namespace SyreBex.BindingModels
     /// </summary>
     [JsonProperty("sessionType")]
     public byte SessionType { get; set; }
+    [JsonProperty("trackID")]
+    public int TrackID { get; set; }
     [JsonProperty("trackName")]
     public string TrackName { get; set; } = string.Empty;
 
     [JsonProperty("trackLen")]
     public decimal TrackLen { get; set; }
+    [JsonProperty("trackVarID")]
+    public int TrackVarID { get; set; }
     [JsonProperty("trackVar")]
     public string TrackVar { get; set; } = string.Empty;
     
@@ -125,10 +129,16 @@ namespace SyreBex.BindingModels
     [JsonProperty("startingTyreTempRR")]
     public decimal StartingTyreTempRR { get; set; }
 
+    [JsonProperty("carID")]
+    public string CarID { get; set; } = string.Empty;
     [JsonProperty("carName")]
     public string CarName { get; set; } = string.Empty;
+    [JsonProperty("carClassID")]
+    public string CarClassID { get; set; } = string.Empty;
     [JsonProperty("carClass")]
     public string CarClass { get; set; } = string.Empty;
+    [JsonProperty("carPerformanceRating")]
+    public object CarPerformanceRating { get; set; }
 
     [JsonProperty("chequeredFlag")]
     public bool ChequeredFlag { get; set; }

@@ -23,6 +23,11 @@ namespace SyreBex.BindingModels
     public decimal Sector3 { get; set; }
     [JsonProperty("invalid")]
     public bool Invalid { get; set; }
+    /// <summary>
+    /// True once the game has confirmed the lap's time. Not part of the checksum.
+    /// </summary>
+    [JsonProperty("official")]
+    public bool Official { get; set; }
 
     /// <summary>
     /// Not filled in by this class. CalculateChecksum returns a value but does not assign it here.

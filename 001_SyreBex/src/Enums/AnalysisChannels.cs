@@ -24,6 +24,8 @@ namespace SyreBex.Enums
         /// The enum is int-backed, so new channels can use bits up to 1 &lt;&lt; 30.
         /// </summary>
         GForceLong              = 1 <<  7,
+        Laptime                 = 1 <<  8,
+        Position                = 1 <<  9,
         }
 #pragma warning restore
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using TelemetryInterfaces.Aggregation;
-
 using TelemetryEngine.Telemetry;
 
 using SelroLix.Shared.Logging;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Newtonsoft.Json;
 
-using TelemetryInterfaces.Aggregation;
 using TelemetryInterfaces.RSTX.Helpers;
 
 using SyreBex.BindingModels;
@@ -409,9 +408,9 @@ namespace TelemetryProcessing.Entities
             SyreBex.Enums.AnalysisChannels channels = SyreBex.Enums.AnalysisChannels.None;
 
             channels |= SyreBex.Enums.AnalysisChannels.Laptime;
-            channels |= SyreBex.Enums.AnalysisChannels.Throttle;
-            channels |= SyreBex.Enums.AnalysisChannels.Brake;
-            channels |= SyreBex.Enums.AnalysisChannels.Steering;
+            channels |= SyreBex.Enums.AnalysisChannels.ThrottlePct;
+            channels |= SyreBex.Enums.AnalysisChannels.BrakePct;
+            channels |= SyreBex.Enums.AnalysisChannels.SteeringPct;
             channels |= SyreBex.Enums.AnalysisChannels.Gear;
             channels |= SyreBex.Enums.AnalysisChannels.Position;
             channels |= SyreBex.Enums.AnalysisChannels.RPM;

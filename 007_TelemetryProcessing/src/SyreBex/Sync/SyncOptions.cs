@@ -49,17 +49,17 @@ namespace SyreBex.Sync
 
         /// <summary>
         /// True when any session type is set to upload or any analysis mode differs from
-        /// AnalysisSyncNone, so a single enabled flag is enough. It is false only when all five
-        /// session flags are false and all five analysis modes equal AnalysisSyncNone, which is the
-        /// state of a freshly constructed instance only if AnalysisSyncNone is the enum's zero
+        /// None, so a single enabled flag is enough. It is false only when all five
+        /// session flags are false and all five analysis modes equal None, which is the
+        /// state of a freshly constructed instance only if None is the enum's zero
         /// value. Adding a new session type needs both its flag and its mode added here.
         /// </summary>
         public bool IsSyncConfigured => SyncSessionPractice || SyncSessionQualifying
             || SyncSessionRace || SyncSessionTimeTrial || SyncSessionOther
-            || AnalysisModePractice != TelemetryProcessing.Enums.AnalysisSyncMode.AnalysisSyncNone
-            || AnalysisModeQualifying != TelemetryProcessing.Enums.AnalysisSyncMode.AnalysisSyncNone
-            || AnalysisModeRace != TelemetryProcessing.Enums.AnalysisSyncMode.AnalysisSyncNone
-            || AnalysisModeTimeTrial != TelemetryProcessing.Enums.AnalysisSyncMode.AnalysisSyncNone
-            || AnalysisModeOther != TelemetryProcessing.Enums.AnalysisSyncMode.AnalysisSyncNone;
+            || AnalysisModePractice != TelemetryProcessing.Enums.AnalysisSyncMode.None
+            || AnalysisModeQualifying != TelemetryProcessing.Enums.AnalysisSyncMode.None
+            || AnalysisModeRace != TelemetryProcessing.Enums.AnalysisSyncMode.None
+            || AnalysisModeTimeTrial != TelemetryProcessing.Enums.AnalysisSyncMode.None
+            || AnalysisModeOther != TelemetryProcessing.Enums.AnalysisSyncMode.None;
     }
 }
