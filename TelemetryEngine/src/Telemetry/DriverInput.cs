@@ -1,0 +1,9 @@
+namespace TelemetryEngine.Telemetry
+{
+    /// <summary>
+    /// Holds nothing yet; one file names it in a using alias.
+    /// </summary>
+    public class DriverInput
+    {
+    }
+}
