@@ -188,7 +188,8 @@ namespace TelemetryEngine.Telemetry
         }
 
         /// <summary>
-        /// The short code of a game, as its logo and recorded sessions name it.
+        /// The short code of a game, as its logo and recorded sessions name it (e.g. "AC", "ACC",
+        /// "PCARS2", "F12022").
         /// </summary>
         public static string ToInterfaceCode(GameInterfaces gameInterface)
         {
@@ -223,7 +224,7 @@ namespace TelemetryEngine.Telemetry
                 case GameInterfaces.Kart_Kraft:
                     return "KK";
                 default:
-                    return gameInterface.ToString().ToUpperInvariant();
+                    return gameInterface.ToString().Replace("_", "").ToUpperInvariant();
             }
         }
 
