@@ -22,6 +22,8 @@ namespace TelemetryInterfaces
 
             switch (gameInterface)
             {
+                case GameInterfaces.F1_2022:
+                    return new F12022.DataManager(defaultPlayerName, licensing, consoleIPAddress);
                 default:
                     throw new NotSupportedException($"No reader for {gameInterface}");
             }
