@@ -65,7 +65,7 @@ namespace TelemetryInterfaces.ACC.Packets
 		public decimal ReferenceSplitTime
 			=> _accGraphic.iSplit * 0.001M;
 		public float OrientationDeg
-			=> (-1F * _accPhysics.heading.RadiansToDegrees());
+			=> (-1F * float.RadiansToDegrees(_accPhysics.heading));
 		public bool IsInPit => _accGraphic.isInPit > 0 || _accGraphic.isInPitLane > 0;
 		/// <summary>
 		/// The raw gear is offset by one, so raw 1 becomes 0 and raw 2 becomes 1.

@@ -110,7 +110,7 @@ namespace TelemetryInterfaces.PCARS2.Packets
                 // no track name, it falls back to the untranslated packet names. The variation
                 // follows the same test on the track name, so a resolved name always brings the
                 // lookup's variation with it.
-                telemetry.Track.TrackMapReference = Helpers.Utils.ResolveTrackMapReference(game, new TelemetryEngine.Telemetry.Track { TrackLength = trackLength, TrackName = String.IsNullOrEmpty(trackDetails.TrackName) ? this.sTrackLocation : trackDetails.TrackName, VariationName = String.IsNullOrEmpty(trackDetails.TrackName) ? this.sTrackVariation : trackDetails.VariationName });
+                telemetry.Track.TrackMapReference = TelemetryInterfaces.Helpers.Utils.ResolveTrackMapReference(game, new TelemetryEngine.Telemetry.Track { TrackLength = trackLength, TrackName = String.IsNullOrEmpty(trackDetails.TrackName) ? this.sTrackLocation : trackDetails.TrackName, VariationName = String.IsNullOrEmpty(trackDetails.TrackName) ? this.sTrackVariation : trackDetails.VariationName });
             }
 
             // session bests
