@@ -282,7 +282,7 @@ namespace TelemetryInterfaces.ACUDP.Packets
             #region Session Info
             telemetry.GameVersion = "";
             telemetry.SessionInfo.GameState = this.IsRaceOn ? GameStates.Racing : GameStates.InMenus;
-            telemetry.SessionInfo.RaceState = this.IsRaceOn ? RaceStates.ReadyGo : RaceStates.NoSession;
+            telemetry.SessionInfo.RaceState = this.IsRaceOn ? RaceStates.Racing : RaceStates.NoSession;
             telemetry.SessionInfo.SessionType = this.IsRaceOn ? SessionTypes.Race : SessionTypes.Undefined;
 
             telemetry.SessionInfo.SessionTimeRemaining = -1;
