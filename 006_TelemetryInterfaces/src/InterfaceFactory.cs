@@ -1,5 +1,7 @@
 using System;
 using TelemetryEngine.Telemetry;
+using TelemetryInterfaces.ACUDP;
+using TelemetryInterfaces.PCARS2;
 
 namespace TelemetryInterfaces
 {
@@ -22,6 +24,14 @@ namespace TelemetryInterfaces
 
             switch (gameInterface)
             {
+                case GameInterfaces.ASSETTO_CORSA_UDP:
+                    return new ACUDP_InterfaceReader(gameInterface, "Assetto Corsa", defaultPlayerName, licensing, consoleIPAddress);
+                case GameInterfaces.PROJECT_CARS_2:
+                    return new PCARS2_UDPInterfaceReader(gameInterface, "Project CARS 2", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
+                case GameInterfaces.PROJECT_CARS_3:
+                    return new PCARS2_UDPInterfaceReader(gameInterface, "Project CARS 3", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
+                case GameInterfaces.AMS2:
+                    return new PCARS2_UDPInterfaceReader(gameInterface, "AutoMobilista 2", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
                 default:
                     throw new NotSupportedException($"No reader for {gameInterface}");
             }
