@@ -22,6 +22,8 @@ namespace TelemetryInterfaces
 
             switch (gameInterface)
             {
+                case GameInterfaces.F1_2023:
+                    return new F12023.DataManager(F12023.DataManager._DEFAULT_PORT_, defaultPlayerName, licensing, consoleIPAddress);
                 default:
                     throw new NotSupportedException($"No reader for {gameInterface}");
             }

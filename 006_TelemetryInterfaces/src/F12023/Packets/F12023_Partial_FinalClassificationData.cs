@@ -26,7 +26,7 @@ namespace TelemetryInterfaces.F12023.Packets
         private byte m_gridPosition;					// uint8		gridPosition	    Grid position of the car
         private byte m_points;							// uint8		points			    Number of points scored
         private byte m_numPitStops;						// uint8		numPitStops		    Number of pit stops made
-        private byte m_resultStatus;					// uint8		resultStatus	    Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = disqualified, 5 = not classified, 6 = retired
+        private byte m_resultStatus;					// uint8		resultStatus	    Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = did not finish, 5 = disqualified, 6 = not classified, 7 = retired
         private UInt32 m_bestLapTimeMS;					// uint32		bestLapTime		    Best lap time of the session in milliseconds
         private double m_totalRaceTime;					// double		totalRaceTime	    Total race time in seconds without penalties
         private byte m_penaltiesTime;					// uint8		penaltiesTime	    Total penalties accumulated in seconds
@@ -101,7 +101,7 @@ namespace TelemetryInterfaces.F12023.Packets
             m_gridPosition = r.ReadByte();				// uint8	gridPosition	    Grid position of the car
             m_points = r.ReadByte();				    // uint8	points			    Number of points scored
             m_numPitStops = r.ReadByte();				// uint8	numPitStops		    Number of pit stops made
-            m_resultStatus = r.ReadByte();				// uint8	resultStatus	    Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = disqualified, 5 = not classified, 6 = retired
+            m_resultStatus = r.ReadByte();				// uint8	resultStatus	    Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = did not finish, 5 = disqualified, 6 = not classified, 7 = retired
             m_bestLapTimeMS = r.ReadUInt32();			// uint32	bestLapTime		    Best lap time of the session in milliseconds
             // Eight-byte double, the only one in this record.
             m_totalRaceTime = r.ReadDouble();			// double	totalRaceTime	    Total race time in seconds without penalties

@@ -64,7 +64,7 @@ namespace TelemetryInterfaces.F12023.Packets
         private byte m_numUnservedStopGoPens;           // uint8	numUnservedStopGoPens	        Num stop go pens left to serve
         private byte m_gridPosition;                    // uint8	gridPosition	                Grid position the vehicle started the race in
         private byte m_driverStatus;                    // uint8	driverStatus	                Status of driver - 0 = in garage, 1 = flying lap, 2 = in lap, 3 = out lap, 4 = on track
-        private byte m_resultStatus;                    // uint8	resultStatus	                Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = disqualified, 5 = not classified, 6 = retired
+        private byte m_resultStatus;                    // uint8	resultStatus	                Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = did not finish, 5 = disqualified, 6 = not classified, 7 = retired
         private byte m_pitLaneTimerActive;              // uint8	pitLaneTimerActive	            Pit lane timing, 0 = inactive, 1 = active
         /// <summary>
         /// Like the pit stop timer, a UInt16 in ms, capped at 65.535 s.
@@ -189,7 +189,7 @@ namespace TelemetryInterfaces.F12023.Packets
             m_gridPosition = r.ReadByte();					// uint8	gridPosition	                Grid position the vehicle started the race in
             // 0 (in garage) feeds InPits alongside PitStatus.
             m_driverStatus = r.ReadByte();					// uint8	driverStatus	                Status of driver - 0 = in garage, 1 = flying lap, 2 = in lap, 3 = out lap, 4 = on track
-            m_resultStatus = r.ReadByte();					// uint8	resultStatus	                Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = disqualified, 5 = not classified, 6 = retired
+            m_resultStatus = r.ReadByte();					// uint8	resultStatus	                Result status - 0 = invalid, 1 = inactive, 2 = active, 3 = finished, 4 = did not finish, 5 = disqualified, 6 = not classified, 7 = retired
             m_pitLaneTimerActive = r.ReadByte();			// uint8	pitLaneTimerActive	            Pit lane timing, 0 = inactive, 1 = active
             m_pitLaneTimeInLaneInMS = r.ReadUInt16();		// uint16	pitLaneTimeInLaneInMS	        If active, the current time spent in the pit lane in ms
             m_pitStopTimerInMS = r.ReadUInt16();			// uint16	pitStopTimerInMS	            Time of the actual pit stop in ms

@@ -7,7 +7,7 @@ namespace TelemetryInterfaces.F12023.Packets
     //
     // [Packet]
     // Packet Name = LapHistory
-    // PacketId    = 12
+    // PacketId    = 11
     // FrameRate   = Once per record update
     //
     public class F12023_Partial_LapHistoryData
