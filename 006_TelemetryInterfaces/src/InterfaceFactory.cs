@@ -34,6 +34,8 @@ namespace TelemetryInterfaces
                     return new PCARS2_UDPInterfaceReader(gameInterface, "Project CARS 3", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
                 case GameInterfaces.AMS2:
                     return new PCARS2_UDPInterfaceReader(gameInterface, "AutoMobilista 2", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
+                case GameInterfaces.F1_2023:
+                    return new F12023.DataManager(F12023.DataManager._DEFAULT_PORT_, defaultPlayerName, licensing, consoleIPAddress);
                 default:
                     throw new NotSupportedException($"No reader for {gameInterface}");
             }
