@@ -283,7 +283,7 @@ namespace TelemetryInterfaces.ACUDP.Packets
             telemetry.GameVersion = "";
             telemetry.SessionInfo.GameState = this.IsRaceOn ? GameStates.Racing : GameStates.InMenus;
             telemetry.SessionInfo.RaceState = this.IsRaceOn ? RaceStates.Racing : RaceStates.NoSession;
-            telemetry.SessionInfo.SessionType = this.IsRaceOn ? SessionTypes.Race : SessionTypes.Undefined;
+            telemetry.SessionInfo.SessionType = this.IsRaceOn ? SessionTypes.Race : SessionTypes.Unknown;
 
             telemetry.SessionInfo.SessionTimeRemaining = -1;
             telemetry.SessionInfo.IsTimeBasedSession = false;
