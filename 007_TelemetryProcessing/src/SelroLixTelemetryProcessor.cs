@@ -806,9 +806,9 @@ namespace TelemetryProcessing
             {
                 var sessionTimeRemaning = telemetry.SessionInfo.SessionTimeRemaining;
 
-                // Round up to 5 minutes, or 1 minute for F1 2020
+                // Round up to 5 minutes, or 1 minute for F1 games
                 var whatInt = 300;
-                if (this._telemetryInterface.GameInterface.ToString().StartsWith("F120"))
+                if (this._telemetryInterface.GameInterface.ToString().StartsWith("F1_20"))
                 {
                     whatInt = 60;
                 }
@@ -883,7 +883,7 @@ namespace TelemetryProcessing
 
             // Assists are only recorded as used on track under green, outside the pits, with the
             // limiter off. Once set, they stay set.
-            if ((telemetry.SessionInfo.RaceState == TelemetryEngine.Telemetry.RaceStates.Green) && (telemetry.Player.InPits == false) && telemetry.Car.PitLimiter.IsEngaged == false)
+            if ((telemetry.SessionInfo.RaceState == TelemetryEngine.Telemetry.RaceStates.Racing) && (telemetry.Player.InPits == false) && telemetry.Car.PitLimiter.IsEngaged == false)
             {
                 if (telemetry.Car.ABS.IsEngaged)
                 {
@@ -984,7 +984,7 @@ namespace TelemetryProcessing
             sessionRef.CarClass = telemetry.Car.ClassName;
             sessionRef.CarPerformanceRating = telemetry.Car.CarPerformanceRating;
 
-            if ((telemetry.Player.Flag == TelemetryEngine.Telemetry.Flags.Chequered) && sessionRef.ChequeredFlag == false)
+            if ((telemetry.Player.Flag == TelemetryEngine.Telemetry.Flags.Checkered) && sessionRef.ChequeredFlag == false)
             {
                 // Player has just received the chequered flag, indicating the end of the session but the player may still be on track (timed race sessions).
                 sessionRef.ChequeredFlag = true;

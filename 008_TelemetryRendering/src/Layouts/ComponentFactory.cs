@@ -1,6 +1,5 @@
 using SyreBex.Enums;
 using System.Runtime.CompilerServices;
-using TelemetryEngine.Settings;
 using TelemetryRendering.Components;
 using TelemetryRendering.Components.Background;
 using TelemetryRendering.Components.DataGrid;

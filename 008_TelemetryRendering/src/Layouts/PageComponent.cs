@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using SelroLix.Shared.Logging;
 using System;
-using TelemetryEngine.Components;
 
 namespace TelemetryRendering.Layouts
 {

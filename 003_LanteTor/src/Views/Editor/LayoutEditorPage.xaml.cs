@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using TelemetryEngine.Laps;
 using TelemetryEngine.Telemetry;
 using TelemetryInterfaces;
 using TelemetryRendering;

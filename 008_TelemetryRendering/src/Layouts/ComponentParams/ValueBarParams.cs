@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using SkiaSharp;
 using TelemetryEngine;
-using TelemetryEngine.Defs;
 using TelemetryRendering.Components.ValueIndicator;
 
 namespace TelemetryRendering.Layouts.ComponentParams

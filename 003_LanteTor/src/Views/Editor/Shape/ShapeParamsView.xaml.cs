@@ -6,8 +6,6 @@ using LanteTor.Views.Editor.Common;
 using LanteTor.ViewModels.Editor.Shape;
 
 using LanteTor.Models;
-using TelemetryEngine.Layouts;
-using TelemetryEngine.Layouts.ComponentParams;
 using TelemetryRendering.Components;
 using TelemetryRendering.Layouts.ComponentParams;
 

@@ -17,7 +17,6 @@ using TelemetryInterfaces;
 using TelemetryInterfaces.Editor;
 using TelemetryRendering.Components.ValueIndicator;
 
-using TelemetryEngine.WaveForm;
 
 namespace LanteTor.Views.Editor.ValueIndicator
 {
