@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace TelemetryEngine.Telemetry
 {
@@ -9,9 +9,12 @@ namespace TelemetryEngine.Telemetry
     /// </summary>
     public class Driver
     {
-        private readonly Dictionary<int, LapInfo> _laps = new Dictionary<int, LapInfo>();
         /// <summary>
-        /// Stands in as LastLap until a lap has been completed.
+        /// The lap history. Dashboards read it while the reader writes it, so it is a concurrent one.
+        /// </summary>
+        private readonly ConcurrentDictionary<int, LapInfo> _laps = new ConcurrentDictionary<int, LapInfo>();
+        /// <summary>
+        /// Stands in as CurrentLap or LastLap while there is no such lap.
         /// </summary>
         private readonly LapInfo _noLap = new LapInfo();
         private int _iSampledLapNum;
@@ -115,9 +118,10 @@ namespace TelemetryEngine.Telemetry
         public int TyreAge { get; set; }
 
         /// <summary>
-        /// The lap being driven: the history entry for CurrentLapNum.
+        /// The lap being driven: the history entry for CurrentLapNum; an empty lap (LapNumber 0)
+        /// until the lap has an entry.
         /// </summary>
-        public LapInfo CurrentLap => GetOrCreateLapInfo(CurrentLapNum);
+        public LapInfo CurrentLap => GetLapInfoIfExists(CurrentLapNum) ?? _noLap;
         /// <summary>
         /// The lap before the one being driven; an empty lap (LapNumber 0) until there is one.
         /// </summary>
@@ -139,8 +143,7 @@ namespace TelemetryEngine.Telemetry
         {
             if (!_laps.TryGetValue(lapNum, out var lap))
             {
-                lap = new LapInfo(lapNum);
-                _laps.Add(lapNum, lap);
+                lap = _laps.GetOrAdd(lapNum, new LapInfo(lapNum));
             }
 
             return lap;
@@ -293,12 +296,11 @@ namespace TelemetryEngine.Telemetry
             }
 
             LapInfo match = null;
-            foreach (var lap in _laps.Values)
+            foreach (var lap in _laps)
             {
-                if (lap.LapTime == lapTime)
+                if (lap.Value.LapTime == lapTime && (match == null || lap.Key < match.LapNumber))
                 {
-                    match = lap;
-                    break;
+                    match = lap.Value;
                 }
             }
 
@@ -375,7 +377,7 @@ namespace TelemetryEngine.Telemetry
                 TyreAge = 0;
             }
 
-            var lap = CurrentLap;
+            var lap = GetOrCreateLapInfo(CurrentLapNum);
             lap.NotePits(InPits);
             if (CurrentLapInvalid)
             {

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using TelemetryEngine.Telemetry;
 
 namespace TelemetryEngine.Tuning
@@ -39,7 +39,7 @@ namespace TelemetryEngine.Tuning
         private const float OscillationMeanRate = 0.05F;
         private const int OscillationWindowSamples = 100;
 
-        private readonly Dictionary<int, TuningSlipGroup> _slipLaps = new Dictionary<int, TuningSlipGroup>();
+        private readonly ConcurrentDictionary<int, TuningSlipGroup> _slipLaps = new ConcurrentDictionary<int, TuningSlipGroup>();
         private readonly float[] _travelPct = new float[4];
         private readonly bool[] _bAtTravelLimit = new bool[4];
         private int _iLapNum;
@@ -96,8 +96,7 @@ namespace TelemetryEngine.Tuning
         {
             if (!_slipLaps.TryGetValue(lapNum, out var group))
             {
-                group = new TuningSlipGroup();
-                _slipLaps.Add(lapNum, group);
+                group = _slipLaps.GetOrAdd(lapNum, new TuningSlipGroup());
             }
 
             return group;

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace TelemetryEngine.Tuning
 {
@@ -8,7 +8,7 @@ namespace TelemetryEngine.Tuning
     /// </summary>
     public class TuningSpringsResults
     {
-        private readonly Dictionary<int, TuningSpringsGroup> _laps = new Dictionary<int, TuningSpringsGroup>();
+        private readonly ConcurrentDictionary<int, TuningSpringsGroup> _laps = new ConcurrentDictionary<int, TuningSpringsGroup>();
 
         public TuningSpringsGroup SpringAverages { get; set; } = new TuningSpringsGroup();
         public TuningSpringsGroup SpringExtents { get; set; } = new TuningSpringsGroup();
@@ -21,8 +21,7 @@ namespace TelemetryEngine.Tuning
         {
             if (!_laps.TryGetValue(lapNum, out var group))
             {
-                group = new TuningSpringsGroup();
-                _laps.Add(lapNum, group);
+                group = _laps.GetOrAdd(lapNum, new TuningSpringsGroup());
             }
 
             return group;

@@ -95,7 +95,7 @@ namespace LanteTor.Tests.Interfaces.ACUDP
                     });
                     console.Send(lap, lap.Length, app);
                     console.Send(car, car.Length, app);
-                    Assert.True(UdpGame.WaitFor(() => telemetry?.Car.RPM == 7200));
+                    Assert.True(UdpGame.WaitFor(() => telemetry?.Car.RPM == 7200 && telemetry.Player?.LastLap.LapTime > 0));
 
                     Assert.Equal(201.5M, telemetry.Car.SpeedKPH);
                     Assert.Equal(3, telemetry.Car.Gear);
