@@ -17,10 +17,10 @@ namespace TelemetryEngine.Extensions
 
         #region Speed and distance
 
-        public static decimal ToKPH(this decimal kph, int decimals = 0)
+        public static decimal ToKPH(this decimal kph, int decimals = 1)
             => Math.Round(kph, decimals);
 
-        public static decimal ToMPH(this decimal kph, int decimals = 0)
+        public static decimal ToMPH(this decimal kph, int decimals = 1)
             => Math.Round(kph * MilesPerKm, decimals);
 
         public static int ToMPH(this int kph)
@@ -66,10 +66,10 @@ namespace TelemetryEngine.Extensions
         public static decimal FromDegF(this decimal degF, int decimals = 0)
             => Math.Round((degF - 32M) * 5M / 9M, decimals);
 
-        public static decimal ToPSI(this decimal kpa, int decimals = 1)
+        public static decimal ToPSI(this decimal kpa, int decimals = 0)
             => Math.Round(kpa * PsiPerKPa, decimals);
 
-        public static decimal ToPSI(this float kpa, int decimals = 1)
+        public static decimal ToPSI(this float kpa, int decimals = 0)
             => ToPSI(ToDecimal(kpa, 6), decimals);
 
         public static decimal ToBar(this decimal kpa, int decimals = 2)
