@@ -1,5 +1,7 @@
 using System;
 using TelemetryEngine.Telemetry;
+using TelemetryInterfaces.ACUDP;
+using TelemetryInterfaces.PCARS2;
 
 namespace TelemetryInterfaces
 {
@@ -22,6 +24,18 @@ namespace TelemetryInterfaces
 
             switch (gameInterface)
             {
+                case GameInterfaces.F1_2022:
+                    return new F12022.DataManager(defaultPlayerName, licensing, consoleIPAddress);
+                case GameInterfaces.ASSETTO_CORSA_UDP:
+                    return new ACUDP_InterfaceReader(gameInterface, "Assetto Corsa", defaultPlayerName, licensing, consoleIPAddress);
+                case GameInterfaces.PROJECT_CARS_2:
+                    return new PCARS2_UDPInterfaceReader(gameInterface, "Project CARS 2", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
+                case GameInterfaces.PROJECT_CARS_3:
+                    return new PCARS2_UDPInterfaceReader(gameInterface, "Project CARS 3", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
+                case GameInterfaces.AMS2:
+                    return new PCARS2_UDPInterfaceReader(gameInterface, "AutoMobilista 2", PCARS2_PacketConstants._UDP_PORT_, defaultPlayerName, licensing);
+                case GameInterfaces.F1_2023:
+                    return new F12023.DataManager(F12023.DataManager._DEFAULT_PORT_, defaultPlayerName, licensing, consoleIPAddress);
                 default:
                     throw new NotSupportedException($"No reader for {gameInterface}");
             }
