@@ -105,9 +105,10 @@ namespace TelemetryInterfaces.F12022.Packets
 
                 if (bIsPlayer)
                 {
-                    // The player driver shares the telemetry Car object.
+                    // The player driver shares the telemetry Car object. The session reports a
+                    // completed race as Finished, the state session recording keys on.
                     driver.Car = telemetry.Car;
-                    telemetry.SessionInfo.RaceState = lapData.RaceState;
+                    telemetry.SessionInfo.RaceState = lapData.RaceState == RaceStates.RaceCompleted ? RaceStates.Finished : lapData.RaceState;
                 }
             }
 

@@ -86,6 +86,25 @@ namespace LanteTor.Tests.Interfaces.F12022
             }
         }
 
+        [Fact]
+        public void FinishedPlayer_GivesTheSessionFinishedState()
+        {
+            var reader = NewReader();
+            Telemetry telemetry = null;
+            reader.OnUpdateSelvoVan += (s, e) => telemetry = e.Telemetry;
+            reader.Start();
+            try
+            {
+                UdpGame.Send(Port, Packet(2, 972, w => { w.Seek(24 + 24, SeekOrigin.Begin); w.Write(new byte[] { 1, 3, 0, 0, 0, 0, 0, 0, 0, 0, 2, 4, 3 }); }));
+                Assert.True(UdpGame.WaitFor(() => telemetry != null));
+                Assert.Equal(RaceStates.Finished, telemetry.SessionInfo.RaceState);
+            }
+            finally
+            {
+                reader.Stop();
+            }
+        }
+
         [Theory]
         [InlineData("truncated")]
         [InlineData("format2021")]
