@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using TelemetryEngine.Telemetry;
+using TelemetryInterfaces.Helpers;
 using TelemetryInterfaces.F12022.Packets;
 
 namespace TelemetryInterfaces.F12022
@@ -59,18 +60,6 @@ namespace TelemetryInterfaces.F12022
         const byte _PACKET_ID_CARDAMAGE_ = 10;
         const byte _PACKET_ID_SESSIONHISTORY_ = 11;
 
-        /// <summary>
-        /// Button names by bit, from the button flags of the specification.
-        /// </summary>
-        static readonly string[] _buttonNames =
-        {
-            "Cross or A", "Triangle or Y", "Circle or B", "Square or X", "D-pad Left", "D-pad Right", "D-pad Up", "D-pad Down",
-            "Options or Menu", "L1 or LB", "R1 or RB", "L2 or LT", "R2 or RT", "Left Stick Click", "Right Stick Click",
-            "Right Stick Left", "Right Stick Right", "Right Stick Up", "Right Stick Down", "Special",
-            "UDP Action 1", "UDP Action 2", "UDP Action 3", "UDP Action 4", "UDP Action 5", "UDP Action 6",
-            "UDP Action 7", "UDP Action 8", "UDP Action 9", "UDP Action 10", "UDP Action 11", "UDP Action 12",
-        };
-
         #endregion
 
         readonly F12022_Packet_Motion _motion = new F12022_Packet_Motion();
@@ -106,15 +95,7 @@ namespace TelemetryInterfaces.F12022
         /// </summary>
         public override string GetButtonName(long flags)
         {
-            var names = new List<string>();
-            for (int i = 0; i < _buttonNames.Length; i++)
-            {
-                if ((flags & (1L << i)) != 0)
-                {
-                    names.Add(_buttonNames[i]);
-                }
-            }
-            return string.Join(" + ", names);
+            return Utils.GetF1ButtonName(flags);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using TelemetryEngine.Telemetry;
+using TelemetryInterfaces.Helpers;
 using TelemetryInterfaces.F12023.Packets;
 
 namespace TelemetryInterfaces.F12023
@@ -58,18 +59,6 @@ namespace TelemetryInterfaces.F12023
 
         #endregion
 
-        /// <summary>
-        /// The button status bits, bit 0 first.
-        /// </summary>
-        static readonly string[] _buttonNames =
-        {
-            "Cross or A", "Triangle or Y", "Circle or B", "Square or X", "D-pad Left", "D-pad Right", "D-pad Up", "D-pad Down",
-            "Options or Menu", "L1 or LB", "R1 or RB", "L2 or LT", "R2 or RT", "Left Stick Click", "Right Stick Click",
-            "Right Stick Left", "Right Stick Right", "Right Stick Up", "Right Stick Down", "Special",
-            "UDP Action 1", "UDP Action 2", "UDP Action 3", "UDP Action 4", "UDP Action 5", "UDP Action 6",
-            "UDP Action 7", "UDP Action 8", "UDP Action 9", "UDP Action 10", "UDP Action 11", "UDP Action 12",
-        };
-
         readonly F12023_PacketBase _header = new F12023_PacketBase();
         readonly F12023_Packet_Session _session = new F12023_Packet_Session();
         readonly F12023_Packet_LapData _lapData = new F12023_Packet_LapData();
@@ -101,15 +90,7 @@ namespace TelemetryInterfaces.F12023
         /// </summary>
         public override string GetButtonName(long flags)
         {
-            var names = new List<string>();
-            for (int i = 0; i < _buttonNames.Length; i++)
-            {
-                if ((flags & (1L << i)) != 0)
-                {
-                    names.Add(_buttonNames[i]);
-                }
-            }
-            return string.Join(" + ", names);
+            return Utils.GetF1ButtonName(flags);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TelemetryEngine.Telemetry;
@@ -37,6 +38,34 @@ namespace TelemetryInterfaces.Helpers
             }
             string reference = $"{Telemetry.ToInterfaceCode(game)}_{track.TrackName}_{track.VariationName}";
             return new string(reference.Select(c => char.IsLetterOrDigit(c) ? char.ToLowerInvariant(c) : '_').ToArray());
+        }
+
+        /// <summary>
+        /// The F1 games' button names by bit, from the button flags of their UDP specifications.
+        /// </summary>
+        static readonly string[] _f1ButtonNames =
+        {
+            "Cross or A", "Triangle or Y", "Circle or B", "Square or X", "D-pad Left", "D-pad Right", "D-pad Up", "D-pad Down",
+            "Options or Menu", "L1 or LB", "R1 or RB", "L2 or LT", "R2 or RT", "Left Stick Click", "Right Stick Click",
+            "Right Stick Left", "Right Stick Right", "Right Stick Up", "Right Stick Down", "Special",
+            "UDP Action 1", "UDP Action 2", "UDP Action 3", "UDP Action 4", "UDP Action 5", "UDP Action 6",
+            "UDP Action 7", "UDP Action 8", "UDP Action 9", "UDP Action 10", "UDP Action 11", "UDP Action 12",
+        };
+
+        /// <summary>
+        /// The names of the F1 buttons whose bits are set, joined by " + "; no bits give "".
+        /// </summary>
+        public static string GetF1ButtonName(long flags)
+        {
+            var names = new List<string>();
+            for (int i = 0; i < _f1ButtonNames.Length; i++)
+            {
+                if ((flags & (1L << i)) != 0)
+                {
+                    names.Add(_f1ButtonNames[i]);
+                }
+            }
+            return string.Join(" + ", names);
         }
     }
 }
