@@ -84,6 +84,9 @@ namespace TelemetryInterfaces
                     return;
                 }
 
+                // Stop closed the socket: what a closed socket hands back is not the game's.
+                if (_udpClient != client) return;
+
                 ProcessReceived(data, remote);
             }
         }

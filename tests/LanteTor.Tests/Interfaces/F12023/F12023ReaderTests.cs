@@ -197,6 +197,21 @@ namespace LanteTor.Tests.Interfaces.F12023
         }
 
         [Fact]
+        public void Stop_EndsTheReceiveLoop_WithNoFormatInvalidEvents()
+        {
+            for (int iRun = 0; iRun < 20; iRun++)
+            {
+                var game = new Game();
+                game.Play(1, CarTelemetry(250));
+
+                game.Reader.Stop();
+                System.Threading.Thread.Sleep(50);
+
+                Assert.Equal(0, game.Invalids);
+            }
+        }
+
+        [Fact]
         public void Flashback_MarksOnlyItsOwnUpdateAsARepeatedLap()
         {
             using (var game = new Game())
