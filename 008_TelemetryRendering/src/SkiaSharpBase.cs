@@ -151,7 +151,7 @@ namespace TelemetryRendering
                 string trimResource = resourcePath.Replace("resource://", "");
                 // Resources are looked up in the assembly that called this method, not in a fixed
                 // one.
-                var assembly = Assembly.GetCallingAssembly();
+                var assembly = typeof(SkiaSharpBase).Assembly;
                 var resourceStream = assembly.GetManifestResourceStream(trimResource);
                 if (resourceStream == null)
                     return null;
@@ -187,7 +187,7 @@ namespace TelemetryRendering
             try
             {
                 string trimResource = resourcePath.Replace("resource://", "");
-                var assembly = Assembly.GetCallingAssembly();
+                var assembly = typeof(SkiaSharpBase).Assembly;
                 var resourceStream = assembly.GetManifestResourceStream(trimResource);
                 if (resourceStream == null)
                     return null;
@@ -244,7 +244,7 @@ namespace TelemetryRendering
             try
             {
                 string trimResource = resourcePath.Replace("resource://", "");
-                var assembly = Assembly.GetCallingAssembly();
+                var assembly = typeof(SkiaSharpBase).Assembly;
                 var resourceStream = assembly.GetManifestResourceStream(trimResource);
                 if (resourceStream == null)
                     return null;

@@ -219,7 +219,7 @@ namespace TelemetryRendering.Layouts.Default
                 _pages.Clear();
 
                 // Enumerate all embedded resources
-                var resourcePaths = Assembly.GetCallingAssembly().GetManifestResourceNames();
+                var resourcePaths = typeof(DefaultsHelper).Assembly.GetManifestResourceNames();
 
                 // Grab any layouts
                 foreach (var path in resourcePaths)
@@ -399,7 +399,7 @@ namespace TelemetryRendering.Layouts.Default
             // The resource path could be an actual path
             string path = resourcePath.Replace("resource://", "");
             // Transform resource path into fully qualified name
-            var stream = Assembly.GetCallingAssembly().GetManifestResourceStream(path);
+            var stream = typeof(DefaultsHelper).Assembly.GetManifestResourceStream(path);
             if (stream == null)
             {
                 return null;
