@@ -100,5 +100,29 @@ namespace TelemetryInterfaces
         {
             OnTelemetryFormatInvalid?.Invoke(this, new TelemetryFormatInvalidEventArgs(userMessage));
         }
+
+        /// <summary>
+        /// The colours of the game's own rev LEDs, left to right (the order of the bits in
+        /// Car.ShiftIndicatorLEDBitState): lit, unlit (null where the game shows none), and whether
+        /// each one may sound the shift beep; null for a game whose telemetry reports no LEDs.
+        /// F1 22 and 23 report 15: five green, five red, five purple.
+        /// </summary>
+        public static List<(System.Drawing.Color On, System.Drawing.Color? Off, bool Beep)> GetShiftIndicatorLEDColours(GameInterfaces gameInterface)
+        {
+            switch (gameInterface)
+            {
+                case GameInterfaces.F1_2022:
+                case GameInterfaces.F1_2023:
+                    var lights = new List<(System.Drawing.Color On, System.Drawing.Color? Off, bool Beep)>();
+                    for (int i = 0; i < 15; i++)
+                    {
+                        lights.Add(i < 5 ? (System.Drawing.Color.LimeGreen, null, false) : i < 10 ? (System.Drawing.Color.Red, null, false) : (System.Drawing.Color.MediumPurple, null, true));
+                    }
+                    return lights;
+
+                default:
+                    return null;
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Xml;
 using System.Threading.Tasks;
 
-using SkiaSharp.Extended.Svg;
+using Svg.Skia;
 using TelemetryRendering.Drawing;
 
 namespace TelemetryRendering
@@ -149,8 +149,7 @@ namespace TelemetryRendering
             {
                 // Strip the scheme; the remainder must match a manifest resource name exactly.
                 string trimResource = resourcePath.Replace("resource://", "");
-                // Resources are looked up in the assembly that called this method, not in a fixed
-                // one.
+                // Resources are looked up in this assembly, which holds them.
                 var assembly = typeof(SkiaSharpBase).Assembly;
                 var resourceStream = assembly.GetManifestResourceStream(trimResource);
                 if (resourceStream == null)

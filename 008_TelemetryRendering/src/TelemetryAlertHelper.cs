@@ -23,7 +23,7 @@ namespace TelemetryRendering
         {
             _alerts = alerts;
         }
-        public ValueTuple<SKColorEx, SKColorEx> GetAlertColor(decimal rawValue)
+        public (SKColorEx textColor, SKColorEx backgroundColor) GetAlertColor(decimal rawValue)
         {
             // A null or empty rule list gives (null, null), the same as when no rule matches.
             if (!HasAlerts)

@@ -9,6 +9,11 @@ namespace SyreBex.Enums
         /// </summary>
         Litre       = 0,
         USGallon    = 1,
+        /// <summary>
+        /// Names the dashboards use: gallons, and fuel counted in grams or millilitres.
+        /// </summary>
+        Imperial    = USGallon,
+        GramsOrMl   = 2,
         }
 
     //-------------------------------------------------------------------------------

@@ -8,6 +8,11 @@ namespace SyreBex.Enums
         KPH     = 0,
         /// Miles per hour
         MPH     = 1,
+        /// <summary>
+        /// Names the dashboards use for the same units.
+        /// </summary>
+        Kmh         = KPH,
+        Imperial    = MPH,
         }
 
     //-------------------------------------------------------------------------------

@@ -9,6 +9,15 @@ namespace SyreBex.Enums
         /// </summary>
         Celcius     = 0,
         Farenheit   = 1,
+        /// <summary>
+        /// Names the dashboards use for the same units.
+        /// </summary>
+        Metric_C    = Celcius,
+        Celsius     = Celcius,
+        Imperial    = Farenheit,
+        Fahrenheit  = Farenheit,
+        /// Tyre temperatures in degrees Fahrenheit
+        Standard    = Farenheit,
         }
     //-------------------------------------------------------------------------------
 

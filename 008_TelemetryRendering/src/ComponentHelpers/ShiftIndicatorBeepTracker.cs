@@ -34,7 +34,7 @@ public class ShiftIndicatorBeepTracker : IComponentHelper_ShiftIndicatorBeepTrac
         // Without session info beeping is always off.
         _bCanBeep = (telemetry?.SessionInfo != null)
             ? (((telemetry?.Car != null)
-                 && (telemetry.SessionInfo.RaceState == RaceStates.Ready || telemetry.SessionInfo.RaceState == RaceStates.Race_Running)
+                 && (telemetry.SessionInfo.RaceState == RaceStates.ReadyGo || telemetry.SessionInfo.RaceState == RaceStates.Racing)
                  && (telemetry?.Car?.SpeedKPH > 16) // no beeping while stopped with engine running (idling)
                  && (telemetry.Car.NumGears <= 0 || telemetry.Car.Gear < telemetry.Car.NumGears) // don't beep again after finishing on the top gear
                  && DateTime.UtcNow.Subtract(_lastBeepUTC).TotalMilliseconds > 100)) // at fastest 10 beeps per second

@@ -1,6 +1,5 @@
 namespace TelemetryRendering.ComponentHelpers;
 
-using TelemetryEngine.Helpers;
 using TelemetryEngine.Telemetry;
 using TelemetryInterfaces.Helpers;
 using TelemetryInterfaces.TrackMapping;
@@ -27,9 +26,9 @@ public class TrackMapGenerator : IComponentHelper_TrackMapGenerator
                 // false.
                 return _lastGameInterface switch
                 {
-                    GameInterfaces.AMS1 or
+                    GameInterfaces.AUTOMOBILISTA or
                     GameInterfaces.AMS2 or
-                    GameInterfaces.Project_Cars or
+                    GameInterfaces.PROJECT_CARS_1 or
                     GameInterfaces.RF2 => true,
 
                     _ => false
@@ -66,8 +65,8 @@ public class TrackMapGenerator : IComponentHelper_TrackMapGenerator
     {
         return gameInterface switch
         {
-            GameInterfaces.IRacing => (true, false),
-            GameInterfaces.AMS1 or GameInterfaces.AMS2 or GameInterfaces.Project_Cars or GameInterfaces.RF2 or GameInterfaces.PCars3 or GameInterfaces.Kart_Kraft => (true, false),
+            GameInterfaces.IRACING => (true, false),
+            GameInterfaces.AUTOMOBILISTA or GameInterfaces.AMS2 or GameInterfaces.PROJECT_CARS_1 or GameInterfaces.RF2 or GameInterfaces.PROJECT_CARS_3 or GameInterfaces.Kart_Kraft => (true, false),
             _ => (false, false),
         };
     }
@@ -145,13 +144,13 @@ public class TrackMapGenerator : IComponentHelper_TrackMapGenerator
                             && rMap.map.x.Count > 0 && rMap.map.z.Count > 0 && rMap.map.x[0] == rMap.map.z[0])
                         {
                             // ignore original telemetry map data for these games
-                            if (telemetry.GameInterface == GameInterfaces.AMS1 || telemetry.GameInterface == GameInterfaces.AMS2
-                                    || telemetry.GameInterface == GameInterfaces.Project_Cars || telemetry.GameInterface == GameInterfaces.RF2
+                            if (telemetry.GameInterface == GameInterfaces.AUTOMOBILISTA || telemetry.GameInterface == GameInterfaces.AMS2
+                                    || telemetry.GameInterface == GameInterfaces.PROJECT_CARS_1 || telemetry.GameInterface == GameInterfaces.RF2
                                     || telemetry.GameInterface == GameInterfaces.Kart_Kraft) {
                                 rMap = null;
                             }
                         }
-                        if (rMap?.options != null && telemetry.GameInterface == GameInterfaces.PCars3)
+                        if (rMap?.options != null && telemetry.GameInterface == GameInterfaces.PROJECT_CARS_3)
                         {
                             // Reset the file saved option files to whatever we have as (good) default...
                             (rMap.options.flipX, rMap.options.flipY) = GetDefaultFlipOptions(telemetry.GameInterface);
@@ -206,7 +205,7 @@ public class TrackMapGenerator : IComponentHelper_TrackMapGenerator
             return false;
         }
 
-        if (telemetry.SessionInfo.RaceState != RaceStates.Race_Running && telemetry.SessionInfo.RaceState != RaceStates.Race_Finished)
+        if (telemetry.SessionInfo.RaceState != RaceStates.Racing && telemetry.SessionInfo.RaceState != RaceStates.Finished)
         {
             return false;
         }

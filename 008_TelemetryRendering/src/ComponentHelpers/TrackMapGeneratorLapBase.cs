@@ -238,7 +238,7 @@ namespace TelemetryRendering.ComponentHelpers
 
 			// Only these interfaces are candidates for positional smoothing.
 			bool bPositionalSmoothing = (
-				gameInterface == GameInterfaces.AC ||
+				gameInterface == GameInterfaces.AC_PC ||
 				gameInterface == GameInterfaces.ACC ||
 				gameInterface == GameInterfaces.ACE ||
 				gameInterface == GameInterfaces.R3E);

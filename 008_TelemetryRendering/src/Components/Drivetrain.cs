@@ -338,7 +338,7 @@ namespace TelemetryRendering.Components
             _lastUpdateDateTimeUTC = DateTime.UtcNow;
 
             // temperatures
-            if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.Capability_TyreTemp))
+            if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyreTemp))
             {
                 // When the game does not report tyre temperature the labels are blanked, but the
                 // colour lookup below still runs on the reported values.
@@ -375,7 +375,7 @@ namespace TelemetryRendering.Components
 
             // pressures
 
-            if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.Capability_TyrePressure))
+            if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
             {
                 _frontLeftPressureText.Value = "";
                 _frontRightPressureText.Value = "";

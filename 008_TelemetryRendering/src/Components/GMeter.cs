@@ -6,7 +6,6 @@ using TelemetryEngine.Telemetry;
 using TelemetryRendering.LayoutEntities;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using SkiaSharpRendering;
 
 namespace TelemetryRendering.Components
 {

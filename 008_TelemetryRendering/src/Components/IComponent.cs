@@ -93,7 +93,7 @@ namespace TelemetryRendering.Components
         bool Editor_Enabled { get; set; }
         DeviceType Editor_DeviceType { get; set; }
 
-        TelemetryRendering.Components.ComponentEditMode EditMode { get; set; }
+        ComponentEditMode EditMode { get; set; }
 
         /// <summary>
         /// A null size means no bound applies in that direction.

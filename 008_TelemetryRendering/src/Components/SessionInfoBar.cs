@@ -6,7 +6,6 @@ using TelemetryEngine.Telemetry;
 using TelemetryRendering.LayoutEntities;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using SkiaSharpRendering;
 
 namespace TelemetryRendering.Components
 {
@@ -95,7 +94,7 @@ namespace TelemetryRendering.Components
 
         public void Update(Telemetry telemetry)
         {
-            if (telemetry.SessionInfo.SessionType == SessionTypes.Invalid)
+            if (telemetry.SessionInfo.SessionType == SessionTypes.None)
                 _sessionName.Value = "";
             else
                 _sessionName.Value = telemetry.SessionInfo.SessionType.ToString().ToUpper();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SyreBex.Database.Entities;
 using SyreBex.Enums;
 using SkiaSharp;
 using TelemetryEngine.Extensions;

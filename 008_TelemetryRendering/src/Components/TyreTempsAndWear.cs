@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using SyreBex.Enums;
-using SelroLix.Common.Interfaces;
 using SkiaSharp;
 using TelemetryEngine.Telemetry;
-using TelemetryInterfaces.Telemetry;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
 using TelemetryRendering.LayoutEntities;
-using TelemetryRendering.Properties;
 using static TelemetryEngine.Extensions.ValueExtensions;
 using static TelemetryEngine.Telemetry.Session;
 
@@ -107,7 +104,7 @@ namespace TelemetryRendering.Components
                 width: Width,
                 height: Height,
                 scale: Scale,
-                fillColor: ComponentParams.BackgroundColor,
+                backgroundColor: ComponentParams.BackgroundColor,
                 borderColor: ComponentParams.BorderColor,
                 borderWidth: ComponentParams.BorderWidth,
                 shape: Background.ShapeType.Rectangle);
@@ -171,10 +168,10 @@ namespace TelemetryRendering.Components
             _rearLeftSurface = new(x1col, y2row, tireImageSize, tireImageSize, "resource://TelemetryRendering.Resources.tyre_surface_white.png", tintColorSurface);
             _rearRightSurface = new(x2col, y2row, tireImageSize, tireImageSize, "resource://TelemetryRendering.Resources.tyre_surface_white.png", tintColorSurface);
 
-            _frontLeftTempText = new(0, 0, partWidth, textHeightTemp, textSize: textHeightTemp - 4);
-            _frontRightTempText = new(partWidth, 0, partWidth, textHeightTemp, textSize: textHeightTemp - 4);
-            _rearLeftTempText = new(0, partHeight, partWidth, textHeightTemp, textSize: textHeightTemp - 4);
-            _rearRightTempText = new(partWidth, partHeight, partWidth, textHeightTemp, textSize: textHeightTemp - 4);
+            _frontLeftTempText = new(0, 0, partWidth, textHeightTemp, fontSize: textHeightTemp - 4);
+            _frontRightTempText = new(partWidth, 0, partWidth, textHeightTemp, fontSize: textHeightTemp - 4);
+            _rearLeftTempText = new(0, partHeight, partWidth, textHeightTemp, fontSize: textHeightTemp - 4);
+            _rearRightTempText = new(partWidth, partHeight, partWidth, textHeightTemp, fontSize: textHeightTemp - 4);
 
             _frontLeftTempText.IsHidden = !ComponentParams.ShowTyreTemp;
             _frontLeftTempText.Value = "999°";
@@ -197,10 +194,10 @@ namespace TelemetryRendering.Components
             // Left-side surface text hangs off the outer right edge of the tyre image (80% across)
             // and aligns right. The right side mirrors it at 20% minus its own width and aligns
             // left.
-            _frontLeftSurfaceTempText = new(x1col + (tireImageSize * 0.80f), y1row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, textSize: textHeightSurface - 4, alignMethod: AlignmentMethods.Right);
-            _frontRightSurfaceTempText = new(x2col + (tireImageSize * 0.20f) - surfaceTempWidth, y1row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, textSize: textHeightSurface - 4, alignMethod: AlignmentMethods.Left);
-            _rearLeftSurfaceTempText = new(x1col + (tireImageSize * 0.80f), y2row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, textSize: textHeightSurface - 4, alignMethod: AlignmentMethods.Right);
-            _rearRightSurfaceTempText = new(x2col + (tireImageSize * 0.20f) - surfaceTempWidth, y2row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, textSize: textHeightSurface - 4, alignMethod: AlignmentMethods.Left);
+            _frontLeftSurfaceTempText = new(x1col + (tireImageSize * 0.80f), y1row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, fontSize: textHeightSurface - 4, alignTo: AlignmentMethods.Right);
+            _frontRightSurfaceTempText = new(x2col + (tireImageSize * 0.20f) - surfaceTempWidth, y1row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, fontSize: textHeightSurface - 4, alignTo: AlignmentMethods.Left);
+            _rearLeftSurfaceTempText = new(x1col + (tireImageSize * 0.80f), y2row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, fontSize: textHeightSurface - 4, alignTo: AlignmentMethods.Right);
+            _rearRightSurfaceTempText = new(x2col + (tireImageSize * 0.20f) - surfaceTempWidth, y2row + textHeightSurface - 8f, surfaceTempWidth, textHeightSurface, fontSize: textHeightSurface - 4, alignTo: AlignmentMethods.Left);
 
             _frontLeftSurfaceTempText.IsHidden = !ComponentParams.ShowTyreSurfaceTemp;
             _frontLeftSurfaceTempText.Value = "999°";
@@ -219,11 +216,11 @@ namespace TelemetryRendering.Components
             _rearRightSurfaceTempText.TextColor = Skins.Widget_Text_WhiteSmoke;
 
             // The pressure text overlaps the bottom of the tyre image by 4 pixels.
-            _frontLeftPressureText = new(0, y1row + tireImageSize - 4, partWidth, textHeightPressure, textSize: textHeightPressure - 4);
-            _frontRightPressureText = new(partWidth, y1row + tireImageSize - 4, partWidth, textHeightPressure, textSize: textHeightPressure - 4);
+            _frontLeftPressureText = new(0, y1row + tireImageSize - 4, partWidth, textHeightPressure, fontSize: textHeightPressure - 4);
+            _frontRightPressureText = new(partWidth, y1row + tireImageSize - 4, partWidth, textHeightPressure, fontSize: textHeightPressure - 4);
 
-            _rearLeftPressureText = new(0, y2row + tireImageSize - 4, partWidth, textHeightPressure, textSize: textHeightPressure - 4);
-            _rearRightPressureText = new(partWidth, y2row + tireImageSize - 4, partWidth, textHeightPressure, textSize: textHeightPressure - 4);
+            _rearLeftPressureText = new(0, y2row + tireImageSize - 4, partWidth, textHeightPressure, fontSize: textHeightPressure - 4);
+            _rearRightPressureText = new(partWidth, y2row + tireImageSize - 4, partWidth, textHeightPressure, fontSize: textHeightPressure - 4);
 
             _frontLeftPressureText.IsHidden = !ComponentParams.ShowTyrePressure;
             _frontLeftPressureText.Value = "99 Psi";

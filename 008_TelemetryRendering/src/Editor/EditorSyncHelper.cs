@@ -98,13 +98,13 @@ namespace TelemetryRendering.Editor
 							// A malformed entry is dropped on its own so the rest still load.
 							try
 							{
-								if (dbModel.DataType == UserDataType.DashboardLayout)
+								if (dbModel.DataType == UserDataType.DataData_Dashboard)
 								{
 									Dashboard? db = JsonConvert.DeserializeObject<Dashboard>(dbModel.DataJson);
 									if (db != null && !string.IsNullOrEmpty(db.DashboardName))
 										dashboards.Add(new SelectableDashboard(db, true));
 								}
-								else if (dbModel.DataType == UserDataType.DashboardPage)
+								else if (dbModel.DataType == UserDataType.DashData_Page)
 								{
 									Page? pg = JsonConvert.DeserializeObject<Page>(dbModel.DataJson);
 									if (!string.IsNullOrEmpty(pg.PageName))
@@ -151,7 +151,7 @@ namespace TelemetryRendering.Editor
 				{
 					DataID = dashboardData.Dashboard.DashboardID,
 					DataJson = JsonConvert.SerializeObject(dashboardData.Dashboard),
-					DataType = UserDataType.DashboardLayout,
+					DataType = UserDataType.DataData_Dashboard,
 					DataVersion = 0,
 					Description = dashboardData.Dashboard.DashboardName ?? "",
 					LastUpdatedDateTimeUTC = DateTime.UtcNow
@@ -193,7 +193,7 @@ namespace TelemetryRendering.Editor
 				{
 					DataID = pageData.Page.PageID,
 					DataJson = JsonConvert.SerializeObject(pageData.Page),
-					DataType = UserDataType.DashboardPage,
+					DataType = UserDataType.DashData_Page,
 					DataVersion = 0,
 					Description = pageData.Page.PageName ?? "",
 					LastUpdatedDateTimeUTC = DateTime.UtcNow
@@ -233,7 +233,7 @@ namespace TelemetryRendering.Editor
 				Dashboard_DeleteUserDataBindingModel dashboardDM = new Dashboard_DeleteUserDataBindingModel()
 				{
 					DataID = dashboardData.Dashboard.DashboardID,
-					DataType = UserDataType.DashboardLayout
+					DataType = UserDataType.DataData_Dashboard
 				};
 
 				ApiResponse<object?> response = await _serverSyncApi.DeleteDashboard(new List<Dashboard_DeleteUserDataBindingModel>() { dashboardDM });
@@ -263,7 +263,7 @@ namespace TelemetryRendering.Editor
 				Dashboard_DeleteUserDataBindingModel pageDM = new Dashboard_DeleteUserDataBindingModel()
 				{
 					DataID = pageData.Page.PageID,
-					DataType = UserDataType.DashboardPage
+					DataType = UserDataType.DashData_Page
 				};
 
 				ApiResponse<object?> response = await _serverSyncApi.DeleteDashboard(new List<Dashboard_DeleteUserDataBindingModel>() { pageDM });

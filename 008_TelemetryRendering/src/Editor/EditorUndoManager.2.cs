@@ -135,7 +135,7 @@ namespace TelemetryRendering.Editor
 		/// Returns (null, null) when there is nothing to undo. The page is a fresh deserialised
 		/// copy the caller may edit.
 		/// </summary>
-		public (Page?, Guid?) Undo()
+		public (Page Page, Guid? SelectedComponentID) Undo()
 		{
 			Guid? ret_selectedComponentID;
 			Page? ret_page;
@@ -176,7 +176,7 @@ namespace TelemetryRendering.Editor
 					return _redoStack.Count > 0;
 			}
 		}
-		public (Page?, Guid?) Redo()
+		public (Page Page, Guid? SelectedComponentID) Redo()
 		{
 			Guid? ret_selectedComponentID;
 			Page? ret_page;

@@ -5,7 +5,6 @@ using SkiaSharp;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
 using TelemetryRendering.Components.RPMIndicator;
-using TelemetryRendering.Resources;
 
 using TelemetryEngine;
 

@@ -5,7 +5,6 @@ using TelemetryRendering.Components.RPMIndicator;
 using SkiaSharp;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Utilities;
 
 namespace TelemetryRendering.LayoutEntities
 {
@@ -303,7 +302,7 @@ namespace TelemetryRendering.LayoutEntities
 
         }
 
-        private void PreRender_FullFace(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, decimal xScale, decimal yScale)
+        private void PreRender_FullFace(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, float xScale, float yScale)
         {
             SKRect renderBounds = SKRect.Create(0, 0, 1024, 1024);
             SKPoint gearBasePos = new SKPoint(384, 212);
@@ -365,7 +364,7 @@ namespace TelemetryRendering.LayoutEntities
         }
 
 
-        private void PreRender_HalfCut(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, decimal xScale, decimal yScale)
+        private void PreRender_HalfCut(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, float xScale, float yScale)
         {
             SKRect renderBounds = SKRect.Create(0, 0, 1024, 1024);
             SKPoint gearBasePos = new SKPoint(384, 212);
@@ -444,9 +443,9 @@ namespace TelemetryRendering.LayoutEntities
                         buildCanvas.DrawBitmap(redline, 0, 0);
 
                         if (ComponentParams.TachoStyle == AnalogTachoStyle.HalfCut)
-                            PreRender_HalfCut(buildCanvas, canvas, xScale, yScale);
+                            PreRender_HalfCut(buildCanvas, canvas, (float)xScale, (float)yScale);
                         else
-                            PreRender_FullFace(buildCanvas, canvas, xScale, yScale);
+                            PreRender_FullFace(buildCanvas, canvas, (float)xScale, (float)yScale);
 
                     }
 

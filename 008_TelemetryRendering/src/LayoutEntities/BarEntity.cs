@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SyreBex;
 using SkiaSharp;
-using SkiaSharp.Extended.Svg;
 using TelemetryRendering.Layouts;
 using SelroLix.Shared.Logging;
 using System.Drawing;
@@ -244,10 +243,10 @@ namespace TelemetryRendering.LayoutEntities
             // Copy of the cached rectangle; only this copy is shrunk to the current value, so
             // _barRect keeps the full extent for background and border.
             var barRect = SKRect.Create(_barRect.Left, _barRect.Top, _barRect.Width, _barRect.Height);
-            var finalDirection = Direction != BarDirectionMethods.Auto ? Direction : Height >= Width ? BarDirectionMethods.Vertical : BarDirectionMethods.Horizontal;
+            var finalDirection = Direction != BarDirectionMethods.Auto ? Direction : Height >= Width ? BarDirectionMethods.Vertical : BarDirectionMethods.Horizonal;
             var rangeValues = RangeMaxValue - RangeMinValue;
 
-            if (finalDirection == BarDirectionMethods.Horizontal)
+            if (finalDirection == BarDirectionMethods.Horizonal)
             {
                 // A zero or reversed range gives a ratio of 0, so the bar collapses to nothing
                 // instead of dividing by zero.

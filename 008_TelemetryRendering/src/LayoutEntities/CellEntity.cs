@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SkiaSharp;
-using SkiaSharp.Extended.Svg;
 using TelemetryRendering.Layouts;
 using SelroLix.Shared.Logging;
 
@@ -101,6 +100,13 @@ namespace TelemetryRendering.LayoutEntities
             BorderWidth = borderWidth;
             BorderColor = borderColor;
             TextColor = textColor;
+        }
+
+        /// <summary>
+        /// White text and border unless a text colour is given.
+        /// </summary>
+        public CellEntity(float x, float y, float width, float height, string fontName, float fontSize, AlignmentMethods align, SKColor? textColor = null) : this(x, y, width, height, fontName, fontSize, align, textColor ?? SKColors.White, SKColors.White)
+        {
         }
 
         private SKPaint _textPainter;

@@ -1,6 +1,5 @@
 using System;
 using SkiaSharp;
-using SkiaSharp.Extended.Svg;
 using TelemetryRendering.Layouts;
 using SelroLix.Shared.Logging;
 

@@ -75,7 +75,7 @@ namespace TelemetryRendering.LayoutEntities
             int adjustedX = (lineStartX + (int)(totalW * ((Value + Math.Abs(RangeMinValue))/totalSupportedVal))) - (int)(_fontSize / 2f);
             int adjustedY = (int)(r.Top - (_fontSize * 0.3f));
             currRect = new SKRect(adjustedX, adjustedY, adjustedX + _fontSize, adjustedY + _fontSize);
-            canvas.DrawSimpleText(currRect, Drawing.FontAwesomeGlyphs.caret_down, Components.AlignmentMethods.left, _textPainter, 0);
+            canvas.DrawSimpleText(currRect, Drawing.FontAwesomeGlyphs.caret_down, AlignmentMethods.Left, _textPainter, 0);
 
         }
 

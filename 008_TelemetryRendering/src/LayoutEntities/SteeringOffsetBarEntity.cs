@@ -15,7 +15,7 @@ namespace TelemetryRendering.LayoutEntities
 
         public byte BorderWidth;
 
-        public AlignmentMethods Alignment { get; private set; } = Components.AlignmentMethods.left;
+        public AlignmentMethods Alignment { get; private set; } = AlignmentMethods.Left;
         
         public float RangeMinValue { get; private set; }
         public float RangeMaxValue { get; private set; }
@@ -106,7 +106,7 @@ namespace TelemetryRendering.LayoutEntities
             if(this.FontSize > 0 && !string.IsNullOrWhiteSpace(textToDisplay))
             {
                 // The text is always left-aligned, whatever Alignment was set to.
-                canvas.DrawSimpleText(r, textToDisplay, Components.AlignmentMethods.left, _textPainter, 0, false);
+                canvas.DrawSimpleText(r, textToDisplay, AlignmentMethods.Left, _textPainter, 0, false);
             }
         }
     }

@@ -15,7 +15,7 @@ namespace TelemetryRendering.LayoutEntities
 
         public byte BorderWidth;
 
-        public AlignmentMethods Alignment { get; private set; } = Components.AlignmentMethods.left;
+        public AlignmentMethods Alignment { get; private set; } = AlignmentMethods.Left;
         
         public float SuspensionTravelRatio { get; set; }
         public float SuspensionTravelMeters { get; set; }
@@ -58,8 +58,8 @@ namespace TelemetryRendering.LayoutEntities
             canvas.DrawFilledRectangle(r, fillColor, outlineColor, 1);
             
             // "P1" multiplies by 100, so a ratio of 0.425 shows as 42.5 %.
-            canvas.DrawSimpleText(r1, SuspensionTravelRatio.ToString("P1"), Components.AlignmentMethods.left, _textPainter);
-            canvas.DrawSimpleText(r2, SuspensionTravelMeters.ToString("0.000m"), Components.AlignmentMethods.left, _textPainter);
+            canvas.DrawSimpleText(r1, SuspensionTravelRatio.ToString("P1"), AlignmentMethods.Left, _textPainter);
+            canvas.DrawSimpleText(r2, SuspensionTravelMeters.ToString("0.000m"), AlignmentMethods.Left, _textPainter);
 
             //DRAW OTG
             canvas.DrawLine(r.Right - 16, r.Top + (this.Height * SuspensionTravelRatio), r.Right, r.Top + (this.Height * SuspensionTravelRatio), SKColors.Yellow, 1, null);

@@ -14,7 +14,7 @@ namespace TelemetryRendering.LayoutEntities
         public float Height { get; set; } = 16;
         public float FontSize { get; set; } = DefaultFontSize;
 
-        public AlignmentMethods Alignment { get; set; } = Components.AlignmentMethods.left;
+        public AlignmentMethods Alignment { get; set; } = AlignmentMethods.Left;
         public bool IsBold { get; set; } = false;
         public bool IsItalic { get; set; } = false;
         public bool IsStrikeThru { get; set; } = false;
@@ -74,6 +74,13 @@ namespace TelemetryRendering.LayoutEntities
         private bool _bUpdateTextPainterOnTextChanged = false;
 
         public TextEntity(float x, float y, float width, float height, float scale, AlignmentMethods alignTo, bool bUpdateTextPainterOnTextChanged = false) : this(x, y, width, height, scale, TextEntity.Font_Default, TextEntity.DefaultFontSize, alignTo, bUpdateTextPainterOnTextChanged)
+        {
+        }
+
+        /// <summary>
+        /// Default font, left aligned unless told; the owner sets the font later where it needs to.
+        /// </summary>
+        public TextEntity(float x, float y, float width, float height, float scale = 1f, float fontSize = 16, AlignmentMethods alignTo = AlignmentMethods.Left) : this(x, y, width, height, scale, TextEntity.Font_Default, fontSize, alignTo)
         {
         }
 

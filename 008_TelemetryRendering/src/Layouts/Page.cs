@@ -92,7 +92,7 @@ namespace TelemetryRendering.Layouts
             _backgroundHeight = designHeight;
         }
 
-        public (int w, int h) GetBackgroundSize()
+        public (int Width, int Height) GetBackgroundSize()
         {
             // Pages loaded from JSON never set the private fields, so fall back to the design
             // size.

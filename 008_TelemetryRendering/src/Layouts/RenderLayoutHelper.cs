@@ -6,13 +6,11 @@ using SkiaSharp;
 using TelemetryEngine.Telemetry;
 using TelemetryRendering.ComponentHelpers;
 using TelemetryRendering.Components;
-using TelemetryRendering.Components.Gauges.SevenSegment;
 using TelemetryRendering.Components.Internal;
 using TelemetryRendering.Drawing;
 using TelemetryRendering.Editor;
 using TelemetryRendering.Layouts.Default;
 using TelemetryRendering.LayoutEntities;
-using TelemetryRendering.PropertyValues;
 using Newtonsoft.Json;
 
 namespace TelemetryRendering.Layouts
@@ -264,7 +262,7 @@ namespace TelemetryRendering.Layouts
             // ! Unlike other components, we do not relativise this because the editor bar size does not need to take into account scaled canvas size
             var clickX = (int)(mouseX * _canvasInfo.CanvasScale);
             var clickY = (int)(mouseY * _canvasInfo.CanvasScale);
-            return EditorBar.MouseInRegion(clickX, clickY, false).ComponentClickRegion != ComponentClickRegion.NoMatch;
+            return EditorBar.MouseInRegion(clickX, clickY, false).ComponentClickRegion != ComponentClickRegion.None;
         }
         /// <summary>
         /// Handles a mouse click event (relative to the input width and height which are in base units)
@@ -294,7 +292,7 @@ namespace TelemetryRendering.Layouts
             {
                 // Do NOT put in loop as we MUST catch this first!
                 var mouseClickResult = EditorBar.MouseInRegion(clickX, clickY, false);
-                if (mouseClickResult.ComponentClickRegion != ComponentClickRegion.NoMatch)
+                if (mouseClickResult.ComponentClickRegion != ComponentClickRegion.None)
                 {
                     selectedClick = new ClickTarget(EditorBar, mouseClickResult);
                 }
@@ -307,7 +305,7 @@ namespace TelemetryRendering.Layouts
             {
                 // Do not put in loop as we need looping logic if multiple components overlap 
                 var mouseClickResult = Editor_SelectedComponent.MouseInRegion(clickX,clickY, false);
-                if(mouseClickResult.ComponentClickRegion != ComponentClickRegion.NoMatch)
+                if(mouseClickResult.ComponentClickRegion != ComponentClickRegion.None)
                 {
                     if (mouseClickResult.ComponentClickRegion == ComponentClickRegion.Component)
                     {
@@ -336,7 +334,7 @@ namespace TelemetryRendering.Layouts
                     }
 
                     var mouseClickResult = comps[i].MouseInRegion(clickX, clickY, false);
-                    if (mouseClickResult.ComponentClickRegion != ComponentClickRegion.NoMatch)
+                    if (mouseClickResult.ComponentClickRegion != ComponentClickRegion.None)
                     {
                         clickTargets.Add(new ClickTarget(comps[i], mouseClickResult));
                     }
@@ -442,7 +440,7 @@ namespace TelemetryRendering.Layouts
                 // outside an idle selected component. A drag already in progress keeps its
                 // component even if the pointer leaves it.
                 if (component == null || 
-                    (component.EditMode == ComponentEditMode.None && component.MouseInRegion(clickX_relativised, clickY_relativised, false).ComponentClickRegion == ComponentClickRegion.NoMatch))
+                    (component.EditMode == ComponentEditMode.None && component.MouseInRegion(clickX_relativised, clickY_relativised, false).ComponentClickRegion == ComponentClickRegion.None))
                 {
                     // Try select using click relativised inputs
                     HandleClick(clickX_relativised, clickY_relativised, false);
@@ -483,7 +481,7 @@ namespace TelemetryRendering.Layouts
                 // At runtime a drag scrolls the component that was tapped or is under the pointer,
                 // with no snapping (snap 0).
                 if (component == null ||
-                    (component.EditMode == ComponentEditMode.None && component.MouseInRegion(clickX_relativised, clickY_relativised, false).ComponentClickRegion == ComponentClickRegion.NoMatch))
+                    (component.EditMode == ComponentEditMode.None && component.MouseInRegion(clickX_relativised, clickY_relativised, false).ComponentClickRegion == ComponentClickRegion.None))
                 {
                     // Try select using click relativised inputs
                     HandleClick(clickX_relativised, clickY_relativised, false);
@@ -719,7 +717,7 @@ namespace TelemetryRendering.Layouts
                 else
                 {
                     // EVO and tuning do not support client side layout, so reload our last dash metadata
-                    if ((_currentPage.PageOrientation == PageOrientation.Any && IsCanvasLandscape) ||
+                    if ((_currentPage.PageOrientation == PageOrientation.Landscape && IsCanvasLandscape) ||
                         _currentPage.PageOrientation == PageOrientation.Portrait && IsCanvasLandscape == false)
                     {
                         LoadPage(_currentPage);

@@ -33,7 +33,7 @@ public class Shape : ComponentBase<ShapeParams>, IComponent
 
         // A rotated rectangle can reach past its own box at the corners, so clipping to the
         // component bounds is turned off to keep them visible.
-        if (ComponentParams.Shape == BackgroundForms.Rectangle && ComponentParams.Angle != 0)
+        if (ComponentParams.Shape == ShapeType.Rectangle && ComponentParams.Angle != 0)
         {
             ClipToComponentBounds = false;
         }

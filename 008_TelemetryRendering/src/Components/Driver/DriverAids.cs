@@ -2,14 +2,11 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using SkiaSharp;
-using SkiaSharp.Extended.Svg;
 using TelemetryEngine.Telemetry;
-using TelemetryRendering.Fonts;
 using TelemetryRendering.LayoutEntities;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
 using SelroLix.Shared.Logging;
-using TelemetryRendering.Themes;
 
 namespace TelemetryRendering.Components.Driver
 {

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using SkiaSharp;
-using TelemetryRendering.Fonts;
 using TelemetryRendering.LayoutEntities;
 using TelemetryRendering.Components.Background;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Themes;
 using DriverInput = TelemetryEngine.Telemetry.DriverInput;
 using TelemetryEngine.Telemetry;
 

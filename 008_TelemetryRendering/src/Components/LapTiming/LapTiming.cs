@@ -390,32 +390,32 @@ namespace TelemetryRendering.Components.LapTiming
             // A race uses the qualifying sets. Any other session type uses the practice sets. A
             // race state above RACING but below FINISHED matches no branch and ends at the final
             // return.
-            if (sessionType == SessionTypes.NASCAR_Race && raceState <= RaceStates.RACESTATE_RACING)
+            if (sessionType == SessionTypes.NASCAR_Race && raceState <= RaceStates.Racing)
             {
                 return LoadRace_OnTrack();
             }
 
-            else if (sessionType == SessionTypes.NASCAR_Race && raceState >= RaceStates.RACESTATE_FINISHED)
+            else if (sessionType == SessionTypes.NASCAR_Race && raceState >= RaceStates.Finished)
             {
                 return LoadRace_Finished();
             }
 
-            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState <= RaceStates.RACESTATE_RACING)
+            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState <= RaceStates.Racing)
             {
                 return LoadQualifying_OnTrack();
             }
 
-            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState >= RaceStates.RACESTATE_FINISHED)
+            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState >= RaceStates.Finished)
             {
                 return LoadQualifying_Finished();
             }
 
-            else if (raceState <= RaceStates.RACESTATE_RACING)
+            else if (raceState <= RaceStates.Racing)
             {
                 return LoadPractice_OnTrack();
             }
 
-            else if (raceState >= RaceStates.RACESTATE_FINISHED)
+            else if (raceState >= RaceStates.Finished)
             {
                 return LoadPractice_Finished();
             }
@@ -524,32 +524,32 @@ namespace TelemetryRendering.Components.LapTiming
 
             List<LapTimingColumn> LoadRace_Finished() { return LoadQualifying_Finished(); }
 
-            if (sessionType == SessionTypes.NASCAR_Race && raceState <= RaceStates.RACESTATE_RACING)
+            if (sessionType == SessionTypes.NASCAR_Race && raceState <= RaceStates.Racing)
             {
                 return LoadRace_OnTrack();
             }
 
-            else if (sessionType == SessionTypes.NASCAR_Race && raceState >= RaceStates.RACESTATE_FINISHED)
+            else if (sessionType == SessionTypes.NASCAR_Race && raceState >= RaceStates.Finished)
             {
                 return LoadRace_Finished();
             }
 
-            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState <= RaceStates.RACESTATE_RACING)
+            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState <= RaceStates.Racing)
             {
                 return LoadQualifying_OnTrack();
             }
 
-            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState >= RaceStates.RACESTATE_FINISHED)
+            else if (sessionType == SessionTypes.NASCAR_Qualify && raceState >= RaceStates.Finished)
             {
                 return LoadQualifying_Finished();
             }
 
-            else if (raceState <= RaceStates.RACESTATE_RACING)
+            else if (raceState <= RaceStates.Racing)
             {
                 return LoadPractice_OnTrack();
             }
 
-            else if (raceState >= RaceStates.RACESTATE_FINISHED)
+            else if (raceState >= RaceStates.Finished)
             {
                 return LoadPractice_Finished();
             }
@@ -609,7 +609,7 @@ namespace TelemetryRendering.Components.LapTiming
 
             try
             {
-                var layoutGuidDict = raceState <= RaceStates.RACESTATE_RACING ? ComponentParams.Layout_Racing : ComponentParams.Layout_Finished;
+                var layoutGuidDict = raceState <= RaceStates.Racing ? ComponentParams.Layout_Racing : ComponentParams.Layout_Finished;
                 var optionLayoutGuid = layoutGuidDict != null && layoutGuidDict.ContainsKey(sessionType) ? layoutGuidDict[sessionType] : (Guid?)null;
 
                 if (optionLayoutGuid.HasValue && ComponentParams.Layouts.ContainsKey(optionLayoutGuid.Value))
@@ -702,7 +702,7 @@ namespace TelemetryRendering.Components.LapTiming
                 // The view jumps to the bottom only when the row count changes, and never while
                 // editing. This keeps the newest lap in view without fighting the user's scrolling
                 // between laps.
-                if (_autoScroll && EditMode == Layouts.EditMode.None)
+                if (_autoScroll && EditMode == ComponentEditMode.None)
                 {
                     SetRuntime_ScrollToBottom(_scaledRowHeight * 2);
                 }

@@ -40,7 +40,7 @@ namespace TelemetryRendering.Components.SteeringIndicator
             {
                 switch (ComponentParams?.IndicatorType)
                 {
-                    case SteeringIndicatorType.SteeringWheel:
+                    case SteeringIndicatorType.Wheel:
                         return new SKSize(64, 64);
 
                     case SteeringIndicatorType.Bar:
@@ -58,7 +58,7 @@ namespace TelemetryRendering.Components.SteeringIndicator
             {
                 switch (ComponentParams?.IndicatorType)
                 {
-                    case SteeringIndicatorType.SteeringWheel:
+                    case SteeringIndicatorType.Wheel:
                         return new SKSize(256, 256);
 
                     case SteeringIndicatorType.Bar:

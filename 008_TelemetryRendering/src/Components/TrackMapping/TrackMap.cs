@@ -8,7 +8,6 @@ using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
 using TelemetryRendering.LayoutEntities;
 using TelemetryInterfaces.TrackMapping;
-using TelemetryInterfaces.Circuits;
 
 
 namespace TelemetryRendering.Components.TrackMapping

@@ -1,6 +1,5 @@
 using SkiaSharp;
 using System;
-using TelemetryInterfaces.Circuits;
 
 namespace TelemetryRendering.Components.TrackMapping
 {

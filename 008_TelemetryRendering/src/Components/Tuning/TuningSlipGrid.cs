@@ -7,8 +7,6 @@ using TelemetryRendering.Layouts.ComponentParams;
 using TelemetryInterfaces;
 using TelemetryEngine;
 using TelemetryEngine.Telemetry;
-using RSRenderingCore;
-using Strings = RSRenderingCore.Properties.Strings;
 
 namespace TelemetryRendering.Components.Tuning
 {
@@ -80,7 +78,7 @@ namespace TelemetryRendering.Components.Tuning
             currentY += lineHeight + 4;
 
             //_LayoutName
-            _layoutName = new TextEntity(currentX + 1500, 230, 500, 100, Scale, TextFontTypes.Default, 40, AlignmentMethods.Right, false);
+            _layoutName = new TextEntity(currentX + 1500, 230, 500, 100, (float)Scale, TextFontTypes.Default, 40, AlignmentMethods.Right, false);
             _layoutName.Value = slipSource.ToString();
 
             Elements = new List<ILayoutEntity> { _layoutName };

@@ -7,8 +7,6 @@ using TelemetryRendering.Layouts.ComponentParams;
 using TelemetryInterfaces;
 using TelemetryEngine;
 using TelemetryEngine.Telemetry;
-using RSRenderingCore;
-using Strings = RSRenderingCore.Properties.Strings;
 
 namespace TelemetryRendering.Components.Tuning
 {
@@ -73,8 +71,8 @@ namespace TelemetryRendering.Components.Tuning
             var currentX = 0;
             var currentY = 0;
 
-            var headerBGColor = RSRenderingCore.Skins.Skins.TimingHeader_BG;
-            var headerTextColor = RSRenderingCore.Skins.Skins.TimingHeader_Text;
+            var headerBGColor = Skins.TimingHeader_BG;
+            var headerTextColor = Skins.TimingHeader_Text;
             var font = LayoutEntities.TextEntity.Font_Default;
 
             var headerFontSize = 18;

@@ -5,7 +5,6 @@ using TelemetryEngine.Telemetry;
 using TelemetryRendering.LayoutEntities;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Settings.WPF;
 using SkiaSharp;
 using System;
 

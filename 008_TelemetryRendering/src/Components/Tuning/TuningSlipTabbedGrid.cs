@@ -2,11 +2,9 @@ using SkiaSharp;
 using TelemetryEngine;
 using TelemetryEngine.Telemetry;
 using TelemetryEngine.Tuning;
-using TelemetryRendering.Components.Config;
 using TelemetryRendering.LayoutEntities;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Settings.WPF;
 
 namespace TelemetryRendering.Components.Tuning
 {

@@ -3,8 +3,6 @@ using TelemetryEngine.Telemetry;
 using TelemetryRendering.LayoutEntities;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Util;
-using TelemetryRendering.Util.Settings;
 
 namespace TelemetryRendering.Components.Tuning
 {

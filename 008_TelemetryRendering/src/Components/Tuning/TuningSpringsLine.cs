@@ -84,9 +84,9 @@ namespace TelemetryRendering.Components.Tuning
       // together they take the same space as two standard cells.
       int c_width = 70;
       _bg = new BackgroundEntity(
-        xPos: xPos, yPos: yPos,
+        x: xPos, y: yPos,
         width: width, height: rowHeight * 2,
-        color: bgColor
+        backgroundColor: bgColor
       );
 
       LapNumberColumn = new CellEntity<string>(xPos, yPos, c_width - 16, rowHeight*2, font, fontSize: 14, align: AlignmentMethods.Center, textColor: SKColors.White);

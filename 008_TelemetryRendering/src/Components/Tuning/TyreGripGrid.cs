@@ -36,14 +36,14 @@ namespace TelemetryRendering.Components.Tuning
 
             _tyreGrip = new TyreGripEntity(0, 0, Width, 24, 1);
 
-            _textTSF = new TextEntity(0, 5, Width, 20, Scale, AlignmentMethods.Left);
-            _textRF = new TextEntity(0, 5 + sectionHeight, Width, 20, Scale, AlignmentMethods.Left);
-            _textAF = new TextEntity(0, 5 + (2 * sectionHeight), Width, 20, Scale, AlignmentMethods.Left);
+            _textTSF = new TextEntity(0, 5, Width, 20, (float)Scale, AlignmentMethods.Left);
+            _textRF = new TextEntity(0, 5 + sectionHeight, Width, 20, (float)Scale, AlignmentMethods.Left);
+            _textAF = new TextEntity(0, 5 + (2 * sectionHeight), Width, 20, (float)Scale, AlignmentMethods.Left);
 
             // Rear labels start at half the height, so at 250 px they sit at 130, 172 and 214.
-            _textTSR = new TextEntity(0, ((float)Height / 2) + 5, Width, 20, Scale, AlignmentMethods.Left);
-            _textRR = new TextEntity(0, ((float)Height / 2) + 5 + sectionHeight, Width, 20, Scale, AlignmentMethods.Left);
-            _textAR = new TextEntity(0, ((float)Height / 2) + 5 + (2 * sectionHeight), Width, 20, Scale, AlignmentMethods.Left);
+            _textTSR = new TextEntity(0, ((float)Height / 2) + 5, Width, 20, (float)Scale, AlignmentMethods.Left);
+            _textRR = new TextEntity(0, ((float)Height / 2) + 5 + sectionHeight, Width, 20, (float)Scale, AlignmentMethods.Left);
+            _textAR = new TextEntity(0, ((float)Height / 2) + 5 + (2 * sectionHeight), Width, 20, (float)Scale, AlignmentMethods.Left);
 
             _textTSF.Value = "Tyre Slip";
             _textRF.Value = "Ratio";

@@ -36,7 +36,7 @@ namespace TelemetryRendering.Layouts.Default
         /// This field is per instance, but the flag and dictionaries are static; every helper logs
         /// through its own logger while sharing one cache.
         /// </summary>
-        public ILog _log = LogFactory.CreateLogger(LogCategory.LAYOUTS, "DefaultsHelper");
+        public ILog _log = LogFactory.CreateLogger(LogCategory.Dashboard, "DefaultsHelper");
 
         #region Properties
 

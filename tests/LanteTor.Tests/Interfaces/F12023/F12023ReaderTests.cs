@@ -15,10 +15,10 @@ namespace LanteTor.Tests.Interfaces.F12023
     [Collection("UDP")]
     public class F12023ReaderTests
     {
-        const int Port = 20777;
+        internal const int Port = 20777;
         const int SessionSize = 644, ParticipantsSize = 1306, LapDataSize = 1131, EventSize = 45, TelemetrySize = 1352, StatusSize = 1239;
 
-        class Licensed : IInterfaceLicensing
+        internal class Licensed : IInterfaceLicensing
         {
             public bool IsLicensed(GameInterfaces game) => true;
             public bool IsLicensedForAnalysis(GameInterfaces game) => true;
@@ -55,7 +55,7 @@ namespace LanteTor.Tests.Interfaces.F12023
         /// <summary>
         /// Header (29 bytes) plus body, cut or zero-padded to size.
         /// </summary>
-        static byte[] Packet(byte packetId, int size, Action<BinaryWriter> body, ulong sessionUid = 1, ushort format = 2023)
+        internal static byte[] Packet(byte packetId, int size, Action<BinaryWriter> body, ulong sessionUid = 1, ushort format = 2023)
         {
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
@@ -67,13 +67,13 @@ namespace LanteTor.Tests.Interfaces.F12023
             return data;
         }
 
-        static byte[] Session(ulong uid) => Packet(1, SessionSize, w =>
+        internal static byte[] Session(ulong uid) => Packet(1, SessionSize, w =>
         {
             w.Write((byte)0); w.Write((sbyte)30); w.Write((sbyte)20); w.Write((byte)5); w.Write((ushort)5891);
             w.Write((byte)10); w.Write((sbyte)7); w.Write((byte)0); w.Write((ushort)3600); w.Write((ushort)3600);     // race at Silverstone
         }, uid);
 
-        static byte[] Participants(ulong uid) => Packet(4, ParticipantsSize, w =>
+        internal static byte[] Participants(ulong uid) => Packet(4, ParticipantsSize, w =>
         {
             w.Write((byte)2);
             Participant(w, 255, 0, "Tester");       // the player: a network human with a name
@@ -91,7 +91,7 @@ namespace LanteTor.Tests.Interfaces.F12023
         /// <summary>
         /// The player (car 0) in first and car 1 in second, on the same lap; sector is zero-based.
         /// </summary>
-        static byte[] LapData(uint lastMs, uint currentMs, ushort s1Ms, ushort s2Ms, byte lap, byte sector) => Packet(2, LapDataSize, w =>
+        internal static byte[] LapData(uint lastMs, uint currentMs, ushort s1Ms, ushort s2Ms, byte lap, byte sector) => Packet(2, LapDataSize, w =>
         {
             for (byte position = 1; position <= 2; position++)
             {
@@ -102,20 +102,20 @@ namespace LanteTor.Tests.Interfaces.F12023
             }
         });
 
-        static byte[] CarTelemetry(ushort speed, ushort format = 2023, int size = TelemetrySize) => Packet(6, size, w =>
+        internal static byte[] CarTelemetry(ushort speed, ushort format = 2023, int size = TelemetrySize) => Packet(6, size, w =>
         {
             w.Write(speed); w.Write(0.8f); w.Write(0f); w.Write(0f); w.Write((byte)0); w.Write((sbyte)7); w.Write((ushort)11000);
             w.Write((byte)0); w.Write((byte)50); w.Write((ushort)0x7F);
         }, format: format);
 
-        static byte[] CarStatus() => Packet(7, StatusSize, w =>
+        internal static byte[] CarStatus() => Packet(7, StatusSize, w =>
         {
             w.Write((byte)1); w.Write((byte)0); w.Write((byte)1); w.Write((byte)56); w.Write((byte)0);
             w.Write(42.5f); w.Write(110f); w.Write(3f); w.Write((ushort)13000); w.Write((ushort)4000); w.Write((byte)8); w.Write((byte)1);
             w.Write((ushort)0); w.Write((byte)18); w.Write((byte)16); w.Write((byte)3); w.Write((sbyte)1);
         });
 
-        static byte[] Event(string code, uint payload) => Packet(3, EventSize, w =>
+        internal static byte[] Event(string code, uint payload) => Packet(3, EventSize, w =>
         {
             w.Write(Encoding.ASCII.GetBytes(code)); w.Write(payload);
         });

@@ -64,7 +64,7 @@ namespace TelemetryRendering.Components.Tuning.SlipAngle
                 renderY += rowHeight + 1;
             }
 
-            _layoutName = new TextEntity(1120, 150, 500, 100, Scale, TextFontTypes.Default, 40, AlignmentMethods.Center);
+            _layoutName = new TextEntity(1120, 150, 500, 100, (float)Scale, TextFontTypes.Default, 40, AlignmentMethods.Center);
             
             Elements = new List<ILayoutEntity>()
             {
