@@ -21,14 +21,14 @@ namespace LanteTor.Tests.Rendering
     [Collection("UDP")]
     public class RenderTests
     {
-        const int W = 960, H = 640;
+        internal const int W = 960, H = 640;
 
         /// <summary>
         /// The rectangle a component at (x, y) of size w x h covers on a canvas the page's size.
         /// </summary>
-        static SKRectI Area(int x, int y, int w, int h) => SKRectI.Create(W / 2 - w / 2 + x, H / 2 - h / 2 + y, w, h);
+        internal static SKRectI Area(int x, int y, int w, int h) => SKRectI.Create(W / 2 - w / 2 + x, H / 2 - h / 2 + y, w, h);
 
-        static Dashboard OnePageDashboard(params PageComponent[] components)
+        internal static Dashboard OnePageDashboard(params PageComponent[] components)
         {
             var page = new Page("Test", W, H);
             page.Components.AddRange(components);
@@ -37,7 +37,7 @@ namespace LanteTor.Tests.Rendering
             return dashboard;
         }
 
-        static RenderLayoutHelper Load(Dashboard dashboard)
+        internal static RenderLayoutHelper Load(Dashboard dashboard)
         {
             var helper = new RenderLayoutHelper(W, H, W, H, 1f, DeviceType.Phone);
             helper.LoadDashboard(dashboard, UOM_Method_Fuel.Litre, UOM_Method_Pressure.Bar, UOM_Method_Speed.KPH, UOM_Method_Temperature.Celcius);
@@ -47,7 +47,7 @@ namespace LanteTor.Tests.Rendering
         /// <summary>
         /// Plays a session, a lap and the car's telemetry at the given speed; returns the model.
         /// </summary>
-        static Telemetry Drive(ushort speed)
+        internal static Telemetry Drive(ushort speed, ushort rpm = 11000)
         {
             Telemetry telemetry = null;
             var reader = InterfaceFactory.NewInterface(GameInterfaces.F1_2023, InterfaceReaderOptions.UDPStream, "Tester", false, new F1.Licensed());
@@ -56,7 +56,7 @@ namespace LanteTor.Tests.Rendering
             reader.Start();
             try
             {
-                UdpGame.Send(F1.Port, F1.Session(1), F1.Participants(1), F1.LapData(92500, 1000, 0, 0, 2, 0), F1.CarTelemetry(speed), F1.CarStatus());
+                UdpGame.Send(F1.Port, F1.Session(1), F1.Participants(1), F1.LapData(92500, 1000, 0, 0, 2, 0), F1.CarTelemetry(speed, rpm: rpm), F1.CarStatus());
                 Assert.True(UdpGame.WaitFor(() => iUpdates >= 5));
             }
             finally

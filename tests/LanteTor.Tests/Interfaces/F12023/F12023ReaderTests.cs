@@ -102,9 +102,9 @@ namespace LanteTor.Tests.Interfaces.F12023
             }
         });
 
-        internal static byte[] CarTelemetry(ushort speed, ushort format = 2023, int size = TelemetrySize) => Packet(6, size, w =>
+        internal static byte[] CarTelemetry(ushort speed, ushort format = 2023, int size = TelemetrySize, ushort rpm = 11000) => Packet(6, size, w =>
         {
-            w.Write(speed); w.Write(0.8f); w.Write(0f); w.Write(0f); w.Write((byte)0); w.Write((sbyte)7); w.Write((ushort)11000);
+            w.Write(speed); w.Write(0.8f); w.Write(0f); w.Write(0f); w.Write((byte)0); w.Write((sbyte)7); w.Write(rpm);
             w.Write((byte)0); w.Write((byte)50); w.Write((ushort)0x7F);
         }, format: format);
 
