@@ -81,8 +81,10 @@ namespace TelemetryInterfaces.F12022
         public DataManager(string defaultPlayerName, IInterfaceLicensing licensing, string gameIPAddress, int port = _DEFAULT_PORT_)
             : base(GameInterfaces.F1_2022, "Formula 1 2022", port, defaultPlayerName, licensing, gameIPAddress)
         {
-            // Every car's data is sent, so results can list the opponents.
+            // Every car's data is sent, so results can list the opponents; motion and lap data give
+            // every car's position and lap distance.
             _telemetry.HasOpponentResults = true;
+            _telemetry.GameCapabilities = GameCapabilities.PlayerLocation | GameCapabilities.LapDistance;
         }
 
         /// <summary>

@@ -152,6 +152,7 @@ namespace TelemetryInterfaces.F12022.Packets
             telemetry.Track.TrackName = F12022_Constants.GetTrackName(m_trackId);
             telemetry.Track.TrackLength = m_trackLength;
             telemetry.Track.NumSectors = 3;
+            telemetry.Track.TrackMapReference = Helpers.Utils.ResolveTrackMapReference(GameInterfaces.F1_2022, telemetry.Track);
         }
     }
 }
