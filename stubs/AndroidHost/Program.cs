@@ -1,0 +1,236 @@
+// Stand-in for Android itself, the device that runs 004's app: the start. As Android does, it
+// creates the launcher activity, LanteTor.Droid.MainActivity, and runs its lifecycle (create,
+// start, resume; pause on quit) on the main looper, and it is the phone's screen and touch: a
+// screen of 2340x1080 pixels at density 2.75 (landscape; --portrait turns it, --screen WxHxD sets
+// another), printed as a text tree of the page in view and the popups above it (Screen.cs), and
+// commands read from standard input (see Help). Before the app starts, HOME is set to a folder
+// under the host's data folder (--data, default ~/.local/share/LanteTor.AndroidHost) and the
+// XDG folder variables are cleared, so the app's personal, documents and local data folders lie
+// there; PNGs of the canvases go to its png folder.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.OS;
+using Xamarin.Essentials;
+
+namespace AndroidHost
+{
+    public static class Program
+    {
+        /// <summary>
+        /// The launcher activity, by name, as the app's manifest gives it to Android.
+        /// </summary>
+        private const string strLauncherActivity = "LanteTor.Droid.MainActivity, LanteTor.Droid";
+
+        private static Screen _screen;
+        private static Activity _activity;
+
+        public static int Main(string[] args)
+        {
+            return Run(args, () => (Activity)Activator.CreateInstance(Type.GetType(strLauncherActivity, true)));
+        }
+
+        /// <summary>
+        /// Starts the activity createActivity makes and serves the screen until quit, the end of
+        /// the input or the activity's end.
+        /// </summary>
+        public static int Run(string[] args, Func<Activity> createActivity)
+        {
+            double dblWidth = 2340, dblHeight = 1080, dblDensity = 2.75;
+            string strData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LanteTor.AndroidHost");
+            bool bPortrait = false;
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--portrait":
+                        bPortrait = true;
+                        break;
+                    case "--data" when i + 1 < args.Length:
+                        strData = Path.GetFullPath(args[++i]);
+                        break;
+                    case "--screen" when i + 1 < args.Length:
+                        double[] values = args[++i].Split('x').Select(e => double.Parse(e, CultureInfo.InvariantCulture)).ToArray();
+                        (dblWidth, dblHeight, dblDensity) = (Math.Max(values[0], values[1]), Math.Min(values[0], values[1]), values[2]);
+                        break;
+                    default:
+                        Console.Error.WriteLine("usage: AndroidHost [--portrait] [--screen WxHxDENSITY] [--data FOLDER]");
+                        return 2;
+                }
+            }
+
+            string strHome = Path.Combine(strData, "home");
+            Environment.SetEnvironmentVariable("HOME", strHome);
+            foreach (string strVariable in new[] { "XDG_DATA_HOME", "XDG_CONFIG_HOME", "XDG_CACHE_HOME", "XDG_DOCUMENTS_DIR" })
+                Environment.SetEnvironmentVariable(strVariable, null);
+            // An Android app's personal and data folders exist before it starts.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify));
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify));
+            Directory.SetCurrentDirectory(strHome);
+            Console.WriteLine($"[host] data folder {strData} (HOME {strHome})");
+
+            DeviceDisplay.MainDisplayInfo = bPortrait
+                ? new DisplayInfo(dblHeight, dblWidth, dblDensity, DisplayOrientation.Portrait)
+                : new DisplayInfo(dblWidth, dblHeight, dblDensity, DisplayOrientation.Landscape);
+            Launcher.UriOpened += (sender, uri) => Console.WriteLine($"[launcher] open {uri}");
+
+            Looper.MainLooper.Post(() =>
+            {
+                _activity = createActivity();
+                _screen = new Screen(_activity, Path.Combine(strData, "png"));
+                _activity.PerformCreate(null);
+                _activity.PerformStart();
+                _activity.PerformResume();
+                Looper.MainLooper.PostDelayed(Watch, TimeSpan.FromMilliseconds(250));
+            });
+            new Thread(ReadCommands) { IsBackground = true, Name = "input" }.Start();
+            Looper.MainLooper.Loop();
+            return 0;
+        }
+
+        /// <summary>
+        /// Every quarter second on the main thread: lays out popups, prints the screen when another
+        /// page or popup has come into view, and ends the run once the activity has finished.
+        /// </summary>
+        private static void Watch()
+        {
+            if (_activity.IsFinishing)
+            {
+                Console.WriteLine("[host] the activity finished");
+                Looper.MainLooper.Quit();
+                return;
+            }
+            if (_screen.Refresh())
+                _screen.Print(Console.Out);
+            Looper.MainLooper.PostDelayed(Watch, TimeSpan.FromMilliseconds(250));
+        }
+
+        private static void ReadCommands()
+        {
+            string strLine;
+            while ((strLine = Console.ReadLine()) != null)
+            {
+                strLine = strLine.Trim();
+                if (strLine.Length == 0 || strLine.StartsWith("#"))
+                    continue;
+                Console.WriteLine("> " + strLine);
+
+                string[] words = strLine.Split(' ', 2);
+                string strArgs = words.Length > 1 ? words[1].Trim() : string.Empty;
+                switch (words[0].ToLowerInvariant())
+                {
+                    case "show":
+                        OnMain(() => { _screen.Refresh(); _screen.Print(Console.Out); });
+                        break;
+                    case "tap":
+                        OnMain(() => _screen.Tap(strArgs));
+                        break;
+                    case "type":
+                        OnMain(() => _screen.Type(strArgs));
+                        break;
+                    case "touch":
+                        OnMain(() => _screen.Touch(strArgs));
+                        break;
+                    case "back":
+                        OnMain(() => _activity.OnBackPressed());
+                        break;
+                    case "save":
+                        // Canvases that paint at every refresh are painted first, on the main
+                        // looper; the save comes after those paints in its queue.
+                        OnMain(() => _screen.PaintRenderLoops());
+                        OnMain(() => _screen.Save(strArgs));
+                        break;
+                    case "wait":
+                        if (double.TryParse(strArgs, NumberStyles.Float, CultureInfo.InvariantCulture, out double dblSeconds))
+                            Thread.Sleep(TimeSpan.FromSeconds(dblSeconds));
+                        else
+                            Console.WriteLine("[host] wait SECONDS");
+                        break;
+                    case "rotate":
+                        OnMain(() => Rotate(strArgs));
+                        break;
+                    case "quit":
+                        Quit();
+                        return;
+                    default:
+                        Console.WriteLine(Help);
+                        break;
+                }
+            }
+            Quit();
+        }
+
+        private const string Help = @"[host] commands:
+  show                      print the page in view and the popups above it
+  tap TEXT|NAME             tap the control with that text or name (button, tap gesture, switch,
+                            check box, radio button, list or collection item)
+  type NAME TEXT            type TEXT into the field NAME (entry, editor, search bar), or set a
+                            slider or stepper to a number, or pick a picker's item
+  touch [NAME] X Y          touch the canvas NAME (or the only one) at pixel X,Y
+  back                      press back
+  save [FOLDER]             save what each canvas in view last drew as PNG
+  wait SECONDS              let the app run
+  rotate [portrait|landscape]  turn the screen
+  quit                      leave the app and end";
+
+        /// <summary>
+        /// Runs action on the main thread and waits for it.
+        /// </summary>
+        private static void OnMain(Action action)
+        {
+            using (var done = new ManualResetEventSlim())
+            {
+                Looper.MainLooper.Post(() =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (HostException exception)
+                    {
+                        Console.WriteLine("[host] " + exception.Message);
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                });
+                done.Wait();
+            }
+        }
+
+        private static void Rotate(string strTo)
+        {
+            DisplayInfo display = DeviceDisplay.MainDisplayInfo;
+            bool bPortrait = strTo.Length == 0 ? display.Orientation == DisplayOrientation.Landscape : strTo.Equals("portrait", StringComparison.OrdinalIgnoreCase);
+            double dblLong = Math.Max(display.Width, display.Height), dblShort = Math.Min(display.Width, display.Height);
+            DeviceDisplay.MainDisplayInfo = bPortrait
+                ? new DisplayInfo(dblShort, dblLong, display.Density, DisplayOrientation.Portrait)
+                : new DisplayInfo(dblLong, dblShort, display.Density, DisplayOrientation.Landscape);
+            Console.WriteLine($"[host] screen {(bPortrait ? "portrait" : "landscape")}");
+        }
+
+        private static void Quit()
+        {
+            OnMain(() =>
+            {
+                if (!_activity.IsFinishing)
+                    _activity.PerformPause();
+                Looper.MainLooper.Quit();
+            });
+        }
+    }
+
+    /// <summary>
+    /// A command the host cannot carry out (no such control...); printed, the app runs on.
+    /// </summary>
+    internal sealed class HostException : Exception
+    {
+        public HostException(string strMessage) : base(strMessage)
+        {
+        }
+    }
+}
