@@ -581,7 +581,8 @@ namespace AndroidHost
             if (_itemOf.TryGetValue(element, out var item))
             {
                 parts.Insert(0, $"item {item.Index}:");
-                if (item.Owner is SelectableItemsView collection && (Equals(collection.SelectedItem, item.Item) || collection.SelectedItems?.Contains(item.Item) == true))
+                if ((item.Owner is SelectableItemsView collection && (Equals(collection.SelectedItem, item.Item) || collection.SelectedItems?.Contains(item.Item) == true))
+                    || (item.Owner is ListView list && Equals(list.SelectedItem, item.Item)))
                     parts.Add("[selected]");
             }
             if (!node.Enabled)
