@@ -231,7 +231,7 @@ namespace LanteTor
         public static bool IsAnalysisEnabled {
             get
             {
-                return (Account?.License != null && Account.License.AccessFlags.HasFlag(LicenseAccessFlags.DataAnalysis));
+                return (Account?.License != null && Account.License.AccessFlags.HasFlag(LicenseAccessFlags.SelvoVan_AnalysisStorage));
             }
         }
 
@@ -312,7 +312,7 @@ namespace LanteTor
             StartParams.GameInterface = SettingsSvc.Settings.LastLaunch_GameInterface ?? StartParams.GameInterface;
             StartParams.ConsoleIPAddress = SettingsSvc.Settings.LastLaunch_ConsoleIPAddress;
             StartParams.CreateAsRSTXReader = SettingsSvc.Settings.LastLaunch_CreateAsRSTXReader ?? StartParams.CreateAsRSTXReader;
-            StartParams.RecordingOption = SettingsSvc.Settings.LastLaunch_RecordingOption ?? RecordingMethods.OnlyWhenSelroLixRunning;
+            StartParams.RecordingOption = SettingsSvc.Settings.LastLaunch_RecordingOption ?? RecordingMethods.SessionHistory;
 
             // This runs in the background without being awaited. Startup does not wait for the
             // database, and its exceptions are swallowed.
@@ -339,7 +339,7 @@ namespace LanteTor
             try
             {
                 // Access LocalTelemetryStorageInterface to ensure database is setup (in a background thread)
-                await new LocalTelemetryStorageInterface(RuntimePlatform).PendingCount();
+                await new LocalTelemetryStorageInterface(RuntimePlatform).PendingCount(null);
             }
             catch (Exception ex)
             {

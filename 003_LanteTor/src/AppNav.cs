@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using RSCPublic = SyreBex.SelvoVan;
 
 using LanteTor.Shared;
 using LanteTor.Shared.Enums;
@@ -45,7 +44,7 @@ namespace LanteTor
                 if (Shell.Current != null)
                     await Shell.Current.GoToAsync($"MainPage", true);
                 else
-                    Application.Current.MainPage = new AppShell();
+                    Application.Current.MainPage = new Shell();
             }
             else
                 Application.Current.MainPage = new MainPage();

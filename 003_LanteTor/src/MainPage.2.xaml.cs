@@ -5,32 +5,10 @@ using Xamarin.Forms;
 
 namespace LanteTor
 {
-    // Learn more about making custom code visible in the Xamarin.Forms previewer
-    // by visiting https://aka.ms/xamarinforms-previewer
-    [DesignTimeVisible(false)]
     public partial class MainPage : ContentPage
     {
-        MainPageViewModel viewModel;
-
         bool isInAnim = false;
         bool isOutAnim = false;
-
-        public MainPage()
-        {
-            InitializeComponent();
-            // The bindings are set before the BindingContext is assigned; each SetBinding resolves
-            // its path once the view model is attached.
-            ApplyBindings();
-            BindingContext = viewModel = new MainPageViewModel();
-
-            imgBackground.Scale = 1.25;
-
-            // Height is still -1 at construction, so the statistics start only 49 units down, not
-            // fully off screen.
-            layoutStatistics.TranslationY = this.Height + 50;
-            // Not awaited: the constructor returns while the animation waits 500 ms and then runs.
-            LoadInAnim();
-        }
 
         void ApplyBindings()
         {
@@ -74,13 +52,6 @@ namespace LanteTor
                 Orientation = StackOrientation.Horizontal,
                 Children = { new Label { Text = title }, value }
             });
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-
-            viewModel.OnAppearing();
         }
 
         /// <summary>

@@ -14,12 +14,15 @@ namespace LanteTor
     [DesignTimeVisible(false)]
     public partial class MainPage : ContentPage
     {
-        private ILog _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Trace, nameof(MainPage));
+        private ILog _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.General, nameof(MainPage));
         private MainPageViewModel _viewModel;
 
         public MainPage()
         {
             InitializeComponent();
+            // The bindings are set before the BindingContext is assigned; each SetBinding resolves
+            // its path once the view model is attached.
+            ApplyBindings();
 
             _viewModel = new MainPageViewModel();
             BindingContext = _viewModel;
@@ -37,6 +40,14 @@ namespace LanteTor
             {
                 lblVersion.Text = versionAbility.GetDisplayVersion() ?? "";
             }
+
+            imgBackground.Scale = 1.25;
+
+            // Height is still -1 at construction, so the statistics start only 49 units down, not
+            // fully off screen.
+            layoutStatistics.TranslationY = this.Height + 50;
+            // Not awaited: the constructor returns while the animation waits 500 ms and then runs.
+            LoadInAnim();
         }
 
         protected override void OnAppearing()

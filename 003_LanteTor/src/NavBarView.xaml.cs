@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using LanteTor.Shared.Display;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -71,7 +71,7 @@ namespace LanteTor
                 EffectiveGLViewWidth,
                 EffectiveGLViewHeight,
                 CanvasScale,
-                DeviceInfo.Idiom == DeviceIdiom.Desktop ? TelemetryRendering.Layouts.DeviceType.Desktop :
+                DeviceInfo.Idiom == DeviceIdiom.Desktop ? TelemetryRendering.Layouts.DeviceType.PC :
                     DeviceInfo.Idiom == DeviceIdiom.Phone ? TelemetryRendering.Layouts.DeviceType.Phone :
                     DeviceInfo.Idiom == DeviceIdiom.Tablet ? TelemetryRendering.Layouts.DeviceType.Tablet :
                     DeviceInfo.Idiom == DeviceIdiom.Watch ? TelemetryRendering.Layouts.DeviceType.Phone : TelemetryRendering.Layouts.DeviceType.Tablet);
@@ -81,10 +81,10 @@ namespace LanteTor
             _helper.OnOrientationChanged += OnOrientationChanged;
             _helper.OnLayoutItemsChanged += OnLayoutItemsChanged;
             // The first flag is on for Both or Popup, the second for Both or Audio.
-            _helper.SetOptions(shiftAlertOption == ShiftAlertOptions.Both
-                                || shiftAlertOption == ShiftAlertOptions.Popup,
-                shiftAlertOption == ShiftAlertOptions.Both
-                                || shiftAlertOption == ShiftAlertOptions.Audio);
+            _helper.SetOptions(shiftAlertOption == ShiftAlertOptions.All
+                                || shiftAlertOption == ShiftAlertOptions.BackgroundOnly,
+                shiftAlertOption == ShiftAlertOptions.All
+                                || shiftAlertOption == ShiftAlertOptions.BeepOnly);
 
             if (_renderer != null)
             {

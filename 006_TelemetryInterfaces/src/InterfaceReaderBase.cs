@@ -79,6 +79,15 @@ namespace TelemetryInterfaces
             return gameInterface != GameInterfaces.Player;
         }
 
+        /// <summary>
+        /// True for games whose readers report the wheel's buttons (Telemetry.ControllerButtonFlags),
+        /// so a button can be mapped to a dashboard function: the F1 22 and F1 23 readers.
+        /// </summary>
+        public static bool IsTelemetryButtonMappingSupported(GameInterfaces gameInterface)
+        {
+            return gameInterface == GameInterfaces.F1_2022 || gameInterface == GameInterfaces.F1_2023;
+        }
+
         protected void RaiseUpdate(bool bIsLapIsBeingRepeated = false)
         {
             var args = new TelemetryUpdatedEventArgs(_telemetry, bIsLapIsBeingRepeated);

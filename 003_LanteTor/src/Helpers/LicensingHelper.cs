@@ -2,7 +2,7 @@ using Plugin.InAppBilling;
 using SyreBex.BindingModels;
 using Newtonsoft.Json;
 using LanteTor.Services;
-using LanteTor.Services.SelvoVan;
+using static LanteTor.Services.SelvoVan;
 using LanteTor.Shared;
 using System;
 using System.Collections.Generic;

@@ -399,7 +399,7 @@ namespace LanteTor.Services
 				}
 
 				// Store persisted settings if allowed, after the popup is dismissed
-				if (popupInfo.bOnceOnly || (popup.bDontShowAgain && popupType > CustomPopup.AlwaysShow))
+				if (popupInfo.bOnceOnly || (popup.bDontShowAgain && popupType > default(CustomPopup)))
 					App.SettingsSvc.DontShowPopupAgain((int)popupType);
 
 				// True means the popup was displayed, whichever button was pressed.

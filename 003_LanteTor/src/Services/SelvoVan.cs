@@ -60,7 +60,7 @@ namespace LanteTor.Services
 			{
 				// Verify credentials
 				var credentials = await ValidateCredentials(username, password);
-				if (!credentials.result)
+				if (!credentials.success)
 					return credentials;
 
 				// Get account
@@ -76,11 +76,11 @@ namespace LanteTor.Services
 				// Now sync this current device
 				var deviceSyncInfo = await SelvoVan.Service.UpdateDevice(deviceInfo);
 				// App.Account is already set at this point even when the device update then fails.
-				if (!deviceSyncInfo.result)
-					return (false, deviceSyncInfo.errorMessage ?? Strings.LoginFailed_CouldNotUpdateDevice);
+				if (!deviceSyncInfo.success)
+					return (false, deviceSyncInfo.errorMsg ?? Strings.LoginFailed_CouldNotUpdateDevice);
 
 				// Sync device info
-				App.DeviceInfo = deviceSyncInfo.deviceInfo;
+				App.DeviceInfo = deviceSyncInfo.thisDevice;
 
 				// Reconnect the telemetry processor
 				ServiceFactory.Factory.GetTelemetryProcessor(true);
@@ -127,13 +127,13 @@ namespace LanteTor.Services
 			{
 				IsAutoRenewing = purchase.AutoRenewing,
 				IsAcknowledged = purchase.IsAcknowledged,
-				LicenseConsumptionState = purchase.ConsumptionState,
+				LicenseConsumptionState = (LicenseConsumptionState)purchase.ConsumptionState,
 				PurchaseProductId = purchase.ProductId,
-				LicenseState = purchase.State,
+				LicenseState = (LicensePurchaseState)purchase.State,
 				Payload = purchase.Payload,
 				PurchaseId = purchase.Id,
 				PurchasePlatform = DeviceInfo.Platform == DevicePlatform.Android ? LicensePurchasePlatforms.Android :
-								(DeviceInfo.Platform == DevicePlatform.iOS ? LicensePurchasePlatforms.iOS : LicensePurchasePlatforms.None),
+								(DeviceInfo.Platform == DevicePlatform.iOS ? LicensePurchasePlatforms.iOS : LicensePurchasePlatforms.Unknown),
 				PurchaseToken = purchase.PurchaseToken,
 				TransactionDateTimeUTC = purchase.TransactionDateUtc,
 				VerificationCode = null,

@@ -47,9 +47,9 @@ namespace LanteTor.ViewModels
             // The base class drives the load; UI updates are marshalled through
             // BeginInvokeOnMainThread.
             await ExecuteLoadItemsCommand(
-                getAccountDetailsFunc: GetAccount,
+                getAccountFunc: GetAccount,
                 getActiveLicensesFunc: GetActiveLicenses,
-                runOnMainThread: Xamarin.Forms.Device.BeginInvokeOnMainThread
+                invokeOnMainThread: Xamarin.Forms.Device.BeginInvokeOnMainThread
             );
         }
     }

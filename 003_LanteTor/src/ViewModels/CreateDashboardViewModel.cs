@@ -169,7 +169,7 @@ namespace LanteTor.ViewModels
                             Page = null,
                             PageID = page.Page.PageID,
                             PageSymbol = "",
-                            PageSymbolType = DashboardPage.SymbolType.None,
+                            PageSymbolType = DashboardPage.SymbolType.DefaultFont,
                             SortID = (page.Page.PageOrientation == PageOrientation.Portrait) ? ++maxSortIDPortrait : ++maxSortIDLandscape
                         };
 

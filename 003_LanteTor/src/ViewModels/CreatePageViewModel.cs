@@ -77,7 +77,7 @@ namespace LanteTor.ViewModels
                 pageresizeModes.Add(new SelectableEnum<PageResizeMethods>(value));
             // A stable sort that only moves Default to the top; the other modes keep the order
             // Enum.GetValues returned.
-            pageresizeModes = pageresizeModes.OrderBy(e => e.EnumValue == TelemetryRendering.Layouts.PageResizeMethods.Default ? 0 : 1).ToList();
+            pageresizeModes = pageresizeModes.OrderBy(e => e.EnumValue == TelemetryRendering.Layouts.PageResizeMethods.AspectScaleThenResize ? 0 : 1).ToList();
             foreach (var image in pageresizeModes)
             {
                 PageResizeMethods.Add(image);

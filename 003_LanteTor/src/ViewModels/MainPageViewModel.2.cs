@@ -5,7 +5,7 @@ using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Plugin.StoreReview;
 using SyreBex.ViewModels;
-using LanteTor.Services.SelvoVan;
+using static LanteTor.Services.SelvoVan;
 
 using LanteTor.Shared.ViewModels;
 using SharedStrings = LanteTor.Shared.Strings;

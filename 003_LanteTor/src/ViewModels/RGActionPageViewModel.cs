@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using fn = LanteTor.Models.Telemetry.DashFunctions;
 using LanteTor.Models;
 using LanteTor.Shared.ViewModels;
 using SharedStrings = LanteTor.Shared.Strings;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using TelemetryInterfaces.ButtonMappings;
-using rsLR = SelroLix.Shared.Utils.LooseReference;
 using LanteTor.Shared.Models;
 using LanteTor.Shared.ViewModels;
 using SharedStrings = LanteTor.Shared.Strings;

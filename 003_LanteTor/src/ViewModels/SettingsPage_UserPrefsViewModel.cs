@@ -1,7 +1,7 @@
 using Plugin.SimpleAudioPlayer;
 using Xamarin.Forms;
 using SyreBex.BindingModels;
-using LanteTor.Services.SelvoVan;
+using static LanteTor.Services.SelvoVan;
 using LanteTor.Shared.Models;
 using LanteTor.Shared.ViewModels;
 using SharedStrings = LanteTor.Shared.Strings;
@@ -24,16 +24,16 @@ namespace LanteTor.ViewModels
             // Settings are passed as getters, so each call reads the current account and local
             // settings; App.Account must be set by then.
             base.OnAppearing(
-                getUserSettings: () => App.Account.Settings,
-                getSettings: () => App.SettingsSvc.Settings,
+                getUserSettingsFunc: () => App.Account.Settings,
+                getLocalSettingsFunc: () => App.SettingsSvc.Settings,
                 Device.BeginInvokeOnMainThread);
         }
 
         void ExecuteLoadItemsCommand()
         {
             base.ExecuteLoadItemsCommand(
-                getUserSettings: () => App.Account.Settings,
-                getSettings: () => App.SettingsSvc.Settings, 
+                getUserSettingsFunc: () => App.Account.Settings,
+                getLocalSettingsFunc: () => App.SettingsSvc.Settings, 
                 Device.BeginInvokeOnMainThread);
         }
     }

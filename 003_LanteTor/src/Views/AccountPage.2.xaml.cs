@@ -4,13 +4,18 @@ using Xamarin.Forms.Xaml;
 
 namespace LanteTor.Views
 {
-	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class AccountPage : ContentPage
 	{
-		public AccountPage ()
-		{
-			InitializeComponent ();
-		}
+		private CachedImage imgBackground;
+		private Button btnBack;
+		private Label lblHeader;
+		private Grid gridAccount;
+		private Label lblUserName;
+		private Label lblStorageLabel;
+		private Label lblStoragePct;
+		private ProgressBar progressStorage;
+		private CollectionView collectionViewSubscriptions;
+		private CollectionView collectionViewPermanent;
 
 		private static double PlatformFontSize (double iOSSize, double defaultSize)
 		{
@@ -373,7 +378,7 @@ namespace LanteTor.Views
 				Margin = new Thickness (0, 4, 0, 4),
 				VerticalOptions = LayoutOptions.Start,
 				HeightRequest = 100,
-				ItemTemplate = new DataTemplate (CreatePermanentItemView)
+				ItemTemplate = CreateCurrentPlanTemplate ()
 			};
 			collectionViewPermanent.SetBinding (ItemsView.ItemsSourceProperty, "SelroLixClassicLicenses");
 			otherLicensesStack.Children.Add (collectionViewPermanent);
@@ -445,7 +450,8 @@ namespace LanteTor.Views
 			// on small devices or at large scale.
 			outerGrid.Children.Add (scrollView);
 			flexLayout.Children.Add (outerGrid);
-			relativeLayout.Children.Add (flexLayout);
+			relativeLayout.Children.Add (flexLayout, Constraint.Constant (0), Constraint.Constant (0),
+				Constraint.RelativeToParent (parent => parent.Width), Constraint.RelativeToParent (parent => parent.Height));
 
 			// Navigation bar
 			var navStack = new StackLayout {

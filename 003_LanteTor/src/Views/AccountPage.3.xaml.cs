@@ -9,7 +9,7 @@ namespace LanteTor.Views
         /// BindingContext, so the item must expose Name, CanCancel, IsTrial, Purchased, Status and
         /// StatusColor.
         /// </summary>
-        private View CreateLicenseTemplate()
+        private View CreateSubscriptionItemView()
         {
             StackLayout stackLayout = new StackLayout
             {

@@ -7,17 +7,14 @@ using SelroLix;
 using SelroLix.Shared.Logging;
 using LanteTor.Models;
 using LanteTor.Services;
-using LanteTor.Services.SelvoVan;
+using static LanteTor.Services.SelvoVan;
 using LanteTor.Shared.Enums;
 using LanteTor.ViewModels;
 
 using SyreBex.AppLogging;
-using SyreBex.Config;
 using SyreBex.Sync;
-using SyreBex.Trends;
 using SyreBex.BindingModels;
 
-using TelemetryRendering.UI.Models;
 using TelemetryProcessing;
 using LanteTor.Shared;
 
@@ -30,7 +27,7 @@ namespace LanteTor.Views
 
 		private AccountPageViewModel _viewModel;
 
-		private ILog _log = LogFactory.CreateLogger(LogCategory.UI, "AccountPage");
+		private ILog _log = LogFactory.CreateLogger(LogCategory.PlatformUI, "AccountPage");
 
 		public AccountPage()
 		{
@@ -106,7 +103,7 @@ namespace LanteTor.Views
 
 		async void CancelSubscription_Clicked(object sender, EventArgs e)
 		{
-			await AppNav.GoToAsync_WebViewPage(TargetPages.ConfirmCancelAccount);
+			await AppNav.GoToAsync_WebViewPage(TargetPages.CancelSubscription);
 		}
 
 		private async void _viewModel_OnDownloadError(object sender, String e)
@@ -135,7 +132,7 @@ namespace LanteTor.Views
 
 				switch (e.SyncStatus)
 				{
-					case SyncStatus.Pending:
+					case SyncStatus.Idle:
 						if (e.PendingCount > 0)
 						{
 							syncStatus = String.Format("{0} records pending.", e.PendingCount);
@@ -143,17 +140,17 @@ namespace LanteTor.Views
 						}
 						break;
 
-					case SyncStatus.LoggingIn:
+					case SyncStatus.LogginIn:
 						syncStatus = Strings.SyncStatus_LoggingIn;
 						syncStatusColor = Color.Orange;
 						break;
 
-					case SyncStatus.StartSession:
+					case SyncStatus.SubmitSession:
 						syncStatus = Strings.SyncStatus_SubmitSession;
 						syncStatusColor = Color.FromHex("#3897f0");
 						break;
 
-					case SyncStatus.StartLap:
+					case SyncStatus.SubmitAnalysisLaps:
 						// Each lap submission marks the account status stale.
 						App.SetAccountStatusStale();
 						syncStatus = Strings.SyncStatus_SubmitAnalysisLap;

@@ -54,7 +54,7 @@ namespace LanteTor.Views
         /// Users whose license has the UserOptions flag start on Advanced Analysis. Everyone else
         /// starts on Racing History.
         /// </summary>
-        public AnalysePage() : this ( App.Account.License.AccessFlags.HasFlag( SyreBex.Enums.LicenseAccessFlags.UserOptions ) ? TargetPage.Analysis : TargetPage.RacingHistory )
+        public AnalysePage() : this ( App.Account.License.AccessFlags.HasFlag( SyreBex.Enums.LicenseAccessFlags.SelvoVan_AnalysisStorage ) ? TargetPage.Analysis : TargetPage.RacingHistory )
         {
         }
 
@@ -92,7 +92,7 @@ namespace LanteTor.Views
             OnPropertyChanged( nameof( SelectedPage ) );
 
             DeviceDisplay.MainDisplayInfoChanged += DeviceDisplay_MainDisplayInfoChanged;
-            Services.PopupManager.BeginShowPopup( this, Shared.Enums.CustomPopup.ProgressRing );
+            Services.PopupManager.BeginShowPopup( this, Shared.Enums.CustomPopup.AnalysisRecommendUseDesktop );
         }
 
         /// <summary>

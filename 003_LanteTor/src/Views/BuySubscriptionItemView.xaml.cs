@@ -60,7 +60,7 @@ namespace LanteTor.Views
             this.btnActivateTrial.IsVisible = false;
 
             // Trial button stuff
-            CanActivateTrial = (lic.TrialGroupCode == LicenseTrialGroupCode.Standard && lic.TrialLengthDays > 0);
+            CanActivateTrial = (lic.TrialGroupCode == LicenseTrialGroupCode.SelroLix && lic.TrialLengthDays > 0);
             this.btnActivateTrial.Text = string.Format(Strings.Licensing_StartXDayTrial, lic.TrialLengthDays);
 
         }

@@ -1,7 +1,5 @@
-using CT.Shared;
 using FFImageLoading.Forms;
 using SyreBex.Enums;
-using SelroLix.Shared.Helpers;
 using SelroLix.Shared.Logging;
 using LanteTor.Helpers;
 using LanteTor.Helpers.Platforms;
@@ -76,7 +74,7 @@ namespace LanteTor.Views
     public DashLayoutForm(LaunchProfile launchProfile, Color? bgColor = null, Color? fgColor = null)
     {
       _launchProfile = launchProfile;
-      _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Game, $"XF.DashLayoutForm[{launchProfile.InterfaceReader?.GameName ?? "[null]"}]");
+      _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Interface, $"XF.DashLayoutForm[{launchProfile.InterfaceReader?.GameName ?? "[null]"}]");
       _dashboard = launchProfile.Dashboard ?? RenderLayoutHelper.GetDefaultDashboard();
 
       InitializeComponent();
@@ -169,11 +167,11 @@ namespace LanteTor.Views
         _log.AddExceptionLog("OnAppearing Exception", ex);
         if (ShowAlertHook != null)
         {
-          ShowAlertHook(Strings.Message_Description_InitNetworkError, ex.Message, Strings.Message_Button_Ok);
+          ShowAlertHook(LanteTor.Resources.Strings.Message_Description_InitNetworkError, ex.Message, LanteTor.Resources.Strings.Message_Button_Ok);
         }
         else
         {
-          DisplayAlert(Strings.Message_Description_InitNetworkError, ex.Message, Strings.Message_Button_Ok);
+          DisplayAlert(LanteTor.Resources.Strings.Message_Description_InitNetworkError, ex.Message, LanteTor.Resources.Strings.Message_Button_Ok);
         }
       }
 
@@ -285,7 +283,7 @@ namespace LanteTor.Views
           Margin = btnPageTemplate.Margin,
           Padding = btnPageTemplate.Padding,
           WidthRequest = btnPageTemplate.WidthRequest,
-          FontFamily = page.PageSymbolType == DashboardPage.SymbolType.FontAwesomeSolid ? "FontAwesomeSolid" : btnPageTemplate.FontFamily,
+          FontFamily = page.PageSymbolType == DashboardPage.SymbolType.FontAwesome ? "FontAwesomeSolid" : btnPageTemplate.FontFamily,
           FontSize = btnPageTemplate.FontSize,
           FontAttributes = btnPageTemplate.FontAttributes,
 
@@ -449,7 +447,7 @@ namespace LanteTor.Views
         }
         else
         {
-          lblIPAddress.Text = Strings.Message_Description_WifiOffline;
+          lblIPAddress.Text = LanteTor.Resources.Strings.Message_Description_WifiOffline;
           lblIPAddress.TextColor = Color.Red;
         }
       });
@@ -705,7 +703,7 @@ namespace LanteTor.Views
           });
 
           break;
-        case ButtonMapFunctionTypes.PrevPage:
+        case ButtonMapFunctionTypes.PreviousPage:
           // With no selection, -1 - 1 = -2, which wraps to the last page. From the first page, 0 -
           // 1 = -1 also wraps to the last page.
           index = _pageButtonsOrdered.IndexOf(_lastSelectedPageButton) - 1;
@@ -720,34 +718,34 @@ namespace LanteTor.Views
           });
 
           break;
-        case ButtonMapFunctionTypes.GotoPage_1:
+        case ButtonMapFunctionTypes.NamedPage1:
           InputHelper_GotoPage(1);
           break;
-        case ButtonMapFunctionTypes.GotoPage_2:
+        case ButtonMapFunctionTypes.NamedPage2:
           InputHelper_GotoPage(2);
           break;
-        case ButtonMapFunctionTypes.GotoPage_3:
+        case ButtonMapFunctionTypes.NamedPage3:
           InputHelper_GotoPage(3);
           break;
-        case ButtonMapFunctionTypes.GotoPage_4:
+        case ButtonMapFunctionTypes.NamedPage4:
           InputHelper_GotoPage(4);
           break;
-        case ButtonMapFunctionTypes.GotoPage_5:
+        case ButtonMapFunctionTypes.NamedPage5:
           InputHelper_GotoPage(5);
           break;
-        case ButtonMapFunctionTypes.GotoPage_6:
+        case ButtonMapFunctionTypes.NamedPage6:
           InputHelper_GotoPage(6);
           break;
-        case ButtonMapFunctionTypes.GotoPage_7:
+        case ButtonMapFunctionTypes.NamedPage7:
           InputHelper_GotoPage(7);
           break;
-        case ButtonMapFunctionTypes.GotoPage_8:
+        case ButtonMapFunctionTypes.NamedPage8:
           InputHelper_GotoPage(8);
           break;
-        case ButtonMapFunctionTypes.GotoPage_9:
+        case ButtonMapFunctionTypes.NamedPage9:
           InputHelper_GotoPage(9);
           break;
-        case ButtonMapFunctionTypes.GotoPage_10:
+        case ButtonMapFunctionTypes.NamedPage10:
           InputHelper_GotoPage(10);
           break;
       }

@@ -1,8 +1,6 @@
 using FFImageLoading;
 using FFImageLoading.Forms;
-using SelroLix.Shared.Helpers;
 using LanteTor.Helpers;
-using LanteTor.Layouts;
 using LanteTor.ViewModels;
 using LanteTor.Views.Editor;
 using LanteTor.Views.Editor.Common;
@@ -14,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace LanteTor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LaunchPage : ContentPage
     {
         private CachedImage imgBackground;
@@ -102,7 +99,8 @@ namespace LanteTor.Views
             scrollView.Content = frame;
             grid.Children.Add(scrollView);
             flexLayout.Children.Add(grid);
-            relativeLayout.Children.Add(flexLayout);
+            relativeLayout.Children.Add(flexLayout, Constraint.Constant(0), Constraint.Constant(0),
+                Constraint.RelativeToParent(parent => parent.Width), Constraint.RelativeToParent(parent => parent.Height));
 
             var navStack = new StackLayout
             {

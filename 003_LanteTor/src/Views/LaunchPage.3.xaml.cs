@@ -1,7 +1,5 @@
 using SelroLix.Shared.Logging;
 using LanteTor.Shared;
-using LanteTor.Shared.Creators;
-using LanteTor.Shared.Extensions;
 using LanteTor.Services;
 using System;
 using System.Collections.Generic;
@@ -11,20 +9,14 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using LanteTor.Shared.Models;
 using System.Linq;
 using SelroLix.Shared;
-using SyreBex.DTOs.Sync;
-using SyreBex.ViewModels.Dashboards;
 using LanteTor.Shared.Enums;
 using System.Threading.Tasks;
 using FFImageLoading.Forms;
-using LanteTor.Shared.Scenes;
 using LanteTor.Shared.Helpers;
-using LanteTor.Services.Sync_Data;
 using SyreBex.Sync;
 using LanteTor.Shared.Profiles;
 using System.Net;
-using TelemetryApp.Shared.Modules.Dashboards;
 using TelemetryRendering.Editor;
-using LanteTor.Shared.ProfileMapping;
 using TelemetryProcessing;
 using Application = Xamarin.Forms.Application;
 
@@ -115,7 +107,7 @@ namespace LanteTor.Views
                             // game interface that requires a Windows version can never be launched
                             // from this page.
                             await Application.Current.MainPage.Navigation.PushModalAsync(
-                                new WebViewPage(TargetPages.WindowsMinimumVersion));
+                                new WebViewPage(TargetPages.Website));
                         }
 
                         // Cancel the startup
@@ -127,41 +119,41 @@ namespace LanteTor.Views
                     if (_viewModel.SelectedGameInterface.CreateAsRSTXReader)
                     {
                         // Show the popups        
-                        CustomPopup popup = CustomPopup.AC_Alceron;
+                        CustomPopup popup = CustomPopup.TelemetryRelayRequired;
 
                         // Get the popup, based on the game interface
                         switch (_viewModel.SelectedGameInterface.GameInterface)
                         {
                             // Interfaces not listed keep the AC_Alceron popup set above as the
                             // default.
-                            case TelemetryEngine.Telemetry.GameInterfaces.Assetto_Corsa_Competizione:
+                            case TelemetryEngine.Telemetry.GameInterfaces.ACC:
                                 {
-                                    popup = CustomPopup.Assetto_Corsa_Competizione_RSTX;
+                                    popup = CustomPopup.ACC_TelemetryRelayRequired;
                                     break;
                                 }
-                            case TelemetryEngine.Telemetry.GameInterfaces.Forza_Horizon_4:
+                            case TelemetryEngine.Telemetry.GameInterfaces.ForzaHorizon4:
                                 {
-                                    popup = CustomPopup.Forza_Horizon_4;
+                                    popup = CustomPopup.FM7_TelemetryLimitations;
                                     break;
                                 }
-                            case TelemetryEngine.Telemetry.GameInterfaces.Forza_Horizon_5:
+                            case TelemetryEngine.Telemetry.GameInterfaces.ForzaHorizon5:
                                 {
-                                    popup = CustomPopup.Forza_Horizon_5;
+                                    popup = CustomPopup.FM7_TelemetryLimitations;
                                     break;
                                 }
-                            case TelemetryEngine.Telemetry.GameInterfaces.Forza_Motorsport_7:
+                            case TelemetryEngine.Telemetry.GameInterfaces.FORZA_MOTORSPORT_7:
                                 {
-                                    popup = CustomPopup.Forza_Motorsport_7;
+                                    popup = CustomPopup.FM7_TelemetryLimitations;
                                     break;
                                 }
-                            case TelemetryEngine.Telemetry.GameInterfaces.Gran_Turismo_Sport:
+                            case TelemetryEngine.Telemetry.GameInterfaces.GRAN_TURISMO_SPORT:
                                 {
-                                    popup = CustomPopup.Gran_Turismo;
+                                    popup = CustomPopup.GT6_TelemetryLimitations;
                                     break;
                                 }
-                            case TelemetryEngine.Telemetry.GameInterfaces.Forza_Motorsport_2022:
+                            case TelemetryEngine.Telemetry.GameInterfaces.FORZA_MOTORSPORT_2023:
                                 {
-                                    popup = CustomPopup.Forza_Motorsport;
+                                    popup = CustomPopup.FM8_TelemetryLimitations;
                                     break;
                                 }
                         }
@@ -256,13 +248,13 @@ namespace LanteTor.Views
                     List<CustomPopup> popups = new List<CustomPopup>();
                     // The remote-interface and swipe tips always come first; at most one
                     // interface-specific tip follows them.
-                    popups.Add(CustomPopup.RemoteInterfaces);
-                    popups.Add(CustomPopup.Swipes);
+                    popups.Add(CustomPopup.HowToUnhideDashMenu);
+                    popups.Add(CustomPopup.ChangeDashPagesFromMenu);
 
                     // See if the interface has an additional customization popup
-                    if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.Assetto_Corsa_Competizione)
+                    if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.ACC)
                     {
-                        popups.Add(CustomPopup.Assetto_Corsa_Competizione);
+                        popups.Add(CustomPopup.ACC_TelemetryLimitations);
                     }
                     else if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.F1_2020)
                     {
@@ -272,17 +264,17 @@ namespace LanteTor.Views
                     {
                         popups.Add(CustomPopup.F1_2021);
                     }
-                    else if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.Game_RFactior_1)
+                    else if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.RF1)
                     {
                         popups.Add(CustomPopup.RFactor1);
                     }
-                    else if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.Game_RFactor_2)
+                    else if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.RF2)
                     {
                         popups.Add(CustomPopup.RFactor2);
                     }
-                    else if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.Game_Project_CARS_2 ||
-                            profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.Game_Project_CARS_3 ||
-                            profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.Game_Automobilista_2)
+                    else if (profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.PROJECT_CARS_2 ||
+                            profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.PROJECT_CARS_3 ||
+                            profile.InterfaceReader.GameInterface == TelemetryEngine.Telemetry.GameInterfaces.AMS2)
                     {
                         popups.Add(CustomPopup.Automobilista);
                     }

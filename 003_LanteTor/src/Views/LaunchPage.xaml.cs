@@ -8,7 +8,6 @@ using LanteTor.Shared;
 using LanteTor.ViewModels;
 using System;
 using System.Threading.Tasks;
-using WorldTelemetry.Interfaces;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -19,7 +18,7 @@ namespace LanteTor.Views
     public partial class LaunchPage : ContentPage
     {
         // Logging
-        private ILog _log = LogFactory.CreateLogger(LogCategory.TelemetryRecording, "LaunchPage");
+        private ILog _log = LogFactory.CreateLogger(LogCategory.Telemetry, "LaunchPage");
         private LaunchPageViewModel _viewModel;
 
         public LaunchPage()
@@ -67,17 +66,6 @@ namespace LanteTor.Views
             return resourceHelper.GetResource(ResourceHelper.ResourceLocation.TelemetryRendering, logoFile);
         }
 
-        private void btnLaunch_Clicked(object sender, EventArgs e)
-        {
-            // Runs on a pool thread after a 100 ms delay so the click handler returns at once. The
-            // navigation call is neither awaited nor marshalled to the main thread here.
-            Task.Run(async () =>
-            {
-                await Task.Delay(100);
-                AppNav.GoToAsync_TelemetryPage(_viewModel.Settings);
-            });
-        }
-
         private async void btnEditDashboard_Clicked(object sender, EventArgs e)
         {
             await AppNav.GoToAsync_SelectDesignerMode();
@@ -85,7 +73,7 @@ namespace LanteTor.Views
 
         private async void btnConsoleIP_Clicked(object sender, EventArgs e)
         {
-            string ip = await PopupManager.PromptIPAddress(Strings.Launch_Title_EnterConsoleIP, _viewModel.ConsoleIPAddress);
+            string ip = await PopupManager.PromptIPAddress(LanteTor.Shared.Strings.Launch_Title_EnterConsoleIP, _viewModel.ConsoleIPAddress);
             // A null result means the prompt was cancelled, so the stored address is kept. Any
             // other string, including an empty one, replaces it.
             if (ip != null) // user did not cancel

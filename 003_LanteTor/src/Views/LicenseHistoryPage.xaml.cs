@@ -10,7 +10,7 @@ namespace LanteTor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LicenseHistoryPage : ContentPage
     {
-        ILog _log = LogFactory.CreateLogger(LogCategory.AppLogging, "LicenseHistoryPage");
+        ILog _log = LogFactory.CreateLogger(LogCategory.General, "LicenseHistoryPage");
 
         LicenseHistoryPageViewModel _viewModel;
         public string PageTitle { get; set; } = "License History";

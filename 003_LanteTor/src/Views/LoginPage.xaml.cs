@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using LanteTor.Shared.Enums;
 using LanteTor.Services;
-using LanteTor.Shared.Telemetry;
 using LanteTor.Helpers;
 using SyreBex.BindingModels;
 
@@ -70,12 +69,12 @@ namespace LanteTor.Views
         {
             // Copies the typed email at the moment the reset page is opened.
             EmailResetPassword = Email;
-            await Application.Current.MainPage.Navigation.PushModalAsync(new WebViewPage(TargetPages.PasswordReset));
+            await Application.Current.MainPage.Navigation.PushModalAsync(new WebViewPage(TargetPages.SelvoVanForgotPassword));
         }
 
         private async void CreateAccount_Clicked(object sender, EventArgs e)
         {
-            await Application.Current.MainPage.Navigation.PushModalAsync(new WebViewPage(TargetPages.CreateAccount));
+            await Application.Current.MainPage.Navigation.PushModalAsync(new WebViewPage(TargetPages.SelvoVanRegister));
         }
 
         private string ExtractPlayerTagFromEmail(string emailAddress)

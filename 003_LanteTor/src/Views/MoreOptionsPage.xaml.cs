@@ -39,7 +39,7 @@ namespace LanteTor.Views
         //*---- SelroLixWebsite
         private async void SelroLixWebsite_Clicked(object sender, System.EventArgs e)
         {
-            await AppNav.GoToAsync_WebViewPage(TargetPages.SelroLixWebsite);
+            await AppNav.GoToAsync_WebViewPage(TargetPages.Website);
         }
 
         //*---- EmailSupport
@@ -60,7 +60,7 @@ namespace LanteTor.Views
         //*---- TOS
         private async void TOS_Clicked(object sender, System.EventArgs e)
         {
-            await AppNav.GoToAsync_WebViewPage(TargetPages.TOS);
+            await AppNav.GoToAsync_WebViewPage(TargetPages.TermsOfService);
         }
 
         //*---- Privacy Policy

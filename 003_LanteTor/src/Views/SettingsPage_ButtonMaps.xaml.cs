@@ -116,7 +116,7 @@ namespace LanteTor.Views
 					Source = ButtonMapInputSource.Telemetry,
 					Function = popupPage.Function,
 					RawMappingObject = clickInfo,
-					ButtonGroup = ButtonMapGroupType.Primary,
+					ButtonGroup = 0,
 				});
 			}
 			catch (Exception ex)

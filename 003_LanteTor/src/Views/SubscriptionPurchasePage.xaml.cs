@@ -2,7 +2,7 @@ using Plugin.InAppBilling;
 using LanteTor.Helpers;
 using LanteTor.Models;
 using LanteTor.Services;
-using LanteTor.Services.SelvoVan;
+using static LanteTor.Services.SelvoVan;
 using LanteTor.Shared;
 using SelroLix.Shared.Logging;
 using LanteTor.Views;
@@ -20,7 +20,7 @@ namespace LanteTor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SubscriptionPurchasePage : ContentPage
     {
-        private ILog _log = LogFactory.CreateLogger(LogCategory.Application, "LicensingPage");
+        private ILog _log = LogFactory.CreateLogger(LogCategory.General, "LicensingPage");
         private Color buyNowBackColor = Xamarin.Forms.Color.Green;
         private Color buyNowTextColor = Xamarin.Forms.Color.White;
         private List<BuySubscriptionItemView> _subscriptions = new List<BuySubscriptionItemView>();
@@ -152,7 +152,7 @@ namespace LanteTor.Views
                                     // while the yearly one passes 12, so the helper can tell the
                                     // two apart when matching a store product id back to a
                                     // subscription.
-                                    _helper.RegisterSubscription(subscription.MonthlyProductId);
+                                    _helper.RegisterSubscription(subscription.MonthlyProductId, 1);
                                 }
                                 if (!string.IsNullOrEmpty(subscription.YearlyProductId))
                                 {
@@ -311,9 +311,9 @@ namespace LanteTor.Views
             // an error text, otherwise the page stays as it is without a message.
             if (result.account == null)
             {
-                if (!string.IsNullOrEmpty(result.error))
+                if (!string.IsNullOrEmpty(result.errorMessage))
                 {
-                    await PopupManager.ShowAlert(this, Strings.Licensing_Title_Error, result.error, Strings.Message_Button_Ok);
+                    await PopupManager.ShowAlert(this, Strings.Licensing_Title_Error, result.errorMessage, Strings.Message_Button_Ok);
                 }
                 return;
             }
@@ -386,9 +386,9 @@ namespace LanteTor.Views
                 // string is passed to the format.
                 var result = await Service.ActivateTrialLicense(productId, DeviceIDHelper.DeviceID);
 
-                if (!result.bResult)
+                if (!result.bSuccess)
                 {
-                    await PopupManager.ShowAlert(this, Strings.Licensing_Title_Error, string.Format(Strings.Licensing_Description_ActivateTrialFailed, result.error ?? ""), Strings.Message_Button_Ok);
+                    await PopupManager.ShowAlert(this, Strings.Licensing_Title_Error, string.Format(Strings.Licensing_Description_ActivateTrialFailed, result.errorMessage ?? ""), Strings.Message_Button_Ok);
                     return;
                 }
             }

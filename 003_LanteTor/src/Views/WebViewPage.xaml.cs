@@ -96,19 +96,19 @@ namespace LanteTor.Views
         {
             switch (doc)
             {
-                case TargetPages.Home:
+                case TargetPages.Website:
                     NavigateTo("Vendor Website", "https://www.vendor.example/");
                     break;
-                case TargetPages.Privacy:
+                case TargetPages.PrivacyPolicy:
                     NavigateTo("Privacy Policy", "https://www.vendor.example/privacy-policy");
                     break;
-                case TargetPages.Terms:
+                case TargetPages.TermsOfService:
                     NavigateTo("Terms of Service", "https://www.vendor.example/tos");
                     break;
-                case TargetPages.ForgotPassword:
+                case TargetPages.SelvoVanForgotPassword:
                     NavigateTo("Forgot Password", "https://cloud.vendor.example/Account/ForgotPassword");
                     break;
-                case TargetPages.CreateAccount:
+                case TargetPages.SelvoVanRegister:
                     NavigateTo("Create a new SelvoVan Account", "https://cloud.vendor.example/Account/Register");
                     break;
                 case TargetPages.CancelSubscription:
@@ -119,7 +119,7 @@ namespace LanteTor.Views
                     else if (DeviceInfo.Platform == DevicePlatform.iOS)
                         NavigateTo("How to Cancel Subscription", "https://support.apple.com/en-au/HT202039");
                     break;
-                case TargetPages.SelroLixProductPage:
+                case TargetPages.LanteTorProductPage:
                     NavigateTo("RS Dash ASR Product Page", "https://www.vendor.example/lantetor");
                     break;
                 default:

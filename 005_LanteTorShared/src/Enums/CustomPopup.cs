@@ -24,5 +24,10 @@ namespace LanteTor.Shared.Enums
         PC2SM_TelemetryRelayRequired = 16,
         AMS2SM_TelemetryRelayRequired = 17,
         FM8_TelemetryLimitations = 18,
+        F1_2020 = 19,
+        F1_2021 = 20,
+        RFactor1 = 21,
+        RFactor2 = 22,
+        Automobilista = 23,
     }
 }

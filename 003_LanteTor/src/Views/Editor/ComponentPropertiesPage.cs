@@ -6,7 +6,6 @@ using LanteTor.Models;
 using LanteTor.Services;
 using LanteTor.Shared;
 using LanteTor.Views.Editor.Common;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -10,7 +10,6 @@ using TelemetryRendering;
 using TelemetryRendering.Editor;
 using TelemetryRendering.Layouts;
 using Xamarin.Essentials;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;

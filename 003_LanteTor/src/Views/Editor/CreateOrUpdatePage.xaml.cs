@@ -7,6 +7,7 @@ using System;
 using TelemetryInterfaces;
 using TelemetryRendering;
 using TelemetryRendering.Editor;
+using TelemetryRendering.Components;
 using TelemetryRendering.Layouts;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
@@ -18,14 +19,23 @@ namespace LanteTor.Views.Editor
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateOrUpdatePage : PopUpBase, IPopupPage
     {
-        /// <summary>
-        /// Signature of the callback handed to the view model; it receives the layout the dialog
-        /// builds or edits.
-        /// </summary>
-        public delegate void CreatedPageCallback(SelroLixLayout layout);
-
         #region Properties
         private CreatePageViewModel _viewModel;
+
+        /// <summary>
+        /// True if the user confirmed (Create / Save), false if cancelled
+        /// </summary>
+        public bool Result { get; set; }
+
+        /// <summary>
+        /// True once the popup has closed
+        /// </summary>
+        public bool Completed { get; private set; }
+
+        /// <summary>
+        /// The page settings as confirmed; null until the user confirms
+        /// </summary>
+        public EditablePageProperties PageProperties { get; private set; }
         #endregion
 
         #region Constructor
@@ -34,16 +44,31 @@ namespace LanteTor.Views.Editor
         /// The view model is created after InitializeComponent, yet the bindings resolve once it
         /// becomes the BindingContext.
         /// </summary>
-        public CreateOrUpdatePage(CreatedPageCallback onCreated, SelroLixLayout editorLayout)
+        public CreateOrUpdatePage(EditablePageProperties pageInfo, bool bIsCreate)
         {
             InitializeComponent();
 
             // InitializeComponent already sets the safe area; this repeats it.
             On<iOS>().SetUseSafeArea(true);
 
-            _viewModel = new CreatePageViewModel(onCreated, editorLayout);
+            lblHeader.Text = bIsCreate ? "Create a new page" : "Page properties";
+            btnCreateOrSave.Text = bIsCreate ? "Create" : "Save";
+            _viewModel = new CreatePageViewModel(pageInfo);
             
             BindingContext = _viewModel;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // Completed is set however the popup is dismissed.
+            Completed = true;
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            Back_Tapped();
+            return true;
         }
         #endregion
 
@@ -527,40 +552,72 @@ namespace LanteTor.Views.Editor
         /// <summary>
         /// The background selection change itself happens in the view model.
         /// </summary>
-        private void PageBackgroundShiftLights_Clicked()
+        private async void PageBackgroundShiftLights_Clicked()
         {
-            _viewModel.ShiftPageBackground();
+            // The page's background shift lights are edited like a component's parameters.
+            var props = new TelemetryRendering.Components.EditableComponentProperties(Guid.Empty)
+            {
+                ComponentParams = _viewModel.PageBackgroundShiftIndicatorParams
+            };
+            var page = new ComponentPropertiesPage(new System.Collections.Generic.List<ContentView> { new ShiftIndicator.PageBackgroundShiftIndicatorParamsView(props) });
+            await PopupManager.ShowPageAsPopup(page);
         }
 
         private void Back_Tapped()
         {
+            Result = false;
             // The removal task is not awaited, so the handler returns before the popup has closed.
             Navigation.RemovePopupPageAsync(this);
         }
 
         private void Landscape_Tapped()
         {
-            _viewModel.SetLandscape();
+            _viewModel.Orientation = PageOrientation.Landscape;
         }
 
         private void Portrait_Tapped()
         {
-            _viewModel.SetPortrait();
+            _viewModel.Orientation = PageOrientation.Portrait;
         }
 
+        /// <summary>
+        /// Collects the settings into PageProperties and closes with a confirmed result. Design
+        /// sizes are listed long side first, so a portrait page swaps them.
+        /// </summary>
         private void CreateOrSaveTapped()
         {
-            _viewModel.CreateOrSavePage();
+            int width = _viewModel.CustomSizeVisible ? _viewModel.CustomPageWidth : _viewModel.SelectedDesignSize?.Width ?? _viewModel.CustomPageWidth;
+            int height = _viewModel.CustomSizeVisible ? _viewModel.CustomPageHeight : _viewModel.SelectedDesignSize?.Height ?? _viewModel.CustomPageHeight;
+            int longSide = Math.Max(width, height);
+            int shortSide = Math.Min(width, height);
+            bool bPortrait = _viewModel.Orientation == PageOrientation.Portrait;
+
+            PageProperties = new EditablePageProperties()
+            {
+                PageName = _viewModel.PageName,
+                PageOrientation = _viewModel.Orientation,
+                PageResizeMethod = _viewModel.SelectedPageResizeMethod?.EnumValue ?? PageResizeMethods.AspectScaleThenResize,
+                DesignWidth = bPortrait ? shortSide : longSide,
+                DesignHeight = bPortrait ? longSide : shortSide,
+                BackgroundImage = _viewModel.SelectedPageBackground?.Value?.ResourcePath,
+                BackgroundColor = (_viewModel.BackgroundColor == null || _viewModel.BackgroundColor == Color.Transparent) ? null
+                    : new SKColorEx(SkiaSharp.SKColor.Parse(_viewModel.BackgroundColor.Value.ToHex())),
+                BackgroundShiftIndicatorParams = _viewModel.PageBackgroundShiftIndicatorParams
+            };
+
+            Result = true;
+            Navigation.RemovePopupPageAsync(this);
         }
 
         private void ShowLightsPatternInfo_Tapped()
         {
-            _viewModel.ShowLightsPatternInfo();
+            // The lights pattern is shown in its editor.
+            PageBackgroundShiftLights_Clicked();
         }
 
-        private void ResizeModeInfo_Tapped()
+        private async void ResizeModeInfo_Tapped()
         {
-            _viewModel.ShowResizeModeInfo();
+            await PopupManager.ShowAlert(this, "Resize Mode", _viewModel.ResizeModeInfo, LanteTor.Shared.Strings.Message_Button_Close);
         }
 
         #endregion

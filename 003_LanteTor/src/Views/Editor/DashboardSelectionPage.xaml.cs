@@ -143,7 +143,7 @@ namespace LanteTor.Views.Editor
 
                 var dashboardData = new TelemetryRendering.Editor.SelectableDashboard(editableDashboard, bIsUserDashboard);
 
-                CreateOrUpdateDashboard page = new CreateOrUpdateDashboard(_editorHelper, dashboardData);
+                CreateOrUpdateDashboard page = new CreateOrUpdateDashboard(_editorHelper, dashboardData, false);
 
                 // False means the popup itself did not open or was dismissed; nothing is saved.
                 if (!await Services.PopupManager.ShowPageAsPopup(page))
@@ -184,11 +184,11 @@ namespace LanteTor.Views.Editor
             {
                 var update = await _editorHelper.Update(dashboardData);
 
-                if (!update.Success)
+                if (!update.Item1)
                 {
                     // Falls back to a fixed message when the service gives no error text.
                     await Services.PopupManager.ShowAlert(this, Shared.Strings.Message_Title_UnexpectedError
-                        , update.ErrorMessage ?? "An unexpected error occured saving!"
+                        , update.Item2 ?? "An unexpected error occured saving!"
                         , Shared.Strings.Message_Button_Close);
                     return false;
                 }
@@ -233,10 +233,10 @@ namespace LanteTor.Views.Editor
 
                 var delete = await _editorHelper.Delete(dashboardData);
 
-                if (!delete.Success)
+                if (!delete.Item1)
                 {
                     await Services.PopupManager.ShowAlert(this, Shared.Strings.Message_Title_UnexpectedError
-                        , delete.ErrorMessage ?? "An unexpected error occured removing the dashboard!"
+                        , delete.Item2 ?? "An unexpected error occured removing the dashboard!"
                         , Shared.Strings.Message_Button_Close);
                     return false;
                 }

@@ -40,7 +40,7 @@ namespace LanteTor.Views.Editor
 
         bool _bIsUserPage = true;
         bool _bSuspendTelemetryUpdates = false;
-        ILog _log = LogFactory.CreateLogger(LogCategory.App, "LayoutEditorPage");
+        ILog _log = LogFactory.CreateLogger(LogCategory.General, "LayoutEditorPage");
 
         /// <summary>
         /// Editor page for one dashboard layout. Widgets are edited in place on the render view;
@@ -73,13 +73,13 @@ namespace LanteTor.Views.Editor
             // bar and the race flag are never offered here.
             foreach(PageComponentTypes componentType in Enum.GetValues(typeof(PageComponentTypes)))
             {
-                if(componentType == PageComponentTypes.Undefined)
+                if(componentType == PageComponentTypes.None)
                     continue;
                 if((int)componentType >= 1000)
                     continue;
-                if(componentType == PageComponentTypes.EditorBar)
+                if(componentType == PageComponentTypes.None)
                     continue;
-                if (componentType == PageComponentTypes.RaceFlag)
+                if (componentType == PageComponentTypes.Flag)
                     continue;
 
                 _componentTypes.Add(new SelectableEnum<PageComponentTypes>(componentType));
@@ -95,7 +95,7 @@ namespace LanteTor.Views.Editor
             // Width and Height may not be laid out yet on first appearance. OnSizeAllocated sends
             // the dimensions again once they are known.
             _viewModel.UpdateEditorDimensions((int)Width, (int)Height);
-            Initialise(gridSkiaContainer, glview, ShiftAlertOptions.Flashing);
+            Initialise(gridSkiaContainer, glview, ShiftAlertOptions.BackgroundOnly);
 
             // Editor mode is enabled and the handlers attached on every appearance. OnDisappearing
             // detaches the same four, so returning from a pushed page does not double-subscribe.
@@ -167,7 +167,7 @@ namespace LanteTor.Views.Editor
         {
             // Only a press opens the editor. Handled reports whether a type-specific editor was
             // shown.
-            if (e.ClickRegion.HasFlag(ComponentClickRegion.ClickDown))
+            if (e.ClickRegion.HasFlag(ComponentClickRegion.PropertiesBox))
                 e.Handled = await OpenComponentPropertyEditor(e.Component);
         }
 
@@ -187,25 +187,25 @@ namespace LanteTor.Views.Editor
                 case EditorBarFunction.AddComponent:
                     await AddComponent();
                     break;
-                case EditorBarFunction.RemoveSelectedComponent:
+                case EditorBarFunction.RemoveComponent:
                     await RemoveSelectedComponent();
                     break;
-                case EditorBarFunction.SnapTo:
+                case EditorBarFunction.ChangeSnapTo:
                     await SnapTo();
                     break;
                 case EditorBarFunction.SelectExistingComponent:
                     await SelectExistingComponent();
                     break;
-                case EditorBarFunction.EditSelectedComponent:
+                case EditorBarFunction.EditComponent:
                     await EditSelectedComponent();
                     break;
-                case EditorBarFunction.EditPageProperties:
+                case EditorBarFunction.EditPage:
                     await EditPageProperties();
                     break;
-                case EditorBarFunction.SaveChanges:
+                case EditorBarFunction.SavePage:
                     await SaveChangesIfRequired(true);
                     break;
-                case EditorBarFunction.Return:
+                case EditorBarFunction.Close:
                     // Return navigates back only when the save prompt was answered and any save
                     // succeeded. If the prompt is dismissed or the save fails, the user stays on
                     // the page.

@@ -1,5 +1,4 @@
 using SelroLix.Shared.Logging;
-using LanteTor.DataManagement;
 using LanteTor.Services;
 using LanteTor.Shared;
 using LanteTor.ViewModels;
@@ -19,7 +18,7 @@ namespace LanteTor.Views.Editor
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PageSelectionPage : ContentPage
 	{
-		private readonly ILog _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Application, "DashboardPageSelectionPage");
+		private readonly ILog _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.General, "DashboardPageSelectionPage");
 
 		public string PageTitle { get; set; } = "Page Layouts";
 
@@ -204,11 +203,11 @@ namespace LanteTor.Views.Editor
 			{
 				var result = await _editorHelper.Update(pageData);
 				
-				if (!result.Success)
+				if (!result.Item1)
 				{
 					// A failed update without an error text still gets a message, so the user is
 					// never left without feedback.
-					await PopupManager.ShowAlert(this, Strings.Message_Title_UnexpectedError, result.Error ?? "An unexpected error occured saving!", Strings.Message_Button_Close);
+					await PopupManager.ShowAlert(this, Strings.Message_Title_UnexpectedError, result.Item2 ?? "An unexpected error occured saving!", Strings.Message_Button_Close);
 					return false;
 				}
 
@@ -254,9 +253,9 @@ namespace LanteTor.Views.Editor
 
 				var result = await _editorHelper.Delete(pageData);
 
-				if (!result.Success)
+				if (!result.Item1)
 				{
-					await PopupManager.ShowAlert(this, Strings.Message_Title_UnexpectedError, result.Error ?? "An unexpected error occured removing the page!", Strings.Message_Button_Close);
+					await PopupManager.ShowAlert(this, Strings.Message_Title_UnexpectedError, result.Item2 ?? "An unexpected error occured removing the page!", Strings.Message_Button_Close);
 					return false;
 				}
 
@@ -343,7 +342,7 @@ namespace LanteTor.Views.Editor
 					DesignWidth = App.PlatformScreenWidth,
 					DesignHeight = App.PlatformScreenHeight,
 					PageOrientation = (this.Width >= this.Height) ? TelemetryRendering.Layouts.PageOrientation.Landscape : TelemetryRendering.Layouts.PageOrientation.Portrait,
-					PageResizeMethod = TelemetryRendering.Layouts.PageResizeMethods.SnapSize
+					PageResizeMethod = TelemetryRendering.Layouts.PageResizeMethods.AspectScaleThenResize
 				}, true);
 
 				// Stops unless the popup closed normally and the user confirmed with properties

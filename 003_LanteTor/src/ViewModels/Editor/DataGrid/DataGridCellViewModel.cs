@@ -2,10 +2,8 @@ namespace LanteTor.ViewModels.Editor.DataGrid
 {
     using LanteTor.Models;
     using LanteTor.Shared;
-    using LanteTor.ViewModels.Components;
     using LanteTor.ViewModels.Editor.Common;
     using LanteTor.ViewModels.Editor.Text;
-    using LanteTor.ViewModels.TelemetryWidgets;
     using System;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -121,9 +119,9 @@ namespace LanteTor.ViewModels.Editor.DataGrid
             {
                 // Left and Right are tested before anything else, so a value with both flags set
                 // shows as Start. With neither flag set, the text is centred.
-                if (TextParams.TextAlignment.HasFlag(AlignmentMethods.Left))
+                if (TextParams.TextAlignment.HasFlag(TelemetryRendering.AlignmentMethods.Left))
                     return TextAlignment.Start;
-                else if (TextParams.TextAlignment.HasFlag(AlignmentMethods.Right))
+                else if (TextParams.TextAlignment.HasFlag(TelemetryRendering.AlignmentMethods.Right))
                     return TextAlignment.End;
                 else
                     return TextAlignment.Center;
@@ -133,9 +131,9 @@ namespace LanteTor.ViewModels.Editor.DataGrid
         {
             get
             {
-                if (TextParams.TextAlignment.HasFlag(AlignmentMethods.Top))
+                if (TextParams.TextAlignment.HasFlag(TelemetryRendering.AlignmentMethods.Top))
                     return TextAlignment.Start;
-                else if (TextParams.TextAlignment.HasFlag(AlignmentMethods.Bottom))
+                else if (TextParams.TextAlignment.HasFlag(TelemetryRendering.AlignmentMethods.Bottom))
                     return TextAlignment.End;
                 else
                     return TextAlignment.Center;
@@ -171,7 +169,7 @@ namespace LanteTor.ViewModels.Editor.DataGrid
         {
             // A null span is rejected here, before the base text checks are run.
             if (SelectedColumnSpan == null)
-                return new ValidationResult(Strings.Editor_Validation_Value_MustSelectValueType);
+                return new ValidationResult(LanteTor.Shared.Strings.Editor_Validation_Value_MustSelectValueType);
 
             return base.ValidateParams();
         }

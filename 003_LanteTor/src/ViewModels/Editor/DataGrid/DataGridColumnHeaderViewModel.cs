@@ -76,9 +76,9 @@ namespace LanteTor.ViewModels.Editor.DataGrid
             {
                 // A width of 0 means automatic. For example, index 2 with width 0 shows column 3
                 // with the auto description.
-                string ColumnWidthString = ColumnWidth == 0 ? Strings.Editor_Description_Auto : ColumnWidth.ToString();
-                return string.Format(Strings.Editor_DataGrid_Column, ColumnIndex + 1) + "\r\n" +
-                    string.Format(Strings.Editor_DataGrid_Width, ColumnWidthString);
+                string ColumnWidthString = ColumnWidth == 0 ? LanteTor.Shared.Strings.Editor_Description_Auto : ColumnWidth.ToString();
+                return string.Format(LanteTor.Shared.Strings.Editor_DataGrid_Column, ColumnIndex + 1) + "\r\n" +
+                    string.Format(LanteTor.Shared.Strings.Editor_DataGrid_Width, ColumnWidthString);
             }
         }
 

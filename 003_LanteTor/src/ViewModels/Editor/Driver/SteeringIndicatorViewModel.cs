@@ -101,7 +101,7 @@ namespace LanteTor.ViewModels.Editor.Driver
         {
             // If nothing is selected, None is saved rather than keeping the previously stored
             // type.
-            _componentParams.IndicatorType = SelectedIndicatorType?.EnumValue ?? SteeringIndicatorType.None;
+            _componentParams.IndicatorType = SelectedIndicatorType?.EnumValue ?? SteeringIndicatorType.Wheel;
             _componentParams.BackgroundColor = BackgroundColor == Color.Transparent ? null : ToSKColorEx(BackgroundColor);
             _componentParams.BorderColor = ToSKColorEx(BorderColor);
             _componentParams.BorderWidth = BorderWidth;

@@ -52,7 +52,7 @@ namespace LanteTor.ViewModels.Editor.Gauge
         public override void LoadParams()
         {
             // If the stored ring type matches no entry, the selection is null; SaveParams then
-            // writes GaugeRingType.Normal.
+            // writes GaugeRingType.Chrome.
             SelectedRingType = RingTypes.Where(e => e.EnumValue == _componentParams.RingType).FirstOrDefault();
             FaceColor = ToColor(_componentParams.FaceTintColor) ?? Color.Transparent;
         }
@@ -64,7 +64,7 @@ namespace LanteTor.ViewModels.Editor.Gauge
 
         public override void SaveParams()
         {
-            _componentParams.RingType = SelectedRingType?.EnumValue ?? GaugeRingType.Normal;
+            _componentParams.RingType = SelectedRingType?.EnumValue ?? GaugeRingType.Chrome;
             // A transparent tint is saved as null, meaning no tint.
             _componentParams.FaceTintColor = FaceColor == Color.Transparent ? null : ToSKColorEx(FaceColor);
         }

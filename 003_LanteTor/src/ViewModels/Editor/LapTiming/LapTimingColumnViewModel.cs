@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using LanteTor.Models;
 using LanteTor.ViewModels.Editor.Common;
 using TelemetryRendering.Editor;
-using TelemetryRendering.Editor.LapTiming;
 using TelemetryRendering.Layouts.ComponentParams;
 
 namespace LanteTor.ViewModels.Editor.LapTiming

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using TelemetryRendering.Components.LapTiming;
-using TelemetryRendering.Editor.LapTiming;
 using TelemetryRendering.Layouts.ComponentParams;
 
 namespace LanteTor.ViewModels.Editor.LapTiming

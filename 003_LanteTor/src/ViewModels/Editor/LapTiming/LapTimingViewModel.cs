@@ -228,12 +228,12 @@ namespace LanteTor.ViewModels.Editor.LapTiming
             // SaveParams writes them back to the same dictionaries.
             SelectedSessionRunningDefault = LoadItem(_componentParams.Layout_Racing, SessionTypes.Default);
             SelectedSessionRunningPractice = LoadItem(_componentParams.Layout_Racing, SessionTypes.Practice);
-            SelectedSessionRunningQualifying = LoadItem(_componentParams.Layout_Racing, SessionTypes.Qualifying);
+            SelectedSessionRunningQualifying = LoadItem(_componentParams.Layout_Racing, SessionTypes.Qualify);
             SelectedSessionRunningRace = LoadItem(_componentParams.Layout_Racing, SessionTypes.Race);
             SelectedSessionRunningTimeTrial = LoadItem(_componentParams.Layout_Racing, SessionTypes.TimeTrial);
             SelectedSessionFinishedDefault = LoadItem(_componentParams.Layout_Finished, SessionTypes.Default);
             SelectedSessionFinishedPractice = LoadItem(_componentParams.Layout_Finished, SessionTypes.Practice);
-            SelectedSessionFinishedQualifying = LoadItem(_componentParams.Layout_Finished, SessionTypes.Qualifying);
+            SelectedSessionFinishedQualifying = LoadItem(_componentParams.Layout_Finished, SessionTypes.Qualify);
             SelectedSessionFinishedRace = LoadItem(_componentParams.Layout_Finished, SessionTypes.Race);
             SelectedSessionFinishedTimeTrial = LoadItem(_componentParams.Layout_Finished, SessionTypes.TimeTrial);
         }
@@ -264,12 +264,12 @@ namespace LanteTor.ViewModels.Editor.LapTiming
             // The indexer overwrites or adds, so every session type always ends up with an entry
             // after saving.
             _componentParams.Layout_Racing[SessionTypes.Practice]    = SelectedSessionRunningPractice.LapTimingLayoutID;
-            _componentParams.Layout_Racing[SessionTypes.Qualifying]  = SelectedSessionRunningQualifying.LapTimingLayoutID;
+            _componentParams.Layout_Racing[SessionTypes.Qualify]  = SelectedSessionRunningQualifying.LapTimingLayoutID;
             _componentParams.Layout_Racing[SessionTypes.Race]        = SelectedSessionRunningRace.LapTimingLayoutID;
             _componentParams.Layout_Racing[SessionTypes.TimeTrial]   = SelectedSessionRunningTimeTrial.LapTimingLayoutID;
             _componentParams.Layout_Finished[SessionTypes.Default]     = SelectedSessionFinishedDefault.LapTimingLayoutID;
             _componentParams.Layout_Finished[SessionTypes.Practice]    = SelectedSessionFinishedPractice.LapTimingLayoutID;
-            _componentParams.Layout_Finished[SessionTypes.Qualifying]  = SelectedSessionFinishedQualifying.LapTimingLayoutID;
+            _componentParams.Layout_Finished[SessionTypes.Qualify]  = SelectedSessionFinishedQualifying.LapTimingLayoutID;
             _componentParams.Layout_Finished[SessionTypes.Race]        = SelectedSessionFinishedRace.LapTimingLayoutID;
             _componentParams.Layout_Finished[SessionTypes.TimeTrial]   = SelectedSessionFinishedTimeTrial.LapTimingLayoutID;
         }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using TelemetryInterfaces;
-using TelemetryRendering.Components.Common;
 using TelemetryRendering.Components.RPMIndicator;
 using TelemetryRendering.Editor;
 using TelemetryRendering.Layouts.ComponentParams;

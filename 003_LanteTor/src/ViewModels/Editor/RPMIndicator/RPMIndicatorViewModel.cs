@@ -4,7 +4,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using TelemetryInterfaces;
-using TelemetryRendering.Components.Common;
 using TelemetryRendering.Components.RPMIndicator;
 using TelemetryRendering.Editor;
 using TelemetryRendering.Layouts.ComponentParams;
@@ -88,7 +87,7 @@ namespace LanteTor.ViewModels.Editor.RPMIndicator
         public override void SaveParams()
         {
             //save properties
-            _componentParams.IndicatorType = SelectedIndicatorType?.EnumValue ?? RPMIndicatorType.BarFilled;
+            _componentParams.IndicatorType = SelectedIndicatorType?.EnumValue ?? RPMIndicatorType.Rectangle;
 
             // Transparent is saved as null, so it works as the "no colour" choice.
             _componentParams.BarColor = RPMBarColor == Xamarin.Forms.Color.Transparent ? null : ToSKColorEx(RPMBarColor);

@@ -2,7 +2,6 @@ using LanteTor.Models;
 using LanteTor.ViewModels.Editor.Common;
 using TelemetryRendering.Components.SessionTiming;
 using TelemetryRendering.Editor;
-using TelemetryRendering.Interfaces;
 using TelemetryRendering.Layouts.ComponentParams;
 using Xamarin.Forms;
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Theme;
 using TelemetryRendering.Editor;
 using LanteTor.Shared;
 

@@ -143,13 +143,13 @@ namespace LanteTor.ViewModels.Editor.SessionTiming
 
             SelectedSessionRunningDefault   = LoadItem(_componentParams.Layout_Racing, SessionTypes.Default);
             SelectedSessionRunningPractice  = LoadItem(_componentParams.Layout_Racing, SessionTypes.Practice);
-            SelectedSessionRunningQualifying = LoadItem(_componentParams.Layout_Racing, SessionTypes.Qualifying);
+            SelectedSessionRunningQualifying = LoadItem(_componentParams.Layout_Racing, SessionTypes.Qualify);
             SelectedSessionRunningRace      = LoadItem(_componentParams.Layout_Racing, SessionTypes.Race);
             SelectedSessionRunningTimeTrial = LoadItem(_componentParams.Layout_Racing, SessionTypes.TimeTrial);
 
             SelectedSessionFinishedDefault   = LoadItem(_componentParams.Layout_Finished, SessionTypes.Default);
             SelectedSessionFinishedPractice  = LoadItem(_componentParams.Layout_Finished, SessionTypes.Practice);
-            SelectedSessionFinishedQualifying = LoadItem(_componentParams.Layout_Finished, SessionTypes.Qualifying);
+            SelectedSessionFinishedQualifying = LoadItem(_componentParams.Layout_Finished, SessionTypes.Qualify);
             SelectedSessionFinishedRace      = LoadItem(_componentParams.Layout_Finished, SessionTypes.Race);
             SelectedSessionFinishedTimeTrial = LoadItem(_componentParams.Layout_Finished, SessionTypes.TimeTrial);
         }
@@ -176,13 +176,13 @@ namespace LanteTor.ViewModels.Editor.SessionTiming
             // entry, Guid.Empty meaning the default layout. A null selection here would throw.
             _componentParams.Layout_Racing[SessionTypes.Default] = SelectedSessionRunningDefault.SessionTimingLayoutID;
             _componentParams.Layout_Racing[SessionTypes.Practice] = SelectedSessionRunningPractice.SessionTimingLayoutID;
-            _componentParams.Layout_Racing[SessionTypes.Qualifying] = SelectedSessionRunningQualifying.SessionTimingLayoutID;
+            _componentParams.Layout_Racing[SessionTypes.Qualify] = SelectedSessionRunningQualifying.SessionTimingLayoutID;
             _componentParams.Layout_Racing[SessionTypes.Race] = SelectedSessionRunningRace.SessionTimingLayoutID;
             _componentParams.Layout_Racing[SessionTypes.TimeTrial] = SelectedSessionRunningTimeTrial.SessionTimingLayoutID;
 
             _componentParams.Layout_Finished[SessionTypes.Default] = SelectedSessionFinishedDefault.SessionTimingLayoutID;
             _componentParams.Layout_Finished[SessionTypes.Practice] = SelectedSessionFinishedPractice.SessionTimingLayoutID;
-            _componentParams.Layout_Finished[SessionTypes.Qualifying] = SelectedSessionFinishedQualifying.SessionTimingLayoutID;
+            _componentParams.Layout_Finished[SessionTypes.Qualify] = SelectedSessionFinishedQualifying.SessionTimingLayoutID;
             _componentParams.Layout_Finished[SessionTypes.Race] = SelectedSessionFinishedRace.SessionTimingLayoutID;
             _componentParams.Layout_Finished[SessionTypes.TimeTrial] = SelectedSessionFinishedTimeTrial.SessionTimingLayoutID;
         }

@@ -6,13 +6,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using TelemetryRendering.Components.ShiftIndicator;
 using TelemetryRendering.Editor;
-using TelemetryRendering.Interfaces;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Theme;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static TelemetryRendering.Helpers.Enums;
 
 namespace LanteTor.ViewModels.Editor.ShiftIndicator
 {

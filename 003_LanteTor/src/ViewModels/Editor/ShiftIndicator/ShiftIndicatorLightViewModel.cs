@@ -3,11 +3,9 @@ using System;
 using TelemetryRendering.Editor;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Theme;
 using Xamarin.Forms;
 using TelemetryRendering.Components.ShiftIndicator;
 using LanteTor.Models;
-using static TelemetryRendering.Helpers.Enums;
 
 namespace LanteTor.ViewModels.Editor.ShiftIndicator
 {

@@ -7,13 +7,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using TelemetryRendering.Components.ShiftIndicator;
 using TelemetryRendering.Editor;
-using TelemetryRendering.Interfaces;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Theme;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static TelemetryRendering.Helpers.Enums;
 
 namespace LanteTor.ViewModels.Editor.ShiftIndicator
 {
@@ -140,7 +137,7 @@ namespace LanteTor.ViewModels.Editor.ShiftIndicator
         public override void SaveParams()
         {
             // With no style selected, Classic is saved.
-            _componentParams.LightStyle = SelectedLightStyle?.EnumValue ?? ShiftIndicatorLightStyle.Classic;
+            _componentParams.LightStyle = SelectedLightStyle?.EnumValue ?? ShiftIndicatorLightStyle.LEDRectangle;
             // Transparent is saved as null, so no background colour is stored and a reload shows
             // it as transparent again.
             _componentParams.BackgroundColor = BackgroundColor == Color.Transparent ? null : ToSKColorEx(BackgroundColor);

@@ -112,7 +112,7 @@ namespace LanteTor.ViewModels.Editor.Text
             {
                 TextValueAlertParams ds = _dataSource as TextValueAlertParams;
                 // With no selection, the comparer saves as GreaterThanEqual.
-                ds.CompareMethod = SelectedAlertComparer?.EnumValue ?? TelemetryValueAlertComparer.GreaterThanEqual;
+                ds.CompareMethod = SelectedAlertComparer?.EnumValue ?? TelemetryValueAlertComparer.GreaterThanOrEqual;
                 ds.Value = Value;
                 // Transparent is stored as null, meaning no colour.
                 ds.BackgroundColor = BackgroundColor == Color.Transparent ? null : ToSKColorEx(BackgroundColor);

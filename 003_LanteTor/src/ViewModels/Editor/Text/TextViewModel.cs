@@ -69,7 +69,7 @@ namespace LanteTor.ViewModels.Editor.Text
             // CustomText sorts first because false orders before true, and the rest follow
             // alphabetically by name, so ValueTypes.First() is always CustomText.
             enumerateValueTypes
-                .OrderBy(e => e.EnumValue != TelemetryValueTypes.CustomText)
+                .OrderBy(e => e.EnumValue != TelemetryValueTypes.None)
                 .ThenBy(e => e.Name)
                 .ToList()
                 .ForEach(e => ValueTypes.Add(e));
@@ -84,10 +84,9 @@ namespace LanteTor.ViewModels.Editor.Text
             {
                 switch (enumVal)
                 {
-                    case TelemetryRendering.AlignmentMethods.TopCentre:
-                    case TelemetryRendering.AlignmentMethods.MiddleCentre:
-                    case TelemetryRendering.AlignmentMethods.BottomCentre:
-                    case TelemetryRendering.AlignmentMethods.Centre:
+                    case TelemetryRendering.AlignmentMethods.Top:
+                    case TelemetryRendering.AlignmentMethods.Center:
+                    case TelemetryRendering.AlignmentMethods.Bottom:
                         continue;
                 }
 
@@ -199,13 +198,13 @@ namespace LanteTor.ViewModels.Editor.Text
 
         public Color ShrinkToFitColor => ShrinkToFit ? Color.LightSteelBlue : Color.Transparent;
 
-        public Color ValueSourceCurrentColor => ValueSource == TelemetryValueSources.Current ? Color.LightSteelBlue : Color.Transparent;
+        public Color ValueSourceCurrentColor => ValueSource == TelemetryValueSources.CurrentValue ? Color.LightSteelBlue : Color.Transparent;
 
-        public Color ValueSourceMinimumColor => ValueSource == TelemetryValueSources.Minimum ? Color.LightSteelBlue : Color.Transparent;
+        public Color ValueSourceMinimumColor => ValueSource == TelemetryValueSources.SessionMinimumValue ? Color.LightSteelBlue : Color.Transparent;
 
-        public Color ValueSourceMaximumColor => ValueSource == TelemetryValueSources.Maximum ? Color.LightSteelBlue : Color.Transparent;
+        public Color ValueSourceMaximumColor => ValueSource == TelemetryValueSources.SessionMaximumValue ? Color.LightSteelBlue : Color.Transparent;
 
-        public bool IsCustomText => SelectedValueType == null || SelectedValueType.EnumValue == TelemetryValueTypes.CustomText;
+        public bool IsCustomText => SelectedValueType == null || SelectedValueType.EnumValue == TelemetryValueTypes.None;
 
         public bool IsValueType => !IsCustomText;
 
@@ -221,7 +220,7 @@ namespace LanteTor.ViewModels.Editor.Text
         {
             get
             {
-                if (SelectedValueType != null && SelectedValueType.EnumValue != TelemetryValueTypes.CustomText)
+                if (SelectedValueType != null && SelectedValueType.EnumValue != TelemetryValueTypes.None)
                     return "Sample: " + TelemetryRendering.Components.Text.Editor_GetSampleValueText(SelectedValueType.EnumValue);
                 else
                     return string.Empty;
@@ -330,8 +329,8 @@ namespace LanteTor.ViewModels.Editor.Text
 
                 // A null selection is stored as CustomText, General or TopLeft. This matches the
                 // IsCustomText rule that treats null as custom text.
-                ds.ValueType = SelectedValueType?.EnumValue ?? TelemetryValueTypes.CustomText;
-                ds.FontType = SelectedFont?.EnumValue ?? TextFontTypes.General;
+                ds.ValueType = SelectedValueType?.EnumValue ?? TelemetryValueTypes.None;
+                ds.FontType = SelectedFont?.EnumValue ?? TextFontTypes.Default;
                 ds.TextAlignment = SelectedAlignmentMethod?.EnumValue ?? TelemetryRendering.AlignmentMethods.TopLeft;
                 ds.Text = CustomText;
                 // Transparent is saved as null to mean no background, which mirrors the ??

@@ -4,7 +4,6 @@ using TelemetryRendering.Layouts.ComponentParams;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using TelemetryRendering.Components.Common;
 using TelemetryRendering.Editor;
 using TelemetryRendering.Components.TrackMapping;
 
@@ -72,8 +71,8 @@ namespace LanteTor.ViewModels.Editor.TrackMap
         {
             // With nothing selected, the view saves as PlayerFocus and the labels save as
             // Position.
-            _componentParams.MapViewMode = SelectedTrackView?.EnumValue ?? TrackMapViewMode.PlayerFocus;
-            _componentParams.DriverLabelMode = SelectedLabelView?.EnumValue ?? TrackMapLabelMode.Position;
+            _componentParams.MapViewMode = SelectedTrackView?.EnumValue ?? TrackMapViewMode.TrackPlayer_NoOrientation;
+            _componentParams.DriverLabelMode = SelectedLabelView?.EnumValue ?? TrackMapLabelMode.All_Short;
 
             _componentParams.ShowTrackName = ShowTrackName;
             _componentParams.ShowMapModeToggle = ShowTrackViewToggleButton;

@@ -31,7 +31,7 @@ namespace LanteTor.ViewModels.Editor.TyreTempsAndWear
             // Assigning through the property also recomputes the °C field from the rounded whole
             // number. A stored 37.8 °C therefore comes back as 37 °C, or as the truncated °F value
             // converted back.
-            if (_tempUOM == UOM_Method_Temperature.DegreeFarenheit)
+            if (_tempUOM == UOM_Method_Temperature.Fahrenheit)
                 TyreSurfaceTemp = (int)_tyreSurfaceTempC.ToDegF();
             else
                 TyreSurfaceTemp = (int)_tyreSurfaceTempC;
@@ -46,11 +46,11 @@ namespace LanteTor.ViewModels.Editor.TyreTempsAndWear
                 SetProperty(ref _tyreSurfaceTemp, value);
                 // The typed value is converted to °C straight away, so TyreSurfaceTempC stays in
                 // step with what the user sees.
-                _tyreSurfaceTempC = (_tempUOM == UOM_Method_Temperature.DegreeFarenheit ? ((decimal)value).FromDegF() : (decimal)value);
+                _tyreSurfaceTempC = (_tempUOM == UOM_Method_Temperature.Fahrenheit ? ((decimal)value).FromDegF() : (decimal)value);
             }
         }
 
-        public string TempUOM => _tempUOM == UOM_Method_Temperature.DegreeFarenheit ? "°F" : "°C";
+        public string TempUOM => _tempUOM == UOM_Method_Temperature.Fahrenheit ? "°F" : "°C";
         public Color TyreColor { get => _tyreColor; set => SetProperty(ref _tyreColor, value); }
     }
 }

@@ -30,7 +30,7 @@ namespace LanteTor.ViewModels.Editor.TyreTempsAndWear
 
             // The setter overwrites _tyreTempC with the truncated value converted back. Any
             // fraction in the stored key is lost, and in °F it may drift slightly.
-            if (_tempUOM == UOM_Method_Temperature.DegreeFarenheit)
+            if (_tempUOM == UOM_Method_Temperature.Fahrenheit)
                 TyreTemp = (int)_tyreTempC.ToDegF();
             else
                 TyreTemp = (int)_tyreTempC;
@@ -45,11 +45,11 @@ namespace LanteTor.ViewModels.Editor.TyreTempsAndWear
                 SetProperty(ref _tyreTemp, value);
                 // The °C value is derived from the typed integer on every edit, and SaveParams
                 // reads that value.
-                _tyreTempC = (_tempUOM == UOM_Method_Temperature.DegreeFarenheit ? ((decimal)value).FromDegF() : (decimal)value);
+                _tyreTempC = (_tempUOM == UOM_Method_Temperature.Fahrenheit ? ((decimal)value).FromDegF() : (decimal)value);
             }
         }
 
-        public string TempUOM => _tempUOM == UOM_Method_Temperature.DegreeFarenheit ? "°F" : "°C";
+        public string TempUOM => _tempUOM == UOM_Method_Temperature.Fahrenheit ? "°F" : "°C";
         public Color TyreColor { get => _tyreColor; set => SetProperty(ref _tyreColor, value); }
     }
 }

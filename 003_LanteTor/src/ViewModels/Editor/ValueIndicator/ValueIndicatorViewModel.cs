@@ -151,7 +151,7 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
         {
             get
             {
-                if (ValueSource == TelemetryValueSources.MinimumValue)
+                if (ValueSource == TelemetryValueSources.SessionMinimumValue)
                     return Color.LightSteelBlue;
                 else return Color.Transparent;
             }
@@ -161,7 +161,7 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
         {
             get
             {
-                if (ValueSource == TelemetryValueSources.MaximumValue)
+                if (ValueSource == TelemetryValueSources.SessionMaximumValue)
                     return Color.LightSteelBlue;
                 else return Color.Transparent;
             }
@@ -220,7 +220,7 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
 
             // A missing ring selection is saved as Percent, not as the first list entry that
             // LoadParams uses.
-            _componentParams.RingType = SelectedRingType?.EnumValue ?? ValueIndicatorRingType.Percent;
+            _componentParams.RingType = SelectedRingType?.EnumValue ?? ValueIndicatorRingType.Silver;
 
             // Transparent is stored as null for the background and the percent ring, and reloads
             // as Transparent. The value colour is always stored.

@@ -10,8 +10,6 @@ using System.Linq;
 using TelemetryRendering.Components.LapTiming;
 using TelemetryRendering.Editor;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Services;
-using TelemetryRendering.ValueConverters;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -8,7 +8,6 @@ namespace LanteTor.Views.Editor.LapTiming
     /// <summary>
     /// Provides the content panel for editing the params and layout for the lap timing display.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LapTimingParamsView : ContentView, IComponentParamsEditor
     {
         /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using TelemetryRendering.Components;
 using TelemetryRendering.Components.LapTiming;
 using TelemetryRendering.Layouts.ComponentParams;
-using TelemetryRendering.Assets;
 using LanteTor.Models;
 using LanteTor.Services;
 using LanteTor.ViewModels.Editor.LapTiming;
@@ -33,6 +32,7 @@ namespace LanteTor.Views.Editor.LapTiming
             // The view model is created before the XAML is built, so bindings resolve against it
             // as soon as BindingContext is set.
             InitializeComponent();
+            listLayouts.ItemTemplate = CreateLayoutItemTemplate();
 
             BindingContext = _viewModel;
         }
@@ -69,8 +69,8 @@ namespace LanteTor.Views.Editor.LapTiming
                 LayoutName = "New Layout",
                 Columns = new List<LapTimingColumnParams>
                 {
-                    new LapTimingColumnParams() { SortID = 0, ColumnType = LapTimingColumnType.Number },
-                    new LapTimingColumnParams() { SortID = 0, ColumnType = LapTimingColumnType.RunningTime }
+                    new LapTimingColumnParams() { SortID = 0, ColumnType = LapTimingColumnType.LapNumber },
+                    new LapTimingColumnParams() { SortID = 0, ColumnType = LapTimingColumnType.LapTime }
                 }
             });
 

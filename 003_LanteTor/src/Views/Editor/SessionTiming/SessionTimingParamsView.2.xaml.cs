@@ -7,9 +7,10 @@ using Xamarin.Forms.Xaml;
 
 namespace LanteTor.Views.Editor.SessionTiming
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SessionTimingParamsView : ContentView, IComponentParamsEditor
     {
+        private CollectionView listLayouts;
+
         /// <summary>
         /// Builds the panel in code: a 6-row grid (row 0 holds the column headers, rows 1-5 the
         /// session types) and a custom-layout list bound to CustomLayouts and SelectedLayout on the

@@ -1,44 +1,17 @@
 using System;
 using Rg.Plugins.Popup.Extensions;
-using LanteTor.Utilities;
 using LanteTor.ViewModels.Editor.SessionTiming;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace LanteTor.Views.Editor.SessionTiming
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SessionTimingParamsView : ContentView, Common.IComponentParamsEditor
     {
-        public event EventHandler HideRequested;
-
-        public SessionTimingParamsView()
-        {
-            InitializeComponent();
-        }
-
-        void DeleteLayout_Clicked(object sender, EventArgs e)
-        {
-            // Acts on this view's BindingContext, not on the clicked row's data; if the context is
-            // not a SessionTimingLayoutViewModel, nothing happens.
-            if (this.BindingContext is SessionTimingLayoutViewModel vm)
-            {
-                (App.Current as App).Context.SessionTimingControlController.DeleteLayout(vm.LayoutName);
-            }
-        }
-
-        void EditLayout_Clicked(object sender, EventArgs e)
-        {
-            // Like the delete handler, this uses the view's own BindingContext and ignores the
-            // sender.
-            if (this.BindingContext is SessionTimingLayoutViewModel vm)
-            {
-                (App.Current as App).Context?.Dashboard.EditLayout(vm.LayoutName);
-            }
-        }
-
         private sealed partial class LayoutItemTemplate
         {
+            internal SessionTimingParamsView root;
+
             internal object LoadDataTemplate()
             {
                 var container = new StackLayout

@@ -55,15 +55,15 @@ namespace LanteTor.Views.Editor.SessionTiming
                 LayoutName = "New Layout",
                 Columns = new List<SessionTimingColumnParams>
                 {
-                    new SessionTimingColumnParams{ SortID = 0, ColumnType = SessionTimingColumnType.Position },
-                    new SessionTimingColumnParams{ SortID = 1, ColumnType = SessionTimingColumnType.Number },
-                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.Driver },
-                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.Forename  },
-                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.Nickname  },
-                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.Surname },
-                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.Vehicle },
-                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.Manufacturer },
-                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.Team },
+                    new SessionTimingColumnParams{ SortID = 0, ColumnType = SessionTimingColumnType.Position_Overall },
+                    new SessionTimingColumnParams{ SortID = 1, ColumnType = SessionTimingColumnType.CarRaceNumber },
+                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.DriverName },
+                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.DriverNameShort  },
+                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.DriverNameShort  },
+                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.DriverName },
+                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.CarName },
+                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.CarClass_Full },
+                    new SessionTimingColumnParams{ SortID = 2, ColumnType = SessionTimingColumnType.CarClass_Short },
                 }
             });
 

@@ -11,7 +11,6 @@ using TelemetryRendering.Components;
 
 namespace LanteTor.Views.Editor.Text
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TextParamsView : ContentView, IComponentParamsEditor 
     {
         /// <summary>
@@ -349,6 +348,119 @@ namespace LanteTor.Views.Editor.Text
             outerPanel.Children.Add(innerPanel);
 
             Content = outerPanel;
+        }
+
+        /// <summary>
+        /// One alert row for the alert list.
+        /// </summary>
+        private object CreateAlertTemplate()
+        {
+            return CreateAlertRow(DeleteAlert_Clicked, 36);
+        }
+
+        /// <summary>
+        /// One alert row (from the row template in TextParamsView.xaml, which ValueIndicator's and
+        /// ValueBar's alert lists share): comparer, value, text and background colours, and a
+        /// delete button; bound to a TextValueAlertViewModel.
+        /// </summary>
+        internal static View CreateAlertRow(EventHandler deleteClicked, double rowHeight)
+        {
+            double PlatformSize(double iOS, double other) => Device.RuntimePlatform == Device.iOS ? iOS : other;
+
+            var grid = new Grid
+            {
+                Padding = new Thickness(4, 0, 0, 0),
+                RowSpacing = 0,
+                BackgroundColor = Color.Transparent
+            };
+            grid.RowDefinitions.Add(new RowDefinition { Height = rowHeight });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = 40 });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = 32 });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = 50 });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = 60 });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = 60 });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+            var commonStates = new VisualStateGroup { Name = "CommonStates" };
+            commonStates.States.Add(new VisualState { Name = "Normal", Setters = { new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.FromHex("#10000000") } } });
+            commonStates.States.Add(new VisualState { Name = "Selected", Setters = { new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.FromHex("#f47100") } } });
+            commonStates.States.Add(new VisualState { Name = "Focused", Setters = { new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.FromHex("#f47100") } } });
+            VisualStateManager.GetVisualStateGroups(grid).Add(commonStates);
+
+            grid.Children.Add(new Label
+            {
+                Text = "Value",
+                HorizontalTextAlignment = TextAlignment.Start,
+                FontSize = 10,
+                FontAttributes = FontAttributes.None,
+                VerticalOptions = LayoutOptions.Center,
+                BackgroundColor = Color.Transparent,
+                TextColor = Color.FromHex("#333333")
+            }, 0, 0);
+
+            var comparerButton = new ActionButtonView
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent,
+                FontSize = PlatformSize(15, 16)
+            };
+            comparerButton.SetBinding(ActionButtonView.ItemsSourceProperty, "AlertComparers");
+            comparerButton.SetBinding(ActionButtonView.SelectedItemProperty, "SelectedAlertComparer");
+            comparerButton.SetValue(ActionButtonView.TextAlignmentProperty, TextAlignment.Start);
+            grid.Children.Add(comparerButton, 1, 0);
+
+            var valueButton = new NumberButtonView
+            {
+                WidthRequest = 48,
+                BackgroundColor = Color.Transparent,
+                FontSize = PlatformSize(15, 16)
+            };
+            valueButton.SetValue(NumberButtonView.PromptTitleProperty, "Enter Value");
+            valueButton.SetBinding(NumberButtonView.ValueProperty, "Value");
+            valueButton.SetValue(NumberButtonView.TextAlignmentProperty, TextAlignment.End);
+            valueButton.SetValue(NumberButtonView.MinValueProperty, -999999);
+            valueButton.SetValue(NumberButtonView.MaxValueProperty, 999999);
+            grid.Children.Add(valueButton, 2, 0);
+
+            var textColorButton = new ColorButtonView { WidthRequest = 60 };
+            textColorButton.SetBinding(ColorButtonView.SelectedColorProperty, "TextColor");
+            textColorButton.SetValue(ColorButtonView.AllowNoneProperty, true);
+            textColorButton.SetValue(ColorButtonView.AllowOpacityProperty, true);
+            grid.Children.Add(textColorButton, 3, 0);
+
+            var backgroundColorButton = new ColorButtonView { WidthRequest = 60 };
+            backgroundColorButton.SetBinding(ColorButtonView.SelectedColorProperty, "BackgroundColor");
+            backgroundColorButton.SetValue(ColorButtonView.AllowNoneProperty, true);
+            backgroundColorButton.SetValue(ColorButtonView.AllowOpacityProperty, true);
+            grid.Children.Add(backgroundColorButton, 4, 0);
+
+            var deleteButton = new Button
+            {
+                Text = "\uF2ED",
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 32,
+                HeightRequest = 40,
+                TextColor = Color.Red,
+                BackgroundColor = Color.Transparent,
+                FontFamily = "FontAwesomeSolid",
+                FontSize = PlatformSize(10, 11),
+                Margin = new Thickness(0),
+                Padding = new Thickness(0),
+                FontAttributes = FontAttributes.None
+            };
+            deleteButton.Clicked += deleteClicked;
+            grid.Children.Add(deleteButton, 5, 0);
+
+            var row = new StackLayout
+            {
+                Spacing = 0,
+                Margin = new Thickness(0, 4, 0, 0),
+                WidthRequest = 320,
+                BackgroundColor = Color.Transparent
+            };
+            row.Children.Add(grid);
+            return row;
         }
     }
 }

@@ -13,7 +13,6 @@ using TelemetryRendering.Components;
 using LanteTor.Shared;
 using TelemetryRendering;
 using TelemetryRendering.Layouts;
-using TelemetryRendering.Utilities;
 
 namespace LanteTor.Views.Editor.Text
 {
@@ -128,15 +127,15 @@ namespace LanteTor.Views.Editor.Text
 
         private void ValueSourceCurrent_Clicked(object sender, EventArgs e)
         {
-            _viewModel.ValueSource = TelemetryValueSources.Current;
+            _viewModel.ValueSource = TelemetryValueSources.CurrentValue;
         }
         private void ValueSourceMinimum_Clicked(object sender, EventArgs e)
         {
-            _viewModel.ValueSource = TelemetryValueSources.Min;
+            _viewModel.ValueSource = TelemetryValueSources.SessionMinimumValue;
         }
         private void ValueSourceMaximum_Clicked(object sender, EventArgs e)
         {
-            _viewModel.ValueSource = TelemetryValueSources.Max;
+            _viewModel.ValueSource = TelemetryValueSources.SessionMaximumValue;
         }
         private void Bold_Clicked(object sender, EventArgs e)
         {

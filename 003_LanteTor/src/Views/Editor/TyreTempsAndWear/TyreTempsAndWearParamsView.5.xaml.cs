@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace LanteTor.Views.Editor.TyreTempsAndWear
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TyreTempsAndWearParamsView : ContentView, IComponentParamsEditor
     {
-        public TyreTempsAndWearParamsView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one threshold row; the bindings below are unsourced paths, so the row shows data
         /// only once its BindingContext is set to an object exposing TyreSurfaceTemp, TempUOM and

@@ -7,6 +7,9 @@ namespace LanteTor.Views.Editor.TyreTempsAndWear
 {
     public partial class TyreTempsAndWearParamsView : ContentView, IComponentParamsEditor
     {
+        private CollectionView listTyreTemps;
+        private CollectionView listSurfaceTemps;
+
         /// <summary>
         /// Builds the panel in code; section list templates load via per-list loaders given parent
         /// views.
@@ -258,6 +261,135 @@ namespace LanteTor.Views.Editor.TyreTempsAndWear
 
                 grid.Children.Add(sectionLayout);
                 return grid;
+            }
+        }
+
+        /// <summary>
+        /// Loads the carcass temperature row (the row template in TyreTempsAndWearParamsView.xaml)
+        /// for the list it was given; parentValues holds the views around the list.
+        /// </summary>
+        private sealed class TyreTempColorRangeTemplate
+        {
+            internal object[] parentValues;
+            internal TyreTempsAndWearParamsView root;
+
+            internal object LoadDataTemplate()
+            {
+                bool isIOS = Device.RuntimePlatform == Device.iOS;
+                var selectedColor = Color.FromHex("#f47100");
+
+                var grid = new Grid
+                {
+                    BackgroundColor = Color.Transparent,
+                    Padding = new Thickness(4, 0, 0, 0),
+                    RowSpacing = 0
+                };
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(32) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(120) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(24) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+
+                VisualStateManager.GetVisualStateGroups(grid).Add(new VisualStateGroup
+                {
+                    Name = "CommonStates",
+                    States =
+                    {
+                        new VisualState { Name = "Normal", Setters = { new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.FromHex("#10000000") } } },
+                        new VisualState { Name = "Selected", Setters = { new Setter { Property = VisualElement.BackgroundColorProperty, Value = selectedColor } } },
+                        new VisualState { Name = "Focused", Setters = { new Setter { Property = VisualElement.BackgroundColorProperty, Value = selectedColor } } }
+                    }
+                });
+
+                grid.Children.Add(new Label
+                {
+                    Text = "When Temperature >=",
+                    HorizontalTextAlignment = TextAlignment.Start,
+                    BackgroundColor = Color.Transparent,
+                    TextColor = Color.FromHex("#333333"),
+                    FontSize = 10,
+                    FontAttributes = FontAttributes.None,
+                    VerticalOptions = LayoutOptions.Center
+                }, 0, 0);
+
+                var tempButton = new NumberButtonView
+                {
+                    WidthRequest = 48,
+                    BackgroundColor = Color.Transparent,
+                    FontSize = isIOS ? 15 : 16
+                };
+                tempButton.SetValue(NumberButtonView.PromptTitleProperty, "Enter Value");
+                tempButton.SetBinding(NumberButtonView.ValueProperty, "TyreTemp");
+                tempButton.SetValue(NumberButtonView.TextAlignmentProperty, TextAlignment.End);
+                tempButton.SetValue(NumberButtonView.MinValueProperty, 0);
+                tempButton.SetValue(NumberButtonView.MaxValueProperty, 999);
+                grid.Children.Add(tempButton, 1, 0);
+
+                var unitLabel = new Label
+                {
+                    TextColor = Color.Black,
+                    BackgroundColor = Color.Transparent,
+                    FontSize = isIOS ? 11 : 12,
+                    HorizontalOptions = LayoutOptions.End,
+                    VerticalOptions = LayoutOptions.Center,
+                    VerticalTextAlignment = TextAlignment.Center,
+                    Margin = new Thickness(0),
+                    Padding = new Thickness(0, 0, 2, 0),
+                    LineBreakMode = LineBreakMode.NoWrap,
+                    InputTransparent = true
+                };
+                unitLabel.SetBinding(Label.TextProperty, "TempUOM");
+                grid.Children.Add(unitLabel, 2, 0);
+
+                var colorButton = new ColorButtonView { WidthRequest = 50 };
+                colorButton.SetBinding(ColorButtonView.SelectedColorProperty, "TyreColor");
+                colorButton.SetValue(ColorButtonView.AllowNoneProperty, false);
+                colorButton.SetValue(ColorButtonView.AllowOpacityProperty, false);
+                grid.Children.Add(colorButton, 3, 0);
+
+                var deleteButton = new Button
+                {
+                    Text = "\uF2ED",
+                    HorizontalOptions = LayoutOptions.Start,
+                    VerticalOptions = LayoutOptions.Center,
+                    WidthRequest = 32,
+                    HeightRequest = 40,
+                    TextColor = Color.Red,
+                    BackgroundColor = Color.Transparent,
+                    FontFamily = "FontAwesomeSolid",
+                    FontSize = isIOS ? 10 : 11,
+                    Margin = new Thickness(0),
+                    Padding = new Thickness(0),
+                    FontAttributes = FontAttributes.None
+                };
+                deleteButton.Clicked += root.DeleteTempColorRange_Clicked;
+                grid.Children.Add(deleteButton, 4, 0);
+
+                var container = new StackLayout
+                {
+                    Spacing = 0,
+                    Margin = new Thickness(0, 4, 0, 0),
+                    WidthRequest = 320,
+                    BackgroundColor = Color.Transparent
+                };
+                container.Children.Add(grid);
+                return container;
+            }
+        }
+
+        /// <summary>
+        /// Loads the surface temperature row (CreateSurfaceTempColorRangeItem) for the list it was
+        /// given; parentValues holds the views around the list.
+        /// </summary>
+        private sealed class SurfaceTempColorRangeTemplate
+        {
+            internal object[] parentValues;
+            internal TyreTempsAndWearParamsView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateSurfaceTempColorRangeItem();
             }
         }
     }

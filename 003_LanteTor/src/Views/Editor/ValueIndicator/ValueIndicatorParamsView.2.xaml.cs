@@ -14,7 +14,6 @@ using LanteTor.ViewModels.Editor.Text;
 using TelemetryRendering;
 using TelemetryRendering.Editor;
 using TelemetryInterfaces;
-using TelemetryInterfaces.Editor;
 using TelemetryRendering.Components.ValueIndicator;
 
 
@@ -22,6 +21,16 @@ namespace LanteTor.Views.Editor.ValueIndicator
 {
     public partial class ValueIndicatorParamsView : ContentView, IComponentParamsEditor
     {
+        private CollectionView listColorRanges;
+
+        /// <summary>
+        /// One alert row (the row template in ValueIndicatorParamsView.xaml).
+        /// </summary>
+        private object LoadAlertTemplate()
+        {
+            return TextParamsView.CreateAlertRow(DeleteAlert_Clicked, 32);
+        }
+
         /// <summary>
         /// Builds the editor layout in code; rows are fixed: field type, sample text, value source
         /// buttons, four 40-high settings rows, then the alerts block spanning both columns.

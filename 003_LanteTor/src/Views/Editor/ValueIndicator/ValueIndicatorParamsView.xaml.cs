@@ -106,17 +106,17 @@ namespace LanteTor.Views.Editor.ValueIndicator
 
         void ValueSourceCurrent_Clicked(object sender, System.EventArgs e)
         {
-            _viewModel.ValueSource = TelemetryValueSources.Current;
+            _viewModel.ValueSource = TelemetryValueSources.CurrentValue;
         }
 
         void ValueSourceMinimum_Clicked(object sender, System.EventArgs e)
         {
-            _viewModel.ValueSource = TelemetryValueSources.Minimum;
+            _viewModel.ValueSource = TelemetryValueSources.SessionMinimumValue;
         }
 
         void ValueSourceMaximum_Clicked(object sender, System.EventArgs e)
         {
-            _viewModel.ValueSource = TelemetryValueSources.Maximum;
+            _viewModel.ValueSource = TelemetryValueSources.SessionMaximumValue;
         }
     }
 }
