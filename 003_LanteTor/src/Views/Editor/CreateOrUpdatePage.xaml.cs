@@ -51,8 +51,8 @@ namespace LanteTor.Views.Editor
             // InitializeComponent already sets the safe area; this repeats it.
             On<iOS>().SetUseSafeArea(true);
 
-            lblHeader.Text = bIsCreate ? "Create a new page" : "Page properties";
-            btnCreateOrSave.Text = bIsCreate ? "Create" : "Save";
+            lblHeader.Text = bIsCreate ? LanteTor.Shared.Strings.Editor_Pages_CreatePageSettings : LanteTor.Shared.Strings.Editor_Pages_UpdatePageSettings;
+            btnCreateOrSave.Text = bIsCreate ? LanteTor.Shared.Strings.Editor_Button_Create : LanteTor.Shared.Strings.Editor_Button_Save;
             _viewModel = new CreatePageViewModel(pageInfo);
             
             BindingContext = _viewModel;
