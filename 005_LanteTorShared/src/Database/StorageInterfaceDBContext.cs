@@ -22,7 +22,7 @@ namespace LanteTor.Shared.Database
 
         private static bool bInitialised = false;
         private static object _initLock = new object();
-        private  ILog _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Database, nameof(StorageInterfaceDBContext));
+        private  ILog _log = LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Synchronisation, nameof(StorageInterfaceDBContext));
 
         /// <summary>
         /// Migrate runs only once per process, even when many contexts are created, because the

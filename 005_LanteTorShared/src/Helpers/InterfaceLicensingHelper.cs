@@ -30,63 +30,63 @@ namespace LanteTor.Shared.Helpers
                 // in the group at once.
                 case GameInterfaces.F1_2010_2024:
                 case GameInterfaces.F1_2016_2024:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_Codies_F1);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ALL);
                 case GameInterfaces.DirtRally_1:
                 case GameInterfaces.DirtRally_2:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_Codies_DirtRally);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ALL);
                 // RaceRoom and ProjectCARS_2 are checked against RSDL_SimBin_RaceRoom, while R3E
                 // below uses the separate RSDL_RaceRoom flag.
                 case GameInterfaces.RaceRoom:
                 case GameInterfaces.ProjectCARS_2:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_SimBin_RaceRoom);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.R3E);
 
-                case GameInterfaces.F12022:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_F1_2022);
+                case GameInterfaces.F1_2022:
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.F12022);
                 case GameInterfaces.RBR:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_RBR);
-                case GameInterfaces.iRacing:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_iRacing);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ALL);
+                case GameInterfaces.IRACING:
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.IR);
                 case GameInterfaces.RF2:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_RF2);
-                case GameInterfaces.F12021:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_F1_2021);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RF2);
+                case GameInterfaces.F1_2021:
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.F12021);
                 case GameInterfaces.D3X:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_Dirt3);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ALL);
                 case GameInterfaces.R3E:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_RaceRoom);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.R3E);
                 case GameInterfaces.ACC:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_ACC);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ACC);
                 case GameInterfaces.AMS2:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_AMS2);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.AMS2);
                 case GameInterfaces.D4:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_DIRT4);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ALL);
                 case GameInterfaces.TMR2017:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_TMR2017);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ALL);
                 case GameInterfaces.DirtRally2_0:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_DirtRally2);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.ALL);
 
 
-                case GameInterfaces.F12020:
-                case GameInterfaces.F12019:
-                case GameInterfaces.F12018:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_F1_2018_2020);
+                case GameInterfaces.F1_2020:
+                case GameInterfaces.F1_2019:
+                case GameInterfaces.F1_2018:
+                    return _userLicense.RSDL.HasFlag(game == GameInterfaces.F1_2018 ? SyreBex.Enums.SelroLixLicenseFlags.F12018 : game == GameInterfaces.F1_2019 ? SyreBex.Enums.SelroLixLicenseFlags.F12019 : SyreBex.Enums.SelroLixLicenseFlags.F12020);
                 case GameInterfaces.F1Generic2017:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_F1_2017_HisPanel);
-                case GameInterfaces.Automobilista:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_Interface_AMS1);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.F12017);
+                case GameInterfaces.AUTOMOBILISTA:
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.AMS);
 
                 // One flag, RSDL_Forza_FM7, covers Forza Motorsport 7 and both Forza Horizon
                 // interfaces.
-                case GameInterfaces.ForzaMotorsport7:
+                case GameInterfaces.FORZA_MOTORSPORT_7:
                 case GameInterfaces.ForzaHorizon4:
                 case GameInterfaces.ForzaHorizon5:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_Forza_FM7);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.FM7);
 
-                case GameInterfaces.PCars2:
+                case GameInterfaces.PROJECT_CARS_2:
                 case GameInterfaces.GSC:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_Interface_PCARS1_2);
-                case GameInterfaces.AssettoCorsa:
-                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.RSDL_Interface_AC);
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.PCARS2);
+                case GameInterfaces.ASSETTO_CORSA_UDP:
+                    return _userLicense.RSDL.HasFlag(SyreBex.Enums.SelroLixLicenseFlags.AC);
 
                 // Generic and ForzaMotorsportRelay need no flag, but they still require a non-null
                 // licence.
@@ -112,7 +112,7 @@ namespace LanteTor.Shared.Helpers
             if (_userLicense == null)
                 return false;
 
-            return _userLicense.AccessFlags.HasFlag(SyreBex.Enums.LicenseAccessFlags.PARM_EnableSyncSessionPlayerAnalysisTelemetry);
+            return _userLicense.AccessFlags.HasFlag(SyreBex.Enums.LicenseAccessFlags.SelvoVan_AnalysisStorage);
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace LanteTor.Shared.Helpers
             // licence, is downgraded to plain session history instead of being refused.
             if (option == RecordingMethods.AdvancedAnalysisAllLaps || option == RecordingMethods.AdvancedAnalysisFastestLapPPS)
             {
-                if (_userLicense == null || !_userLicense.AccessFlags.HasFlag(SyreBex.Enums.LicenseAccessFlags.PARM_EnableSyncSessionPlayerAnalysisTelemetry))
+                if (_userLicense == null || !_userLicense.AccessFlags.HasFlag(SyreBex.Enums.LicenseAccessFlags.SelvoVan_AnalysisStorage))
                     option = RecordingMethods.SessionHistory;
             }
 

@@ -51,6 +51,15 @@ namespace LanteTor.Shared.Helpers
         }
 
 
+        /// <summary>
+        /// The address the probes route towards (nothing is sent to it): the environment variable
+        /// LANTETOR_NETWORK_PROBE_ADDRESS when set, else the address the probe names.
+        /// </summary>
+        private static string ProbeAddress(string defaultAddress)
+        {
+            return Environment.GetEnvironmentVariable("LANTETOR_NETWORK_PROBE_ADDRESS") ?? defaultAddress;
+        }
+
         public string HostName
         {
             get
@@ -71,7 +80,7 @@ namespace LanteTor.Shared.Helpers
         {
             try
             {
-                UdpClient udpClient = new UdpClient("192.168.0.1", 12345);
+                UdpClient udpClient = new UdpClient(ProbeAddress("192.168.0.1"), 12345);
                 return (udpClient.Client.LocalEndPoint as IPEndPoint)?.Address?.ToString() ?? "?";
             }
             catch (Exception ex) { return "?"; }
@@ -82,7 +91,7 @@ namespace LanteTor.Shared.Helpers
             {
                 // Any routable IPv4 address will do here; only the routing decision is read, and
                 // port 0 is never contacted.
-                var endPoint = new IPEndPoint(IPAddress.Parse("200.50.200.50"), 0);
+                var endPoint = new IPEndPoint(IPAddress.Parse(ProbeAddress("200.50.200.50")), 0);
                 var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
                 var outbountIp = QueryRoutingInterface(socket, endPoint);

@@ -1,8 +1,8 @@
 using System;
 using TelemetryInterfaces.ButtonMappings;
-using TelemetryInterfaces.Receivers.Devices;
 using TelemetryEngine.Telemetry;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using TelemetryInterfaces;
 
 namespace LanteTor.Shared.Models
@@ -24,6 +24,17 @@ namespace LanteTor.Shared.Models
 
         [JsonProperty("ButtonGroup")]
         public int ButtonGroup { get; set; } = 0;  
+
+        /// <summary>
+        /// The mapping as telemetry button flags: the input state it was made from, or the JSON
+        /// object it became once the settings were loaded. Null for any other mapping.
+        /// </summary>
+        public ButtonMap_Telemetry GetMappingAs_Telemetry()
+        {
+            if (RawMappingObject is ButtonMap_Telemetry telemetryMap) return telemetryMap;
+            if (RawMappingObject is JObject jMapping) return jMapping.ToObject<ButtonMap_Telemetry>();
+            return null;
+        }
     }
 
     /// <summary>

@@ -3,9 +3,7 @@ using LanteTor.Shared.Helpers;
 using System;
 using TelemetryInterfaces;
 using TelemetryRendering.Editor;
-using TelemetryRendering.Fonts;
 using TelemetryRendering.Layouts;
-using TelemetryRendering.Widgets;
 
 namespace LanteTor.Shared.Models
 {

@@ -27,7 +27,7 @@ namespace LanteTor.Shared.Models
                 : license.WillExpire ? string.Format(Strings.Licensing_Expires, license.LicenseExpiryString)
                 : license.IsCancelled ? string.Format(Strings.Licensing_Cancelled, license.LicenseExpiryString)
                 : license.IsActiveSubscription ? Strings.Licensing_Active
-                : license.SubscriptionPeriod == SyreBex.Enums.LicenseSubscriptionPeriod.Lifetime ? Strings.Licensing_Permanent
+                : license.SubscriptionPeriod == SyreBex.Enums.LicenseSubscriptionPeriod.None ? Strings.Licensing_Permanent
                 : license.LicenseStatus;
 
             // Colours follow the same order as the status text, so the two always describe the
@@ -36,28 +36,28 @@ namespace LanteTor.Shared.Models
                 : license.WillExpire ? System.Drawing.Color.Orange
                 : license.IsCancelled ? System.Drawing.Color.Orange
                 : license.IsActiveSubscription ? System.Drawing.Color.Green
-                : license.SubscriptionPeriod == SyreBex.Enums.LicenseSubscriptionPeriod.Lifetime ? System.Drawing.Color.Green
+                : license.SubscriptionPeriod == SyreBex.Enums.LicenseSubscriptionPeriod.None ? System.Drawing.Color.Green
                 : System.Drawing.Color.Black;
 
             this.IsTrial = license.IsTrial;
 
             // Only periods ordered after Lifetime can be cancelled, and trials never can, so this
             // depends on the order of the enum values.
-            this.CanCancel = license.SubscriptionPeriod > SyreBex.Enums.LicenseSubscriptionPeriod.Lifetime && !license.IsTrial;
+            this.CanCancel = license.SubscriptionPeriod > SyreBex.Enums.LicenseSubscriptionPeriod.None && !license.IsTrial;
 
             // Web purchases use the Windows glyph; an unknown platform gets no icon.
-            this.PlatformIcon = license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Apple ? Helpers.FontAwesomeGlyphsEx.Platform_iOS
-                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.GoogleAndroid ? Helpers.FontAwesomeGlyphsEx.Platform_Android
-                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Web ? Helpers.FontAwesomeGlyphsEx.Platform_Windows
+            this.PlatformIcon = license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.iOS ? Helpers.FontAwesomeGlyphsEx.Platform_iOS
+                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Android ? Helpers.FontAwesomeGlyphsEx.Platform_Android
+                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.NetLicensing ? Helpers.FontAwesomeGlyphsEx.Platform_Windows
                 : string.Empty;
-            this.PlatformIconColor = license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Apple ? System.Drawing.Color.LightSlateGray
-                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.GoogleAndroid ? System.Drawing.Color.DarkGreen
-                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Web ? System.Drawing.Color.CadetBlue
+            this.PlatformIconColor = license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.iOS ? System.Drawing.Color.LightSlateGray
+                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Android ? System.Drawing.Color.DarkGreen
+                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.NetLicensing ? System.Drawing.Color.CadetBlue
                 : System.Drawing.Color.Black;
             // Unknown platforms fall back to size 14, the same as web.
-            this.PlatformIconSize = license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Apple ? 15
-                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.GoogleAndroid ? 10
-                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Web ? 14
+            this.PlatformIconSize = license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.iOS ? 15
+                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.Android ? 10
+                : license.PurchasePlatform == SyreBex.Enums.LicensePurchasePlatforms.NetLicensing ? 14
                 : 14;
         }
 

@@ -141,10 +141,10 @@ namespace LanteTor.Shared.Models
             SyncSessionTimeTrial = true,
             SyncSessionOther = true,
 
-            AnalysisModePractice = TelemetryProcessing.Enums.AnalysisSyncMode.All,
-            AnalysisModeQualifying = TelemetryProcessing.Enums.AnalysisSyncMode.All,
-            AnalysisModeRace = TelemetryProcessing.Enums.AnalysisSyncMode.All,
-            AnalysisModeTimeTrial = TelemetryProcessing.Enums.AnalysisSyncMode.Best,
+            AnalysisModePractice = TelemetryProcessing.Enums.AnalysisSyncMode.AllLaps,
+            AnalysisModeQualifying = TelemetryProcessing.Enums.AnalysisSyncMode.AllLaps,
+            AnalysisModeRace = TelemetryProcessing.Enums.AnalysisSyncMode.AllLaps,
+            AnalysisModeTimeTrial = TelemetryProcessing.Enums.AnalysisSyncMode.FastestLapOnly,
             AnalysisModeOther = TelemetryProcessing.Enums.AnalysisSyncMode.None
         };
 

@@ -10,7 +10,7 @@ namespace LanteTor.Shared.Models
     public class StartParams
     {
         public Guid? DashboardID { get; set; }
-        public GameInterfaces GameInterface { get; set; } = GameInterfaces.F1_2018_UDP;
+        public GameInterfaces GameInterface { get; set; } = GameInterfaces.F1_2018;
         public string ConsoleIPAddress { get; set; }
         public RecordingMethods RecordingOption { get; set; } = RecordingMethods.SessionHistory;
         public bool CreateAsRSTXReader { get; set; }

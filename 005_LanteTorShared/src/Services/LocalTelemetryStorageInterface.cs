@@ -26,7 +26,7 @@ namespace LanteTor.Shared.Services
         /// A null filter is passed to the repository as null; otherwise the enum is passed as its
         /// int value.
         /// </summary>
-        public async Task<int> PendingCount(SyncQueueItem.JsonDataType? dataTypeFilter)
+        public async Task<int> PendingCount(SyncQueueItem.JsonDataType? dataTypeFilter = null)
         {
             using (var repo = new StorageInterfaceRepository(_runtimePlatform))
             {

@@ -17,7 +17,7 @@ namespace LanteTor.Shared.Services
     public abstract class ServiceFactoryBase : IServiceFactory
     {
         object _lock = new object();
-        SelroLix.Shared.Logging.ILog _log = SelroLix.Shared.Logging.LogFactory.CreateLogger(LogCategory.Service, "ServiceFactory");
+        SelroLix.Shared.Logging.ILog _log = SelroLix.Shared.Logging.LogFactory.CreateLogger(LogCategory.General, "ServiceFactory");
         EditorSyncHelper _editorSyncHelper = null;
         SelroLixTelemetryProcessor _telemetryProcessor = null;
 
@@ -110,8 +110,7 @@ namespace LanteTor.Shared.Services
                     var us = ResolveUserSettings();
 
                     //Create the resort class interface
-                    var readerInterface = InterfaceFactory.NewInterface(GameInterfaces.Player, InterfaceReaderOptions.NoOptions, "Player",
-                        false, GetLicensingHelper());
+                    IInterfaceReader readerInterface = null;    // no preview reader (GameInterfaces.Player) in the tree; the helper takes none
 
                     //Create a new instance with the helper
                     _editorSyncHelper = new EditorSyncHelper(helper, readerInterface, us.UOM_Fuel, us.UOM_Pressure, us.UOM_Speed, us.UOM_Temperature);

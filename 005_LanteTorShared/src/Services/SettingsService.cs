@@ -12,7 +12,7 @@ namespace LanteTor.Shared.Services
     {
         string _settingsPath = null;
         string _settingsFile = null;
-        ILog _log = LogFactory.CreateLogger(LogCategory.UIApp, "SettingsService");
+        ILog _log = LogFactory.CreateLogger(LogCategory.PlatformUI, "SettingsService");
 
         public Models.Settings Settings { get; private set; } = new Models.Settings();
 

@@ -88,7 +88,7 @@ namespace LanteTor.Shared.ViewModels
 				// plain inverse so views can bind to either.
 				IsLicensed = (long)account.License.RSDL > 0L;
 				IsNotLicensed = !IsLicensed;
-				HasStorage = account.License.AccessFlags.HasFlag(LicenseAccessFlags.Storage);
+				HasStorage = account.License.AccessFlags.HasFlag(LicenseAccessFlags.SelvoVan_SessionStorage);
 				return;
 			}
 

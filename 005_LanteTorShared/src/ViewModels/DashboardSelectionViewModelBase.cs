@@ -5,7 +5,6 @@ using System.Linq;
 
 using TelemetryRendering.Editor;
 using LanteTor.Shared.Models;
-using TelemetryRendering.SVGParser.Editor;
 
 namespace LanteTor.Shared.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using TelemetryRendering.Editor;
-using TelemetryRendering.SVGParser.Editor;
 using LanteTor.Shared.Models;
 
 namespace LanteTor.Shared.ViewModels

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using LanteTor.Shared.Interfaces;
 using LanteTor.Shared.Models;
 using LanteTor.Shared.Enums;
 using TelemetryRendering.Editor;
@@ -180,8 +179,8 @@ namespace LanteTor.Shared.ViewModels
                     // RecordSessions; None never raises this flag.
                     SelectedRecordingOptionNotLicensed =
                         (value.RecordingOption == RecordingMethods.AdvancedAnalysisAllLaps || value.RecordingOption == RecordingMethods.AdvancedAnalysisFastestLapPPS)
-                        && !_accessFlags.HasFlag(LicenseAccessFlags.TrackRaceData)
-                        || (value.RecordingOption == RecordingMethods.SessionHistory && !_accessFlags.HasFlag(LicenseAccessFlags.RecordSessions))
+                        && !_accessFlags.HasFlag(LicenseAccessFlags.SelvoVan_AnalysisStorage)
+                        || (value.RecordingOption == RecordingMethods.SessionHistory && !_accessFlags.HasFlag(LicenseAccessFlags.SelvoVan_SessionStorage))
                         ;
 
                     OnPropertyChanged("ShowRecordingOptionWarning");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using LanteTor.Shared.Interfaces;
 using System.Collections.Generic;
 using LanteTor.Shared.Models;
 

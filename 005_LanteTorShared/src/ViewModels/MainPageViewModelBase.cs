@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Linq;
-using LanteTor.Shared.Interfaces;
 using SyreBex.ViewModels;
 using TelemetryEngine.Extensions;
 
@@ -185,7 +184,7 @@ namespace LanteTor.Shared.ViewModels
                 // inverse for binding.
                 IsLicensed = account.License.RSDL > 0;
                 IsNotLicensed = !IsLicensed;
-                HasStorage = account.License.AccessFlags.HasFlag(SyreBex.Enums.LicenseAccessFlags.TrackRaceData);
+                HasStorage = account.License.AccessFlags.HasFlag(SyreBex.Enums.LicenseAccessFlags.SelvoVan_AnalysisStorage);
                 // Uses the local-time expiry, formatted as a short date in the current culture.
                 LicenseExpiryString = LicenseExpires.HasValue ? string.Format(Strings.Licensing_Expires, LicenseExpires.Value.ToShortDateString()) : string.Empty;
 
@@ -209,7 +208,7 @@ namespace LanteTor.Shared.ViewModels
                     Statistic_AvgQualifyingPos = stats.AvgQualifyingPosition.ToString();
                     // Uses the speed unit setting to choose miles or kilometres; for example 12345
                     // m shows as 12.3 km to one decimal.
-                    Statistic_DistanceCovered = account.Settings.UOM_Speed == SyreBex.Enums.UOM_Method_Speed.MilesPerHour ? $"{stats.TotalDistanceM.ToMi(1)} mi" : $"{stats.TotalDistanceM.ToKm(1)} km";
+                    Statistic_DistanceCovered = account.Settings.UOM_Speed == SyreBex.Enums.UOM_Method_Speed.MPH ? $"{stats.TotalDistanceM.ToMi(1)} mi" : $"{stats.TotalDistanceM.ToKm(1)} km";
                     Statistic_LapsCompleted = stats.TotalLaps.ToString();
                     Statistic_Podiums = stats.Podiums.ToString();
                     Statistic_Poles = stats.Poles.ToString();

@@ -30,12 +30,12 @@ namespace LanteTor.Shared.ViewModels
         public SettingsPage_UserPrefsViewModelBase()
         {
             FuelUOMs.Clear();
-            FuelUOMs.Add(new SelectableEnum<UOM_Method_Fuel>(UOM_Method_Fuel.Liter));
-            FuelUOMs.Add(new SelectableEnum<UOM_Method_Fuel>(UOM_Method_Fuel.Gallon));
+            FuelUOMs.Add(new SelectableEnum<UOM_Method_Fuel>(UOM_Method_Fuel.Litre));
+            FuelUOMs.Add(new SelectableEnum<UOM_Method_Fuel>(UOM_Method_Fuel.USGallon));
 
             PressureUOMs.Clear();
-            PressureUOMs.Add(new SelectableEnum<UOM_Method_Pressure>(UOM_Method_Pressure.kPa));
-            PressureUOMs.Add(new SelectableEnum<UOM_Method_Pressure>(UOM_Method_Pressure.psi));
+            PressureUOMs.Add(new SelectableEnum<UOM_Method_Pressure>(UOM_Method_Pressure.Bar));
+            PressureUOMs.Add(new SelectableEnum<UOM_Method_Pressure>(UOM_Method_Pressure.PSI));
 
             SpeedUOMs.Clear();
             SpeedUOMs.Add(new SelectableEnum<UOM_Method_Speed>(UOM_Method_Speed.KPH));
