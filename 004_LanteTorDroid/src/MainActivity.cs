@@ -6,10 +6,7 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
 using Rg.Plugins.Popup;
 using Xamarin.Essentials;
 
@@ -215,7 +212,7 @@ namespace LanteTor.Droid
         {
             try
             {
-                var Log = SelroLix.Shared.Logging.LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.Application, ClassName:"[Application]", Context:"");
+                var Log = SelroLix.Shared.Logging.LogFactory.CreateLogger(SyreBex.AppLogging.LogCategory.General, prefix:"[Application]", traceID:"");
                 Log.AddExceptionLog("Unhandled Exception", exception);
 
                 var message = $"Time: {DateTime.Now}\r\nError: Unhandled Exception\r\n{exception}";

@@ -20,17 +20,13 @@ namespace AndroidHost
 {
     public static class Program
     {
-        /// <summary>
-        /// The launcher activity, by name, as the app's manifest gives it to Android.
-        /// </summary>
-        private const string strLauncherActivity = "LanteTor.Droid.MainActivity, LanteTor.Droid";
-
         private static Screen _screen;
         private static Activity _activity;
 
         public static int Main(string[] args)
         {
-            return Run(args, () => (Activity)Activator.CreateInstance(Type.GetType(strLauncherActivity, true)));
+            // The launcher activity, as the app's manifest names it to Android.
+            return Run(args, () => new LanteTor.Droid.MainActivity());
         }
 
         /// <summary>

@@ -489,7 +489,29 @@ namespace AndroidHost
             return string.IsNullOrEmpty(element.StyleId) ? null : element.StyleId;
         }
 
+        /// <summary>
+        /// The text element shows, with icon-font glyphs (private-use characters) and line breaks
+        /// written as escapes, as the tree shows it and as taps name it.
+        /// </summary>
         private static string TextOf(Element element)
+        {
+            string strText = RawTextOf(element);
+            if (string.IsNullOrEmpty(strText))
+                return strText;
+            var text = new System.Text.StringBuilder();
+            foreach (char c in strText)
+            {
+                if (c == '\n')
+                    text.Append("\\n");
+                else if (c >= '\uE000' && c <= '\uF8FF')
+                    text.Append($"\\u{(int)c:x4}");
+                else
+                    text.Append(c);
+            }
+            return text.ToString();
+        }
+
+        private static string RawTextOf(Element element)
         {
             switch (element)
             {
@@ -534,7 +556,7 @@ namespace AndroidHost
                 parts.Add("#" + strName);
             string strText = TextOf(element);
             if (!string.IsNullOrEmpty(strText))
-                parts.Add("\"" + strText.Replace("\n", "\\n") + "\"");
+                parts.Add("\"" + strText + "\"");
             string strPlaceholder = PlaceholderOf(element);
             if (string.IsNullOrEmpty(strText) && !string.IsNullOrEmpty(strPlaceholder))
                 parts.Add($"(hint \"{strPlaceholder}\")");
