@@ -160,17 +160,18 @@ namespace AndroidHost
         }
 
         private const string Help = @"[host] commands:
-  show                      print the page in view and the popups above it
-  tap TEXT|NAME             tap the control with that text or name (button, tap gesture, switch,
-                            check box, radio button, list or collection item)
-  type NAME TEXT            type TEXT into the field NAME (entry, editor, search bar), or set a
-                            slider or stepper to a number, or pick a picker's item
-  touch [NAME] X Y          touch the canvas NAME (or the only one) at pixel X,Y
-  back                      press back
-  save [FOLDER]             save what each canvas in view last drew as PNG
-  wait SECONDS              let the app run
+  show                         print the page in view and the popups and alerts above it
+  tap TEXT|NAME                tap the control with that text or name (button, tap gesture, switch,
+                               check box, radio button, list or collection item, alert button)
+  tap item N [LIST]            tap item N of the list LIST (or the first list in view)
+  type NAME TEXT               type TEXT into the field NAME (entry, editor, search bar), set a
+                               slider or stepper to a number, or pick a picker's item
+  touch [NAME] X Y             touch the canvas NAME (or the only one) at pixel X,Y
+  back                         press back
+  save [FOLDER]                save what each canvas in view last drew as PNG
+  wait SECONDS                 let the app run
   rotate [portrait|landscape]  turn the screen
-  quit                      leave the app and end";
+  quit                         leave the app and end";
 
         /// <summary>
         /// Runs action on the main thread and waits for it.

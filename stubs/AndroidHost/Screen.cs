@@ -140,7 +140,7 @@ namespace AndroidHost
                 throw new HostException($"an alert shows: tap \"{alert.Accept}\"" + (alert.Cancel != null ? $" or \"{alert.Cancel}\"" : ""));
             }
 
-            Node node = Find(strTarget, e => Action(e) != null);
+            Node node = FindItem(strTarget) ?? Find(strTarget, e => Action(e) != null);
             Node target = Action(node);
             if (!target.Enabled)
                 throw new HostException($"{Describe(target)} is disabled");
@@ -340,6 +340,27 @@ namespace AndroidHost
         }
 
         /// <summary>
+        /// For "item N [LIST]": item N of the list or collection LIST (by name), or of the first
+        /// one in the top page or popup; null for other targets.
+        /// </summary>
+        private Node FindItem(string strTarget)
+        {
+            System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(strTarget.Trim(), @"^item (\d+)(?: +#?(.+))?$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!match.Success || Alerts.Count > 0)
+                return null;
+
+            int iIndex = int.Parse(match.Groups[1].Value);
+            string strList = match.Groups[2].Success ? match.Groups[2].Value.Trim() : null;
+            foreach (Node node in Walk(Layers.LastOrDefault()))
+            {
+                if (_itemOf.TryGetValue(node.Element, out var item) && item.Index == iIndex
+                    && (strList == null || string.Equals(NameOf(item.Owner), strList, StringComparison.OrdinalIgnoreCase)))
+                    return node;
+            }
+            throw new HostException($"no item {iIndex}" + (strList != null ? " in " + strList : "") + " in view");
+        }
+
+        /// <summary>
         /// The node in the top page or popup whose text or name is strTarget (else whose text
         /// contains it), preferring those that suit.
         /// </summary>
@@ -477,6 +498,9 @@ namespace AndroidHost
                 _itemOf[view] = (owner, item, iIndex++);
                 shown.Add(view);
             }
+            // Views of items no longer in the source go, as the native list recycles them.
+            foreach (object gone in views.Where(e => !shown.Contains(e.Value)).Select(e => e.Key).ToList())
+                views.Remove(gone);
             return shown;
         }
 
