@@ -147,7 +147,7 @@ namespace Xamarin.Forms.Platform.Android
             if (top != null)
             {
                 if (!top.SendBackButtonPressed())
-                    Navigation.PopModalAsync();
+                    _application.NavigationProxy.PopModalAsync();
                 return;
             }
             if (_mainPage != null && _mainPage.SendBackButtonPressed())

@@ -16,6 +16,8 @@ namespace Xamarin.Forms.Platform.Android
     {
         private const double dblTouchSize = 48;
 
+        private static readonly Dictionary<(string, FontAttributes), SKTypeface> _typefaces = new Dictionary<(string, FontAttributes), SKTypeface>();
+
         public static SizeRequest Measure(VisualElement view, double widthConstraint, double heightConstraint)
         {
             switch (view)
@@ -88,10 +90,7 @@ namespace Xamarin.Forms.Platform.Android
             strText = strText ?? string.Empty;
             using (SKPaint paint = new SKPaint())
             {
-                paint.Typeface = SKTypeface.FromFamilyName(strFontFamily,
-                    attributes.HasFlag(FontAttributes.Bold) ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal,
-                    SKFontStyleWidth.Normal,
-                    attributes.HasFlag(FontAttributes.Italic) ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright) ?? SKTypeface.Default;
+                paint.Typeface = Typeface(strFontFamily, attributes);
                 paint.TextSize = (float)(dblFontSize > 0 ? dblFontSize : 14);
 
                 Func<string, double> width = s =>
@@ -119,6 +118,24 @@ namespace Xamarin.Forms.Platform.Android
                     Math.Max(Math.Ceiling(dblTextWidth + padding.HorizontalThickness), dblMinWidth),
                     Math.Max(Math.Ceiling(Math.Max(lines.Count, 1) * dblLine + padding.VerticalThickness), dblMinHeight));
                 return new SizeRequest(size);
+            }
+        }
+
+        /// <summary>
+        /// The system's typeface for the family and attributes, looked up once.
+        /// </summary>
+        private static SKTypeface Typeface(string strFontFamily, FontAttributes attributes)
+        {
+            lock (_typefaces)
+            {
+                if (_typefaces.TryGetValue((strFontFamily, attributes), out SKTypeface typeface))
+                    return typeface;
+                typeface = SKTypeface.FromFamilyName(strFontFamily,
+                    attributes.HasFlag(FontAttributes.Bold) ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal,
+                    SKFontStyleWidth.Normal,
+                    attributes.HasFlag(FontAttributes.Italic) ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright) ?? SKTypeface.Default;
+                _typefaces[(strFontFamily, attributes)] = typeface;
+                return typeface;
             }
         }
 
