@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace LanteTor.Tests.Host
+{
+    /// <summary>
+    /// The start as a person makes it: the Android host (stubs/AndroidHost) runs the app in its own
+    /// process against the service stand-in, with typed commands; what the screen printed comes back.
+    /// </summary>
+    public sealed class HostRun : IDisposable
+    {
+        /// <summary>
+        /// The host's data folder (HOME and PNGs); a second run with the same folder is the app's
+        /// next start on the same phone.
+        /// </summary>
+        public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "lantetor-host-" + Guid.NewGuid().ToString("N"));
+
+        public string Documents => Path.Combine(DataFolder, "home", "Documents");
+
+        /// <summary>
+        /// Runs the host until its commands end; the splash is waited out first (no video plays here).
+        /// </summary>
+        public string Run(string serviceAddress, params string[] commands)
+        {
+            string strHost = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "LanteTor.Tests"), Path.Combine("stubs", "AndroidHost")), "AndroidHost.dll");
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.ArgumentList.Add(strHost);
+            start.ArgumentList.Add("--data");
+            start.ArgumentList.Add(DataFolder);
+            start.Environment["LANTETOR_SERVICE_ADDRESS"] = serviceAddress;
+            start.Environment["LANTETOR_NETWORK_PROBE_ADDRESS"] = "127.0.0.1";
+            using (var host = Process.Start(start))
+            {
+                var error = host.StandardError.ReadToEndAsync();
+                foreach (var strCommand in new[] { "wait 31" }.Concat(commands).Append("quit"))
+                    host.StandardInput.WriteLine(strCommand);
+                host.StandardInput.Close();
+                string strOutput = host.StandardOutput.ReadToEnd();
+                if (!host.WaitForExit(120000))
+                    host.Kill(true);
+                return strOutput + error.Result;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+        }
+
+        /// <summary>
+        /// Signs in with the stand-in's account; the home page follows.
+        /// </summary>
+        public static readonly string[] SignIn =
+        {
+            "type valueEmail " + Service.StandInFixture.User, "type valuePassword " + Service.StandInFixture.Password, "tap btnLogin", "wait 3",
+        };
+    }
+}
