@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace LanteTor.Tests.Host
 {
@@ -20,7 +23,8 @@ namespace LanteTor.Tests.Host
         public string Documents => Path.Combine(DataFolder, "home", "Documents");
 
         /// <summary>
-        /// Runs the host until its commands end; the splash is waited out first (no video plays here).
+        /// Runs the host until its commands end. They are typed once the splash has given way to the
+        /// next page (no video plays here, so the splash waits out its own time limit).
         /// </summary>
         public string Run(string serviceAddress, params string[] commands)
         {
@@ -33,14 +37,18 @@ namespace LanteTor.Tests.Host
             start.Environment["LANTETOR_NETWORK_PROBE_ADDRESS"] = "127.0.0.1";
             using (var host = Process.Start(start))
             {
+                var output = new StringBuilder();
+                host.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+                host.BeginOutputReadLine();
                 var error = host.StandardError.ReadToEndAsync();
-                foreach (var strCommand in new[] { "wait 31" }.Concat(commands).Append("quit"))
+                SpinWait.SpinUntil(() => { lock (output) return Regex.IsMatch(output.ToString(), @"-- page\r?\n(?!SplashScreenPage)\w"); }, TimeSpan.FromSeconds(120));
+                foreach (var strCommand in commands.Append("quit"))
                     host.StandardInput.WriteLine(strCommand);
                 host.StandardInput.Close();
-                string strOutput = host.StandardOutput.ReadToEnd();
                 if (!host.WaitForExit(120000))
                     host.Kill(true);
-                return strOutput + error.Result;
+                host.WaitForExit();
+                lock (output) return output + error.Result;
             }
         }
 
@@ -54,7 +62,7 @@ namespace LanteTor.Tests.Host
         /// </summary>
         public static readonly string[] SignIn =
         {
-            "type valueEmail " + Service.StandInFixture.User, "type valuePassword " + Service.StandInFixture.Password, "tap btnLogin", "wait 3",
+            "type valueEmail " + Service.StandInFixture.User, "type valuePassword " + Service.StandInFixture.Password, "tap btnLogin", "wait 5",
         };
     }
 }
