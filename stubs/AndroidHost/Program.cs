@@ -140,10 +140,11 @@ namespace AndroidHost
                         OnMain(() => _screen.Save(strArgs));
                         break;
                     case "wait":
-                        if (double.TryParse(strArgs, NumberStyles.Float, CultureInfo.InvariantCulture, out double dblSeconds))
-                            Thread.Sleep(TimeSpan.FromSeconds(dblSeconds));
+                        string[] waitArgs = strArgs.Split(' ', 2);
+                        if (double.TryParse(waitArgs[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double dblSeconds))
+                            Wait(dblSeconds, waitArgs.Length > 1 ? waitArgs[1].Trim() : null);
                         else
-                            Console.WriteLine("[host] wait SECONDS");
+                            Console.WriteLine("[host] wait SECONDS [TEXT]");
                         break;
                     case "rotate":
                         OnMain(() => Rotate(strArgs));
@@ -161,7 +162,7 @@ namespace AndroidHost
 
         private const string Help = @"[host] commands:
   show                         print the page in view and the popups and alerts above it
-  tap TEXT|NAME                tap the control with that text or name (button, tap gesture, switch,
+  tap TEXT|NAME|TYPE           tap the control with that text, name or type (button, tap gesture, switch,
                                check box, radio button, list or collection item, alert button)
   tap item N [LIST]            tap item N of the list LIST (or the first list in view)
   type NAME TEXT               type TEXT into the field NAME (entry, editor, search bar), set a
@@ -169,7 +170,7 @@ namespace AndroidHost
   touch [NAME] X Y             touch the canvas NAME (or the only one) at pixel X,Y
   back                         press back
   save [FOLDER]                save what each canvas in view last drew as PNG
-  wait SECONDS                 let the app run
+  wait SECONDS [TEXT]          let the app run (until TEXT, a page, control or alert, shows)
   rotate [portrait|landscape]  turn the screen
   quit                         leave the app and end";
 
@@ -197,6 +198,28 @@ namespace AndroidHost
                 });
                 done.Wait();
             }
+        }
+
+        /// <summary>
+        /// Lets the app run for the seconds given, or until strTarget (a page's type, a control's
+        /// name or text, an alert's text) comes into view; the screen is printed when it does.
+        /// </summary>
+        private static void Wait(double dblSeconds, string strTarget)
+        {
+            DateTime until = DateTime.UtcNow.AddSeconds(dblSeconds);
+            bool bShown = false;
+            while (strTarget != null && !bShown && DateTime.UtcNow < until)
+            {
+                OnMain(() => bShown = _screen.Shows(strTarget));
+                if (!bShown)
+                    Thread.Sleep(100);
+            }
+            if (strTarget == null)
+                Thread.Sleep(TimeSpan.FromSeconds(dblSeconds));
+            else if (bShown)
+                OnMain(() => { _screen.Refresh(); _screen.Print(Console.Out); });
+            else
+                Console.WriteLine($"[host] \"{strTarget}\" did not come into view in {dblSeconds} s");
         }
 
         private static void Rotate(string strTo)

@@ -119,6 +119,18 @@ namespace AndroidHost
         }
 
         /// <summary>
+        /// Whether strTarget is in view: the type of a page or popup shown, a control named it or
+        /// whose text contains it, or text of an alert.
+        /// </summary>
+        public bool Shows(string strTarget)
+        {
+            return Alerts.Any(e => $"{e.Title} {e.Message}".IndexOf(strTarget, StringComparison.OrdinalIgnoreCase) >= 0)
+                   || Layers.Any(e => Shown(e)?.GetType().Name == strTarget)
+                   || Layers.SelectMany(Walk).Any(e => string.Equals(NameOf(e.Element), strTarget, StringComparison.OrdinalIgnoreCase)
+                                                       || TextOf(e.Element)?.IndexOf(strTarget, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        /// <summary>
         /// Taps the control whose text or name is strTarget (exactly, else containing it), or the
         /// nearest control around it that takes taps.
         /// </summary>
@@ -361,8 +373,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// The node in the top page or popup whose text or name is strTarget (else whose text
-        /// contains it), preferring those that suit.
+        /// The node in the top page or popup whose text, name or type is strTarget (else whose
+        /// text contains it), preferring those that suit.
         /// </summary>
         private Node Find(string strTarget, Func<Node, bool> suits)
         {
@@ -377,7 +389,8 @@ namespace AndroidHost
             {
                 e => string.Equals(NameOf(e.Element), strTarget, StringComparison.OrdinalIgnoreCase)
                      || string.Equals(TextOf(e.Element)?.Trim(), strTarget, StringComparison.OrdinalIgnoreCase)
-                     || string.Equals(PlaceholderOf(e.Element), strTarget, StringComparison.OrdinalIgnoreCase),
+                     || string.Equals(PlaceholderOf(e.Element), strTarget, StringComparison.OrdinalIgnoreCase)
+                     || e.Element.GetType().Name == strTarget,
                 e => TextOf(e.Element)?.IndexOf(strTarget, StringComparison.OrdinalIgnoreCase) >= 0,
             };
             foreach (Func<Node, bool> match in matches)

@@ -8,10 +8,12 @@
 // GET /api/v2/Account/GetDevices, GetAccount, GetStatistics (counted from the uploads received).
 // Licensing: GET /api/v2/Licensing/GetActiveLicenses, GetLicenseHistory, GetLicenseInfoForPurchasing
 // (always empty); POST /api/v2/Licensing/ActivateTrial and UpdateLicenses (always refused, 403).
-// GET /api/v2/AppVersion/GetVersion (AppVersionHelper): the version the app signed in with, never newer.
+// GET /api/v2/AppVersion/GetVersion (AppVersionHelper): the version the app signed in with, never
+// newer unless a test sets one (below).
 // Every /api route refuses a missing or unknown token with 401.
 // For tests: GET /standin/received lists what was posted; POST /standin/fail-next/{status} makes
-// the next upload answer with that status.
+// the next upload answer with that status; POST /standin/app-version/{major}.{minor} makes
+// GetVersion answer that version from then on.
 // It is a licence server too, and it never grants a licence: the account's licence carries no rights.
 // Start: dotnet run --project stubs/ServiceStandIn -- <port>
 using Microsoft.AspNetCore.Builder;
@@ -53,6 +55,7 @@ namespace ServiceStandIn
             ConcurrentDictionary<string, string> tokens = new ConcurrentDictionary<string, string>();
             ConcurrentQueue<Received> received = new ConcurrentQueue<Received>();
             int iFailNext = 0;
+            string strAppVersion = null;
 
             // Replies name their members as the client's models declare them.
             JsonSerializerOptions asDeclared = new JsonSerializerOptions();
@@ -192,8 +195,8 @@ namespace ServiceStandIn
             {
                 if (SignedIn(request) == null) return Results.Unauthorized();
 
-                // The major and minor version the app signed in with, revision 0: never newer than the app.
-                Match version = Regex.Match(appVersions.TryGetValue(TokenOf(request), out string strVersion) ? strVersion ?? "" : "", @"^(\d+)(?:\.(\d+))?");
+                // The major and minor version the app signed in with (or a test's), revision 0.
+                Match version = Regex.Match(strAppVersion ?? (appVersions.TryGetValue(TokenOf(request), out string strVersion) ? strVersion ?? "" : ""), @"^(\d+)(?:\.(\d+))?");
                 return Results.Json(new
                 {
                     MajorVersion = version.Success ? int.Parse(version.Groups[1].Value) : 0,
@@ -206,6 +209,7 @@ namespace ServiceStandIn
 
             app.MapGet("/standin/received", () => Results.Json(received.ToArray()));
             app.MapPost("/standin/fail-next/{status:int}", (int status) => { iFailNext = status; return Results.Ok(); });
+            app.MapPost("/standin/app-version/{major:int}.{minor:int}", (int major, int minor) => { strAppVersion = major + "." + minor; return Results.Ok(); });
 
             app.Start();
             return app;

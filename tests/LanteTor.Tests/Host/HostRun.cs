@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Xunit;
 
 namespace LanteTor.Tests.Host
 {
@@ -20,7 +21,8 @@ namespace LanteTor.Tests.Host
         public string Documents => Path.Combine(DataFolder, "home", "Documents");
 
         /// <summary>
-        /// Runs the host until its commands end; the splash is waited out first (no video plays here).
+        /// Runs the host until its commands end; the splash is waited out first (no video plays
+        /// here), up to the login page.
         /// </summary>
         public string Run(string serviceAddress, params string[] commands)
         {
@@ -34,7 +36,7 @@ namespace LanteTor.Tests.Host
             using (var host = Process.Start(start))
             {
                 var error = host.StandardError.ReadToEndAsync();
-                foreach (var strCommand in new[] { "wait 31" }.Concat(commands).Append("quit"))
+                foreach (var strCommand in new[] { "wait 60 LoginPage" }.Concat(commands).Append("quit"))
                     host.StandardInput.WriteLine(strCommand);
                 host.StandardInput.Close();
                 string strOutput = host.StandardOutput.ReadToEnd();
@@ -54,7 +56,25 @@ namespace LanteTor.Tests.Host
         /// </summary>
         public static readonly string[] SignIn =
         {
-            "type valueEmail " + Service.StandInFixture.User, "type valuePassword " + Service.StandInFixture.Password, "tap btnLogin", "wait 3",
+            "type valueEmail " + Service.StandInFixture.User, "type valuePassword " + Service.StandInFixture.Password, "wait 15 MainPage",
         };
+
+        /// <summary>
+        /// How the screen print starts when page is the page in view.
+        /// </summary>
+        public static string Page(string strPage) => "-- page\n" + strPage + "\n";
+
+        /// <summary>
+        /// What the host printed after the command (its "> " line), up to the next command given
+        /// as until; the whole rest when until is null or not found.
+        /// </summary>
+        public static string After(string strScreen, string strCommand, string strUntil = null)
+        {
+            int iStart = strScreen.IndexOf("> " + strCommand + "\n", StringComparison.Ordinal);
+            Assert.True(iStart >= 0, $"no command \"{strCommand}\" in:\n{strScreen}");
+            string strRest = strScreen.Substring(iStart + strCommand.Length + 3);
+            int iEnd = strUntil == null ? -1 : strRest.IndexOf("> " + strUntil + "\n", StringComparison.Ordinal);
+            return iEnd < 0 ? strRest : strRest.Substring(0, iEnd);
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace LanteTor.Tests.Host
             using var host = new HostRun();
             string strScreen = host.Run(_standIn.Address, HostRun.SignIn.Append("show").ToArray());
 
-            int iSplash = strScreen.IndexOf("SplashScreenPage"), iLogin = strScreen.IndexOf("LoginPage"), iHome = strScreen.IndexOf("MainPage");
+            int iSplash = strScreen.IndexOf(HostRun.Page("SplashScreenPage")), iLogin = strScreen.IndexOf(HostRun.Page("LoginPage")), iHome = strScreen.IndexOf(HostRun.Page("MainPage"));
             Assert.True(iSplash >= 0 && iSplash < iLogin && iLogin < iHome, strScreen);
             Assert.Contains("No active license", strScreen.Substring(iHome));
         }

@@ -35,6 +35,8 @@ namespace LanteTor.Tests.Service
 
         public Task FailNext(int status) => _client.PostAsync(Address + "/standin/fail-next/" + status, null);
 
+        public Task AnswerAppVersion(int major, int minor) => _client.PostAsync(Address + $"/standin/app-version/{major}.{minor}", null);
+
         public void Dispose() => _app.DisposeAsync().AsTask().Wait();
     }
 }
