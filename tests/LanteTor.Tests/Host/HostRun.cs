@@ -2,9 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
+using Xunit;
 
 namespace LanteTor.Tests.Host
 {
@@ -23,8 +21,8 @@ namespace LanteTor.Tests.Host
         public string Documents => Path.Combine(DataFolder, "home", "Documents");
 
         /// <summary>
-        /// Runs the host until its commands end. They are typed once the splash has given way to the
-        /// next page (no video plays here, so the splash waits out its own time limit).
+        /// Runs the host until its commands end; the splash is waited out first (no video plays
+        /// here), up to the login page.
         /// </summary>
         public string Run(string serviceAddress, params string[] commands)
         {
@@ -37,18 +35,14 @@ namespace LanteTor.Tests.Host
             start.Environment["LANTETOR_NETWORK_PROBE_ADDRESS"] = "127.0.0.1";
             using (var host = Process.Start(start))
             {
-                var output = new StringBuilder();
-                host.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
-                host.BeginOutputReadLine();
                 var error = host.StandardError.ReadToEndAsync();
-                SpinWait.SpinUntil(() => { lock (output) return Regex.IsMatch(output.ToString(), @"-- page\r?\n(?!SplashScreenPage)\w"); }, TimeSpan.FromSeconds(120));
-                foreach (var strCommand in commands.Append("quit"))
+                foreach (var strCommand in new[] { "wait 60 LoginPage" }.Concat(commands).Append("quit"))
                     host.StandardInput.WriteLine(strCommand);
                 host.StandardInput.Close();
+                string strOutput = host.StandardOutput.ReadToEnd();
                 if (!host.WaitForExit(120000))
                     host.Kill(true);
-                host.WaitForExit();
-                lock (output) return output + error.Result;
+                return strOutput + error.Result;
             }
         }
 
@@ -62,7 +56,25 @@ namespace LanteTor.Tests.Host
         /// </summary>
         public static readonly string[] SignIn =
         {
-            "type valueEmail " + Service.StandInFixture.User, "type valuePassword " + Service.StandInFixture.Password, "tap btnLogin", "wait 5",
+            "type valueEmail " + Service.StandInFixture.User, "type valuePassword " + Service.StandInFixture.Password, "wait 15 MainPage",
         };
+
+        /// <summary>
+        /// How the screen print starts when page is the page in view.
+        /// </summary>
+        public static string Page(string strPage) => "-- page\n" + strPage + "\n";
+
+        /// <summary>
+        /// What the host printed after the command (its "> " line), up to the next command given
+        /// as until; the whole rest when until is null or not found.
+        /// </summary>
+        public static string After(string strScreen, string strCommand, string strUntil = null)
+        {
+            int iStart = strScreen.IndexOf("> " + strCommand + "\n", StringComparison.Ordinal);
+            Assert.True(iStart >= 0, $"no command \"{strCommand}\" in:\n{strScreen}");
+            string strRest = strScreen.Substring(iStart + strCommand.Length + 3);
+            int iEnd = strUntil == null ? -1 : strRest.IndexOf("> " + strUntil + "\n", StringComparison.Ordinal);
+            return iEnd < 0 ? strRest : strRest.Substring(0, iEnd);
+        }
     }
 }
