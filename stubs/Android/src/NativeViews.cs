@@ -52,7 +52,8 @@ namespace Xamarin.Forms.Platform.Android
             webView.SendNavigating(navigating);
             if (navigating.Cancel)
                 return;
-            webView.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url, WebNavigationResult.Failure));
+            // Reported later on the main thread, as a page load finishes after the page is shown.
+            Device.BeginInvokeOnMainThread(() => webView.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, source.Url, WebNavigationResult.Failure)));
         }
     }
 }
