@@ -6,7 +6,8 @@
 // commands read from standard input (see Help). Before the app starts, HOME is set to a folder
 // under the host's data folder (--data, default ~/.local/share/LanteTor.AndroidHost) and the
 // XDG folder variables are cleared, so the app's personal, documents and local data folders lie
-// there; PNGs of the canvases go to its png folder.
+// there; PNGs of the canvases go to its png folder. Tests and tries that open the app's pages
+// themselves start the host inside their own process (Start) and give its commands (Command).
 using System;
 using System.Globalization;
 using System.IO;
@@ -35,6 +36,55 @@ namespace AndroidHost
         /// </summary>
         public static int Run(string[] args, Func<Activity> createActivity)
         {
+            string strData = Setup(args);
+            if (strData == null)
+                return 2;
+
+            Looper.MainLooper.Post(() => Create(createActivity, strData));
+            new Thread(ReadCommands) { IsBackground = true, Name = "input" }.Start();
+            Looper.MainLooper.Loop();
+            return 0;
+        }
+
+        /// <summary>
+        /// Host hook for tests and tries that open the app's pages themselves: sets the phone up
+        /// as Run does (the same arguments), runs the main looper on a thread of its own, starts
+        /// the activity createActivity makes on it and returns; commands are then given through
+        /// Command. Once per process.
+        /// </summary>
+        public static void Start(string[] args, Func<Activity> createActivity)
+        {
+            string strData = Setup(args) ?? throw new ArgumentException("usage: [--portrait] [--screen WxHxDENSITY] [--data FOLDER]");
+            new Thread(Looper.MainLooper.Loop) { IsBackground = true, Name = "main" }.Start();
+            OnMain(() => Create(createActivity, strData));
+        }
+
+        /// <summary>
+        /// Host hook: carries out strLine as if it were typed and returns what the host printed
+        /// meanwhile.
+        /// </summary>
+        public static string Command(string strLine)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(TextWriter.Synchronized(output));
+            try
+            {
+                Do(strLine);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// The phone before the app starts: the screen, HOME under the data folder and the
+        /// launcher's output; the data folder, or null for arguments it does not take.
+        /// </summary>
+        private static string Setup(string[] args)
+        {
             double dblWidth = 2340, dblHeight = 1080, dblDensity = 2.75;
             string strData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LanteTor.AndroidHost");
             bool bPortrait = false;
@@ -54,7 +104,7 @@ namespace AndroidHost
                         break;
                     default:
                         Console.Error.WriteLine("usage: AndroidHost [--portrait] [--screen WxHxDENSITY] [--data FOLDER]");
-                        return 2;
+                        return null;
                 }
             }
 
@@ -72,19 +122,21 @@ namespace AndroidHost
                 ? new DisplayInfo(dblHeight, dblWidth, dblDensity, DisplayOrientation.Portrait)
                 : new DisplayInfo(dblWidth, dblHeight, dblDensity, DisplayOrientation.Landscape);
             Launcher.UriOpened += (sender, uri) => Console.WriteLine($"[launcher] open {uri}");
+            return strData;
+        }
 
-            Looper.MainLooper.Post(() =>
-            {
-                _activity = createActivity();
-                _screen = new Screen(_activity, Path.Combine(strData, "png"));
-                _activity.PerformCreate(null);
-                _activity.PerformStart();
-                _activity.PerformResume();
-                Looper.MainLooper.PostDelayed(Watch, TimeSpan.FromMilliseconds(250));
-            });
-            new Thread(ReadCommands) { IsBackground = true, Name = "input" }.Start();
-            Looper.MainLooper.Loop();
-            return 0;
+        /// <summary>
+        /// On the main thread: creates the activity, its screen, and runs its lifecycle to the
+        /// front.
+        /// </summary>
+        private static void Create(Func<Activity> createActivity, string strData)
+        {
+            _activity = createActivity();
+            _screen = new Screen(_activity, Path.Combine(strData, "png"));
+            _activity.PerformCreate(null);
+            _activity.PerformStart();
+            _activity.PerformResume();
+            Looper.MainLooper.PostDelayed(Watch, TimeSpan.FromMilliseconds(250));
         }
 
         /// <summary>
@@ -109,54 +161,67 @@ namespace AndroidHost
             string strLine;
             while ((strLine = Console.ReadLine()) != null)
             {
-                strLine = strLine.Trim();
-                if (strLine.Length == 0 || strLine.StartsWith("#"))
-                    continue;
-                Console.WriteLine("> " + strLine);
-
-                string[] words = strLine.Split(' ', 2);
-                string strArgs = words.Length > 1 ? words[1].Trim() : string.Empty;
-                switch (words[0].ToLowerInvariant())
-                {
-                    case "show":
-                        OnMain(() => { _screen.Refresh(); _screen.Print(Console.Out); });
-                        break;
-                    case "tap":
-                        OnMain(() => _screen.Tap(strArgs));
-                        break;
-                    case "type":
-                        OnMain(() => _screen.Type(strArgs));
-                        break;
-                    case "touch":
-                        OnMain(() => _screen.Touch(strArgs));
-                        break;
-                    case "back":
-                        OnMain(() => _activity.OnBackPressed());
-                        break;
-                    case "save":
-                        // Canvases that paint at every refresh are painted first, on the main
-                        // looper; the save comes after those paints in its queue.
-                        OnMain(() => _screen.PaintRenderLoops());
-                        OnMain(() => _screen.Save(strArgs));
-                        break;
-                    case "wait":
-                        if (double.TryParse(strArgs, NumberStyles.Float, CultureInfo.InvariantCulture, out double dblSeconds))
-                            Thread.Sleep(TimeSpan.FromSeconds(dblSeconds));
-                        else
-                            Console.WriteLine("[host] wait SECONDS");
-                        break;
-                    case "rotate":
-                        OnMain(() => Rotate(strArgs));
-                        break;
-                    case "quit":
-                        Quit();
-                        return;
-                    default:
-                        Console.WriteLine(Help);
-                        break;
-                }
+                if (!Do(strLine))
+                    return;
             }
             Quit();
+        }
+
+        /// <summary>
+        /// Carries out one command line; false once it has quit.
+        /// </summary>
+        private static bool Do(string strLine)
+        {
+            strLine = strLine.Trim();
+            if (strLine.Length == 0 || strLine.StartsWith("#"))
+                return true;
+            Console.WriteLine("> " + strLine);
+
+            string[] words = strLine.Split(' ', 2);
+            string strArgs = words.Length > 1 ? words[1].Trim() : string.Empty;
+            switch (words[0].ToLowerInvariant())
+            {
+                case "show":
+                    OnMain(() => { _screen.Refresh(); _screen.Print(Console.Out); });
+                    break;
+                case "tap":
+                    OnMain(() => _screen.Tap(strArgs));
+                    break;
+                case "type":
+                    OnMain(() => _screen.Type(strArgs));
+                    break;
+                case "touch":
+                    OnMain(() => _screen.Touch(strArgs));
+                    break;
+                case "swipe":
+                    OnMain(() => _screen.Swipe(strArgs));
+                    break;
+                case "back":
+                    OnMain(() => _activity.OnBackPressed());
+                    break;
+                case "save":
+                    // Canvases that paint at every refresh are painted first, on the main
+                    // looper; the save comes after those paints in its queue.
+                    OnMain(() => _screen.PaintRenderLoops());
+                    OnMain(() => _screen.Save(strArgs));
+                    break;
+                case "wait":
+                    if (double.TryParse(strArgs, NumberStyles.Float, CultureInfo.InvariantCulture, out double dblSeconds))
+                        Thread.Sleep(TimeSpan.FromSeconds(dblSeconds));
+                    else
+                        Console.WriteLine("[host] wait SECONDS");
+                    break;
+                case "rotate":
+                    OnMain(() => Rotate(strArgs));
+                    break;
+                case "quit":
+                    Quit();
+                    return false;
+                default:
+                    Console.WriteLine(Help);
+                    break;
+            }
+            return true;
         }
 
         private const string Help = @"[host] commands:
@@ -166,7 +231,8 @@ namespace AndroidHost
   tap item N [LIST]            tap item N of the list LIST (or the first list in view)
   type NAME TEXT               type TEXT into the field NAME (entry, editor, search bar), set a
                                slider or stepper to a number, or pick a picker's item
-  touch [NAME] X Y             touch the canvas NAME (or the only one) at pixel X,Y
+  touch [NAME] X Y             touch the view NAME (or the only canvas) at pixel X,Y
+  swipe [NAME] X1 Y1 X2 Y2     move a finger on the view NAME (or the only canvas) from X1,Y1 to X2,Y2
   back                         press back
   save [FOLDER]                save what each canvas in view last drew as PNG
   wait SECONDS                 let the app run

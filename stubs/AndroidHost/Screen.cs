@@ -5,7 +5,9 @@
 // else AutomationId or StyleId), "text", state, [disabled]; then the alerts the activity shows. Layouts of Xamarin.Forms itself are
 // left out unless named or tappable; their children stand at their level. Lists and collections
 // show their items, made from the item template with the item as binding context, as the native
-// list would. Touch goes to the top alert, else the top page or popup only.
+// list would. Touch goes to the top alert, else the top page or popup only; a finger on a view
+// (touch, swipe) goes to the app's TouchEffect on it or around it, as Android's platform effect
+// would report it, else to the canvas itself.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +16,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Android.App;
+using LanteTor.Touch;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using SkiaSharp;
@@ -36,6 +39,7 @@ namespace AndroidHost
         private readonly Dictionary<object, string> _names = new Dictionary<object, string>();
         private object _shownTop;
         private int _iSaved;
+        private long _lTouchID;
 
         public Screen(Activity activity, string strPngFolder)
         {
@@ -214,24 +218,81 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// "[NAME] X Y": touches the canvas NAME, or the only canvas in view, at pixel X,Y.
+        /// "[NAME] X Y": touches the view NAME, or the only canvas in view, at pixel X,Y: a finger
+        /// put down and lifted there.
         /// </summary>
         public void Touch(string strArgs)
         {
-            string[] parts = strArgs.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length < 2)
-                throw new HostException("touch [NAME] X Y");
-            var point = new SKPoint((float)Number(parts[parts.Length - 2]), (float)Number(parts[parts.Length - 1]));
+            (Node node, SKPoint[] points) = Target(strArgs, 2, "touch [NAME] X Y");
+            Finger(node, new[] { points[0], points[0] });
+        }
 
-            List<Node> canvases = Walk(Layers.LastOrDefault()).Where(e => e.Element is SKCanvasView).ToList();
-            Node node = parts.Length > 2 ? Find(parts[0], e => e.Element is SKCanvasView) : canvases.Count == 1 ? canvases[0] : null;
+        /// <summary>
+        /// "[NAME] X1 Y1 X2 Y2": a finger put down on the view NAME, or the only canvas in view, at
+        /// pixel X1,Y1, moved in steps to X2,Y2 and lifted there.
+        /// </summary>
+        public void Swipe(string strArgs)
+        {
+            (Node node, SKPoint[] points) = Target(strArgs, 4, "swipe [NAME] X1 Y1 X2 Y2");
+            const int iSteps = 8;
+            Finger(node, Enumerable.Range(0, iSteps + 1).Select(i => points[0] + new SKPoint((points[1].X - points[0].X) * i / iSteps, (points[1].Y - points[0].Y) * i / iSteps)).Append(points[1]).ToArray());
+        }
+
+        /// <summary>
+        /// The view a touch command names (or the only canvas in view) and its points in pixels.
+        /// </summary>
+        private (Node, SKPoint[]) Target(string strArgs, int iNumbers, string strUsage)
+        {
+            string[] parts = strArgs.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length < iNumbers || parts.Length > iNumbers + 1)
+                throw new HostException(strUsage);
+            double[] numbers = parts.Skip(parts.Length - iNumbers).Select(Number).ToArray();
+            SKPoint[] points = Enumerable.Range(0, iNumbers / 2).Select(i => new SKPoint((float)numbers[2 * i], (float)numbers[2 * i + 1])).ToArray();
+
+            List<Node> canvases = Walk(Layers.LastOrDefault()).Where(e => e.Element is SKCanvasView || e.Element is SKGLView).ToList();
+            Node node = parts.Length > iNumbers ? Find(parts[0], e => e.Element is View) : canvases.Count == 1 ? canvases[0] : null;
             if (node == null)
                 throw new HostException($"{canvases.Count} canvases in view: name one");
             if (!node.Enabled)
                 throw new HostException($"{Describe(node)} is disabled");
+            return (node, points);
+        }
 
-            bool bHandled = ((SKCanvasView)node.Element).SendTouch(point);
-            Console.WriteLine($"[host] touch {Describe(node)} at {point.X},{point.Y}: {(bHandled ? "handled" : "not handled")}");
+        /// <summary>
+        /// One finger on node's view along points (pixels of the view): pressed at the first,
+        /// moved through the rest, released at the last. As Android's platform touch effect
+        /// reports it, it goes to the app's TouchEffect ("XamarinDocs.TouchEffect") on the view or
+        /// the nearest element around it that has one, in device-independent units of that
+        /// element; a canvas with no such effect gets the touch itself (SendTouch) at the last point.
+        /// </summary>
+        private void Finger(Node node, SKPoint[] points)
+        {
+            double dblScale = Device.Info.ScalingFactor;
+            Point offset = Point.Zero;
+            for (Node around = node; around != null; around = around.Parent)
+            {
+                TouchEffect effect = around.Element.Effects.OfType<TouchEffect>().FirstOrDefault();
+                if (effect != null)
+                {
+                    long lID = ++_lTouchID;
+                    for (int i = 0; i < points.Length; i++)
+                    {
+                        TouchActionType type = i == 0 ? TouchActionType.Pressed : i == points.Length - 1 ? TouchActionType.Released : TouchActionType.Moved;
+                        var location = new Point(offset.X + points[i].X / dblScale, offset.Y + points[i].Y / dblScale);
+                        effect.OnTouchAction(around.Element, new TouchActionEventArgs(lID, type, location, type != TouchActionType.Released));
+                    }
+                    string strPath = points.Length > 2 ? $"swipe {Describe(node)} from {points[0].X},{points[0].Y} to {points[points.Length - 1].X},{points[points.Length - 1].Y}" : $"touch {Describe(node)} at {points[0].X},{points[0].Y}";
+                    Console.WriteLine($"[host] {strPath}: to the touch effect of {Describe(around)}");
+                    return;
+                }
+                if (around.Element is VisualElement visual)
+                    offset = new Point(offset.X + visual.X, offset.Y + visual.Y);
+            }
+            if (!(node.Element is SKCanvasView canvas))
+                throw new HostException($"{Describe(node)} takes no touches");
+
+            bool bHandled = canvas.SendTouch(points[points.Length - 1]);
+            Console.WriteLine($"[host] touch {Describe(node)} at {points[points.Length - 1].X},{points[points.Length - 1].Y}: {(bHandled ? "handled" : "not handled")}");
         }
 
         /// <summary>
