@@ -122,6 +122,7 @@ namespace AndroidHost
                 ? new DisplayInfo(dblHeight, dblWidth, dblDensity, DisplayOrientation.Portrait)
                 : new DisplayInfo(dblWidth, dblHeight, dblDensity, DisplayOrientation.Landscape);
             Launcher.UriOpened += (sender, uri) => Console.WriteLine($"[launcher] open {uri}");
+            Plugin.SimpleAudioPlayer.CrossSimpleAudioPlayer.Played += (sender, duration) => Console.WriteLine($"[speaker] plays a sound of {duration.TotalSeconds:0.###} s");
             return strData;
         }
 
@@ -227,7 +228,8 @@ namespace AndroidHost
         private const string Help = @"[host] commands:
   show                         print the page in view and the popups and alerts above it
   tap TEXT|NAME                tap the control with that text or name (button, tap gesture, switch,
-                               check box, radio button, list or collection item, alert button)
+                               check box, radio button, list or collection item, alert button),
+                               or the field a label captions
   tap item N [LIST]            tap item N of the list LIST (or the first list in view)
   type NAME TEXT               type TEXT into the field NAME (entry, editor, search bar), set a
                                slider or stepper to a number, or pick a picker's item

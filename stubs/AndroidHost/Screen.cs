@@ -144,8 +144,8 @@ namespace AndroidHost
                 throw new HostException($"an alert shows: tap \"{alert.Accept}\"" + (alert.Cancel != null ? $" or \"{alert.Cancel}\"" : ""));
             }
 
-            Node node = FindItem(strTarget) ?? Find(strTarget, e => Action(e) != null);
-            Node target = Action(node);
+            Node node = FindItem(strTarget) ?? Find(strTarget, e => Action(e) != null || Captioned(e) != null);
+            Node target = Action(node) ?? Captioned(node);
             if (!target.Enabled)
                 throw new HostException($"{Describe(target)} is disabled");
 
@@ -398,6 +398,34 @@ namespace AndroidHost
                     return node;
             }
             return null;
+        }
+
+        /// <summary>
+        /// For a label that takes no taps itself: the field it captions, the first control after
+        /// it in its container that takes taps (the box under "Console IP Address"); else null.
+        /// </summary>
+        private Node Captioned(Node node)
+        {
+            if (!(node.Element is Label) || node.Parent == null)
+                return null;
+            List<Node> nodes = Walk(Layers.LastOrDefault());
+            int iIndex = nodes.FindIndex(e => e.Element == node.Element);
+            for (int i = iIndex + 1; i < nodes.Count && IsWithin(nodes[i], node.Parent.Element); i++)
+            {
+                if (Action(nodes[i]) == nodes[i])
+                    return nodes[i];
+            }
+            return null;
+        }
+
+        private static bool IsWithin(Node node, Element container)
+        {
+            for (; node.Parent != null; node = node.Parent)
+            {
+                if (node.Parent.Element == container)
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>

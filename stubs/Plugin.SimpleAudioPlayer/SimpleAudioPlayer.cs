@@ -1,7 +1,8 @@
 // Stand-in for Plugin.SimpleAudioPlayer (package Plugin.SimpleAudioPlayer, not served here),
 // written from 003's AudioHelper. This machine has no speaker: a player reads the WAV stream it
 // is given, and once Play is called it reports playing for the sound's length (taken from the
-// WAV header), or until further notice when Loop is set.
+// WAV header), or until further notice when Loop is set; the host hears of each sound started
+// (Played).
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -17,6 +18,17 @@ namespace Plugin.SimpleAudioPlayer
         public static ISimpleAudioPlayer CreateSimpleAudioPlayer()
         {
             return new SimpleAudioPlayer();
+        }
+
+        /// <summary>
+        /// Host hook: raised when a player starts its sound, with the sound's length (this machine
+        /// has no speaker; the host prints it).
+        /// </summary>
+        public static event EventHandler<TimeSpan> Played;
+
+        internal static void OnPlayed(ISimpleAudioPlayer player, TimeSpan duration)
+        {
+            Played?.Invoke(player, duration);
         }
     }
 
@@ -65,7 +77,10 @@ namespace Plugin.SimpleAudioPlayer
         public void Play()
         {
             if (_duration.HasValue)
+            {
                 _playing = Stopwatch.StartNew();
+                CrossSimpleAudioPlayer.OnPlayed(this, _duration.Value);
+            }
         }
 
         /// <summary>

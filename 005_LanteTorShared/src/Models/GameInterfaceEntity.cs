@@ -107,7 +107,8 @@ namespace LanteTor.Shared.Models
                     || GameInterface == GameInterfaces.F1_2020_SocketReader
                     || GameInterface == GameInterfaces.F1_2021_SocketReader
                     || GameInterface == GameInterfaces.F1_2022_SocketReader
-                    || GameInterface == GameInterfaces.F1_2023_SocketReader;
+                    || GameInterface == GameInterfaces.F1_2023_SocketReader
+                    || GameInterface == GameInterfaces.ASSETTO_CORSA_UDP;
             }
         }
         public GameInterfaceEntity(

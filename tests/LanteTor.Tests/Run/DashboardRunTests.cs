@@ -1,0 +1,247 @@
+using System;
+using LanteTor.Shared.Services;
+using LanteTor.Tests.Interfaces;
+using LanteTor.ViewModels;
+using LanteTor.Views;
+using SkiaSharp;
+using TelemetryEngine.Telemetry;
+using Xamarin.Forms;
+using Xunit;
+using F1 = LanteTor.Tests.Interfaces.F12023.F12023ReaderTests;
+using static LanteTor.Tests.Run.AppOnHost;
+
+namespace LanteTor.Tests.Run
+{
+    /// <summary>
+    /// The dashboard launched and run behind the licence check: the app in the host (AppOnHost),
+    /// the launch page's steps past its check with the test's own licensing (BehindTheCheck), the
+    /// games played over loopback, the screen and the canvas's PNG looked at through the host.
+    /// </summary>
+    [Collection("UDP")]
+    public class DashboardRunTests
+    {
+        static readonly Lazy<Guid> _dashboard = new Lazy<Guid>(() => { Ensure(); return RunDashboard.Create("Race", "250", "7", "1:32.500"); });
+
+        /// <summary>
+        /// F1 23: a session, the cars, a lap of 1:32.500 done, the car at 250 km/h in seventh.
+        /// </summary>
+        static void PlayF12023() =>
+            UdpGame.Send(F1.Port, F1.Session(1), F1.Participants(1), F1.LapData(0, 30000, 0, 0, 1, 0), F1.LapData(92500, 1000, 0, 0, 2, 0), F1.CarStatus(), F1.CarTelemetry(250));
+
+        [Fact]
+        public void Launch_FromTheLaunchPage_SavesTheLastLaunch_AndOpensTheChosenDashboard()
+        {
+            Guid dashboardID = _dashboard.Value;
+            OnMain(() => Application.Current.MainPage = new LanteTor.MainPage());
+            Do("tap LAUNCH");
+            WaitForScreen(e => e.Contains("Button \"Standard\""));
+            foreach (var (strField, strChoice) in new[] { ("Sim Racing Game", "Formula 1 2023"), ("Dashboard Layout", "Race") })
+            {
+                Do("tap " + strField);
+                Assert.Contains("-- popup", WaitForScreen(e => e.Contains("-- popup")));
+                Do("tap " + strChoice);
+                Assert.Contains($"Button \"{strChoice}\"", WaitForScreen(e => e.Contains($"Button \"{strChoice}\"")));
+            }
+            var chosen = OnMain(() => (LaunchPageViewModel)Application.Current.MainPage.BindingContext);
+            Assert.False(chosen.SelectedGameInterface.IsLicensed);      // the page's own launch stops here
+
+            var dash = BehindTheCheck.Launch(chosen);
+            try
+            {
+                var saved = new SettingsService().Settings;
+                Assert.Equal(dashboardID, saved.LastLaunch_DashboardID);
+                Assert.Equal(GameInterfaces.F1_2023, saved.LastLaunch_GameInterface);
+                Assert.Equal(chosen.SelectedRecordingOption.RecordingOption, saved.LastLaunch_RecordingOption);
+                Assert.False(saved.LastLaunch_CreateAsRSTXReader);
+
+                string strScreen = WaitForScreen(e => e.Contains("Showing the Menu"));
+                Assert.Contains("DashLayoutForm", strScreen);
+                Assert.Contains("logo_f12023.png", strScreen);
+                BehindTheCheck.CloseTips();
+                var canvas = RunDashboard.Save();
+                Assert.False(RunDashboard.Find(canvas, RunDashboard.SpeedBox).IsEmpty, "the chosen dashboard's first page is drawn");
+            }
+            finally
+            {
+                BehindTheCheck.Close(dash);
+            }
+        }
+
+        [Fact]
+        public void Run_F12023_IsListenedFor_ThenDrawsTheSpeedGearAndLapTimeSent()
+        {
+            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
+            try
+            {
+                string strWaiting = Do("show");
+                Assert.Contains("Label #lblIPAddress \"127.0.0.1\"", strWaiting);
+                Assert.Contains("Waiting for telemetry signal", strWaiting);
+                Assert.True(OnMain(() => Xamarin.Essentials.DeviceDisplay.KeepScreenOn), "the reader's port is open: the screen stays on");
+
+                PlayF12023();
+                Assert.DoesNotContain("Waiting for telemetry signal", WaitForScreen(e => !e.Contains("Waiting for telemetry signal")));
+                var canvas = RunDashboard.Save();
+                Assert.True(RunDashboard.ShowsTheSame(canvas, RunDashboard.SpeedBox, RunDashboard.SpeedText, out string strSpeed), strSpeed);
+                Assert.True(RunDashboard.ShowsTheSame(canvas, RunDashboard.GearBox, RunDashboard.GearText, out string strGear), strGear);
+                Assert.True(RunDashboard.ShowsTheSame(canvas, RunDashboard.LapBox, RunDashboard.LapText, out string strLap), strLap);
+            }
+            finally
+            {
+                BehindTheCheck.Close(dash);
+            }
+        }
+
+        [Fact]
+        public void Run_MalformedDatagram_ShowsTheFormatMessage()
+        {
+            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
+            try
+            {
+                PlayF12023();
+                UdpGame.Send(F1.Port, F1.CarTelemetry(100, size: 10));
+
+                string strScreen = WaitForScreen(e => e.Contains("#lblAlert \"The"));
+                Assert.Contains("Label #lblAlert \"The telemetry received is not in the format Formula 1 2023 is expected to send.", strScreen);
+            }
+            finally
+            {
+                BehindTheCheck.Close(dash);
+            }
+        }
+
+        static bool OnFirstPage() => !RunDashboard.Find(RunDashboard.Save(), RunDashboard.SpeedBox).IsEmpty;
+
+        [Fact]
+        public void Run_ATapChangesPage_ASwipeScrollsTheTuningGrid()
+        {
+            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
+            try
+            {
+                PlayF12023();
+                WaitForScreen(e => !e.Contains("Waiting for telemetry signal"));
+                Assert.True(OnFirstPage());
+
+                // A tap on the page (above the menu strip, away from the track map) goes to the
+                // next page, the tuning grid.
+                Do("touch 200 600");
+                Assert.False(OnFirstPage());
+                PlayF12023();
+                var before = RunDashboard.Save();
+
+                // A swipe across the grid scrolls it; the page stays.
+                Do("swipe 1800 540 600 540");
+                var after = RunDashboard.Save();
+                Assert.True(RunDashboard.Find(after, RunDashboard.SpeedBox).IsEmpty);
+                Assert.NotEqual(Pixels(before), Pixels(after));
+            }
+            finally
+            {
+                BehindTheCheck.Close(dash);
+            }
+        }
+
+        static string Pixels(SKBitmap bitmap) => Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData(bitmap.Bytes));
+
+        [Fact]
+        public void Run_WheelButtonMappedToNextPage_ChangesPage()
+        {
+            const long UdpAction1 = 0x00100000;
+            Guid dashboardID = _dashboard.Value;
+            var settings = LanteTor.App.SettingsSvc.Settings;
+            settings.ButtonMaps = new System.Collections.Generic.List<LanteTor.Shared.Models.ButtonMapAssignment>()
+            {
+                new LanteTor.Shared.Models.ButtonMapAssignment()
+                {
+                    Source = TelemetryInterfaces.ButtonMappings.ButtonMapInputSource.Telemetry, Function = TelemetryInterfaces.ButtonMappings.ButtonMapFunctionTypes.NextPage,
+                    RawMappingObject = new LanteTor.Shared.Models.ButtonMap_Telemetry() { GameInterface = GameInterfaces.F1_2023, ControllerButtonFlags = UdpAction1, GameName = "Formula 1 2023", ButtonName = "UDP Action 1" },
+                },
+            };
+            DashLayoutForm dash = null;
+            try
+            {
+                dash = BehindTheCheck.Run(GameInterfaces.F1_2023, dashboardID);
+                PlayF12023();
+                WaitForScreen(e => !e.Contains("Waiting for telemetry signal"));
+                Assert.True(OnFirstPage());
+
+                UdpGame.Send(F1.Port, F1.Event("BUTN", (uint)UdpAction1), F1.Event("BUTN", 0));
+                Do("wait 0.5");
+                Assert.False(OnFirstPage());
+            }
+            finally
+            {
+                settings.ButtonMaps.Clear();
+                if (dash != null) BehindTheCheck.Close(dash);
+            }
+        }
+
+        [Theory]
+        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.All, true, true)]
+        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.BackgroundOnly, true, false)]
+        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.BeepOnly, false, true)]
+        public void Run_AtTheShiftPoint_FlashesAndBeeps_AsTheUserSet(LanteTor.Shared.Enums.ShiftAlertOptions option, bool bFlash, bool bBeep)
+        {
+            Guid dashboardID = _dashboard.Value;
+            var settings = LanteTor.App.SettingsSvc.Settings;
+            settings.ShiftAlertOption = option;
+            int iBeeps = 0;
+            EventHandler<TimeSpan> played = (s, e) => iBeeps++;
+            Plugin.SimpleAudioPlayer.CrossSimpleAudioPlayer.Played += played;
+            DashLayoutForm dash = null;
+            try
+            {
+                dash = BehindTheCheck.Run(GameInterfaces.F1_2023, dashboardID);
+                PlayF12023();       // 11000 RPM of 13000
+                WaitForScreen(e => !e.Contains("Waiting for telemetry signal"));
+                Assert.True(RunDashboard.Find(RunDashboard.Save(), RunDashboard.Flash).IsEmpty);
+                Assert.Equal(0, iBeeps);
+
+                UdpGame.Send(F1.Port, F1.CarTelemetry(250, rpm: 12700));      // past the light at 500 below the top
+                Do("wait 0.5");
+                Assert.Equal(bFlash, RunDashboard.Find(RunDashboard.Save(), RunDashboard.Flash).Width > 2000);
+                Assert.Equal(bBeep, iBeeps > 0);
+            }
+            finally
+            {
+                Plugin.SimpleAudioPlayer.CrossSimpleAudioPlayer.Played -= played;
+                settings.ShiftAlertOption = LanteTor.Shared.Enums.ShiftAlertOptions.All;
+                if (dash != null) BehindTheCheck.Close(dash);
+            }
+        }
+
+        [Fact]
+        public void Run_Close_StopsTheReader_AndTheSessionReachesTheServiceThroughTheLocalQueue()
+        {
+            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
+            Guid sessionID;
+            try
+            {
+                UdpGame.Send(F1.Port, F1.Session(1), F1.Participants(1),
+                    F1.LapData(0, 10000, 0, 0, 1, 0), F1.LapData(0, 35000, 30000, 0, 1, 1), F1.LapData(0, 70000, 30000, 31000, 1, 2),
+                    F1.LapData(92500, 2000, 0, 0, 2, 0), F1.CarTelemetry(250), F1.CarStatus());
+                var processor = LanteTor.Services.ServiceFactory.Factory.GetTelemetryProcessor(false);
+                Assert.True(UdpGame.WaitFor(() => processor.Session?.LapData?.Count > 0));
+                sessionID = processor.Session.SessionGUID;
+
+                // The menu, from the strip at the bottom, and its close (home).
+                Do("touch 100 1050");
+                Assert.Contains("Button #btnClose \"HOME\"", WaitForScreen(e => e.Contains("#btnClose")));
+                Do("tap btnClose");
+            }
+            catch
+            {
+                BehindTheCheck.Close(dash);
+                throw;
+            }
+            Assert.Contains("-- page\nMainPage", WaitForScreen(e => e.Contains("-- page\nMainPage")));
+
+            // The game's port is free again: the reader has stopped.
+            using (new System.Net.Sockets.UdpClient(F1.Port)) { }
+
+            // Some seconds after the last update the session is finished, queued and sent.
+            var storage = new LocalTelemetryStorageInterface(LanteTor.Shared.Enums.RuntimePlatform.Android);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessionID), 30000), "the session is uploaded");
+            Assert.True(UdpGame.WaitFor(() => storage.PendingCount().Result == 0), "the queue is emptied once sent");
+        }
+    }
+}
