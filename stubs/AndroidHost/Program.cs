@@ -164,6 +164,8 @@ namespace AndroidHost
   tap TEXT|NAME                tap the control with that text or name (button, tap gesture, switch,
                                check box, radio button, list or collection item, alert button)
   tap item N [LIST]            tap item N of the list LIST (or the first list in view)
+  tap TYPE:N                   tap the control N (from 0) of that type in view (Switch:1); type
+                               takes TYPE:N for a field too
   type NAME TEXT               type TEXT into the field NAME (entry, editor, search bar), set a
                                slider or stepper to a number, or pick a picker's item
   touch [NAME] X Y             touch the canvas NAME (or the only one) at pixel X,Y

@@ -141,7 +141,11 @@ namespace AndroidHost
             }
 
             Node node = FindItem(strTarget) ?? Find(strTarget, e => Action(e) != null);
-            Node target = Action(node);
+            // A view that takes no taps itself nor has one around it (a colour or number button
+            // view) passes the tap to the first control inside it that does.
+            Node target = Action(node) ?? Walk(Layers.LastOrDefault()).FirstOrDefault(e => IsInside(e, node) && Action(e) == e);
+            if (target == null)
+                throw new HostException($"{Describe(node)} takes no taps");
             if (!target.Enabled)
                 throw new HostException($"{Describe(target)} is disabled");
 
@@ -339,6 +343,16 @@ namespace AndroidHost
             return null;
         }
 
+        private static bool IsInside(Node node, Node around)
+        {
+            for (; node != null; node = node.Parent)
+            {
+                if (node.Element == around.Element)
+                    return true;
+            }
+            return false;
+        }
+
         /// <summary>
         /// For "item N [LIST]": item N of the list or collection LIST (by name), or of the first
         /// one in the top page or popup; null for other targets.
@@ -373,6 +387,14 @@ namespace AndroidHost
                 throw new HostException("name a control by its text or name");
 
             List<Node> nodes = Walk(Layers.LastOrDefault());
+            // "TYPE:N": the control N (from 0) of that type in view, for controls with no text or
+            // name (switches in list items, colour buttons...).
+            System.Text.RegularExpressions.Match byType = System.Text.RegularExpressions.Regex.Match(strTarget, @"^(\w+):(\d+)$");
+            if (byType.Success)
+            {
+                return nodes.Where(e => e.Shown && e.Element.GetType().Name.Equals(byType.Groups[1].Value, StringComparison.OrdinalIgnoreCase)).ElementAtOrDefault(int.Parse(byType.Groups[2].Value))
+                       ?? throw new HostException($"no {strTarget} in view");
+            }
             Func<Node, bool>[] matches =
             {
                 e => string.Equals(NameOf(e.Element), strTarget, StringComparison.OrdinalIgnoreCase)

@@ -123,11 +123,16 @@ namespace LanteTor.Views.Editor
             // does not run.
             _originalPageJSON = (_page == null ? null : Newtonsoft.Json.JsonConvert.SerializeObject(_helper.Editor_CurrentPage));
 
+            // No preview reader is given where the tree has none (GetEditorSyncHelper); the
+            // editor then runs without live values.
+            if (_interfaceReader != null)
+            {
             _interfaceReader.OnUpdateUI += _interfaceReader_OnUpdateUI;
             _interfaceReader.OnReset += _interfaceReader_OnReset;
             // The reader starts only after handlers are attached, so no update is missed before
             // the page is loaded.
             _interfaceReader.Start();
+            }
 
             // The editor bar is placed 100 units below the vertical middle of the design area. For
             // example, a design height of 600 puts it at y = 400, assuming HalfDesignHeight is
@@ -142,11 +147,14 @@ namespace LanteTor.Views.Editor
             _helper.OnComponentClicked -= _layoutHelper_OnComponentClicked;
             _helper.OnComponentChanged -= _layoutHelper_OnComponentChanged;
             _helper.OnEditorBar_Click -= _layoutHelper_OnEditorBar_Click;
+            if (_interfaceReader != null)
+            {
             _interfaceReader.OnUpdateUI -= _interfaceReader_OnUpdateUI;
             _interfaceReader.OnReset -= _interfaceReader_OnReset;
             // The reader is stopped whenever the page disappears, including when a pushed page
             // covers it. OnAppearing starts it again.
             _interfaceReader.Stop();
+            }
 
             base.OnDisappearing();
         }
