@@ -191,9 +191,13 @@ namespace AndroidHost
                     OnMain(() => _screen.Type(strArgs));
                     break;
                 case "touch":
+                    // A finger lands on what the display last refreshed: canvases that paint at
+                    // every refresh are painted first, as for save.
+                    OnMain(() => _screen.PaintRenderLoops());
                     OnMain(() => _screen.Touch(strArgs));
                     break;
                 case "swipe":
+                    OnMain(() => _screen.PaintRenderLoops());
                     OnMain(() => _screen.Swipe(strArgs));
                     break;
                 case "back":

@@ -4,7 +4,7 @@
 // SKSurface of the view's laid-out size in pixels, raises PaintSurface with it and keeps what was
 // drawn in LastImage, which the host saves as PNG. HasRenderLoop is kept: on a phone the loop
 // paints at every display refresh, and this machine's display is the host, so the host calls
-// InvalidateSurface on a view with HasRenderLoop set before it shows or saves it.
+// InvalidateSurface on a view with HasRenderLoop set before it saves it or a finger touches it.
 using System;
 using Xamarin.Forms;
 

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using LanteTor.Tests.Host;
 using LanteTor.Tests.Service;
+using SkiaSharp;
 using SyreBex.Helpers;
 using SyreBex.Enums;
 using TelemetryRendering.Editor;
@@ -22,6 +24,36 @@ namespace LanteTor.Tests.Designer
         public static readonly string[] ToDashboards = ToDesigner.Concat(new[] { "tap CONFIGURE", "wait 3" }).ToArray();
 
         public static readonly string[] ToPages = ToDesigner.Concat(new[] { "tap DESIGN", "wait 1", "tap OK", "wait 3" }).ToArray();
+
+        /// <summary>
+        /// A new page (This Device's size, landscape) named strName, made from the page layouts
+        /// and open in the layout editor.
+        /// </summary>
+        public static string[] NewPageInEditor(string strName) => ToPages.Concat(new[] { "tap \\uf055", "wait 2", "type Name " + strName, "tap Create", "wait 4" }).ToArray();
+
+        /// <summary>
+        /// A touch on the editor bar's button (at the bottom of the 2340x1080 canvas, as the PNGs
+        /// show it): Add, Select, Edit, Remove, Snap, Page, Undo, Redo; Audio, Fullscreen, Save,
+        /// Close on the row above.
+        /// </summary>
+        public static string Bar(string strButton)
+        {
+            string[] lower = { "Add", "Select", "Edit", "Remove", "Snap", "Page", "Undo", "Redo" };
+            string[] upper = { "Audio", "Fullscreen", "Save", "Close" };
+            int i = Array.IndexOf(lower, strButton);
+            return i >= 0 ? $"touch glview {149 + i * 291} 1015" : $"touch glview {1906 + Array.IndexOf(upper, strButton) * 121} 880";
+        }
+
+        /// <summary>
+        /// Adds a component of the type the add menu names strType and confirms its properties
+        /// when they open.
+        /// </summary>
+        public static string[] Add(string strType) => new[] { Bar("Add"), "wait 1", "tap " + strType, "wait 2", "tap \\uf058", "wait 1" };
+
+        /// <summary>
+        /// The PNG the n-th save wrote (from 1) of the editor canvas.
+        /// </summary>
+        public static SKBitmap Png(HostRun host, int n) => SKBitmap.Decode(Path.Combine(host.DataFolder, "png", $"{n:000}-glview.png"));
 
         /// <summary>
         /// Runs the host with the steps; returns what it printed.

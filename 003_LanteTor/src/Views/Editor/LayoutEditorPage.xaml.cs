@@ -532,6 +532,10 @@ namespace LanteTor.Views.Editor
                 component = _helper.Editor_AddComponent(selectionEnum.EnumValue);
             }
 
+            // A type no component is made for (Image) adds nothing.
+            if (component == null)
+                return;
+
             // A new component with custom properties opens its editor at once. The component is
             // already on the page, so cancelling the editor leaves it there with its default
             // values.
