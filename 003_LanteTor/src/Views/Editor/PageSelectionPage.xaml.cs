@@ -365,6 +365,7 @@ namespace LanteTor.Views.Editor
 					BackgroundImage = defaultPage.PageProperties.BackgroundImage,
 					DesignWidth = defaultPage.PageProperties.DesignWidth,
 					DesignHeight = defaultPage.PageProperties.DesignHeight,
+					BackgroundShiftIndicatorParams = defaultPage.PageProperties.BackgroundShiftIndicatorParams,
 				};
 
 				var editable = new SelectablePage(pageLayout, true);
