@@ -192,9 +192,13 @@ namespace AndroidHost
                     OnMain(() => _screen.Type(strArgs));
                     break;
                 case "touch":
+                    // A finger lands on what the display last refreshed: canvases that paint at
+                    // every refresh are painted first, as for save.
+                    OnMain(() => _screen.PaintRenderLoops());
                     OnMain(() => _screen.Touch(strArgs));
                     break;
                 case "swipe":
+                    OnMain(() => _screen.PaintRenderLoops());
                     OnMain(() => _screen.Swipe(strArgs));
                     break;
                 case "back":
@@ -232,6 +236,8 @@ namespace AndroidHost
                                check box, radio button, list or collection item, alert button),
                                or the field a label captions
   tap item N [LIST]            tap item N of the list LIST (or the first list in view)
+  tap TYPE:N                   tap the control N (from 0) of that type in view (Switch:1); type
+                               takes TYPE:N for a field too
   type NAME TEXT               type TEXT into the field NAME (entry, editor, search bar), set a
                                slider or stepper to a number, or pick a picker's item
   touch [NAME] X Y             touch the view NAME (or the only canvas) at pixel X,Y

@@ -157,7 +157,12 @@ namespace AndroidHost
             }
 
             Node node = FindItem(strTarget) ?? Find(strTarget, e => Action(e) != null || Captioned(e) != null);
-            Node target = Action(node) ?? Captioned(node);
+            // A label that takes no taps passes the tap to the field it captions; a view that takes
+            // no taps itself nor has one around it (a colour or number button view) to the first
+            // control inside it that does.
+            Node target = Action(node) ?? Captioned(node) ?? Walk(Layers.LastOrDefault()).FirstOrDefault(e => IsInside(e, node) && Action(e) == e);
+            if (target == null)
+                throw new HostException($"{Describe(node)} takes no taps");
             if (!target.Enabled)
                 throw new HostException($"{Describe(target)} is disabled");
 
@@ -412,6 +417,16 @@ namespace AndroidHost
             return null;
         }
 
+        private static bool IsInside(Node node, Node around)
+        {
+            for (; node != null; node = node.Parent)
+            {
+                if (node.Element == around.Element)
+                    return true;
+            }
+            return false;
+        }
+
         /// <summary>
         /// For a label that takes no taps itself: the field it captions, the first control after
         /// it in its container that takes taps (the box under "Console IP Address"); else null.
@@ -474,6 +489,14 @@ namespace AndroidHost
                 throw new HostException("name a control by its text or name");
 
             List<Node> nodes = Walk(Layers.LastOrDefault());
+            // "TYPE:N": the control N (from 0) of that type in view, for controls with no text or
+            // name (switches in list items, colour buttons...).
+            System.Text.RegularExpressions.Match byType = System.Text.RegularExpressions.Regex.Match(strTarget, @"^(\w+):(\d+)$");
+            if (byType.Success)
+            {
+                return nodes.Where(e => e.Shown && e.Element.GetType().Name.Equals(byType.Groups[1].Value, StringComparison.OrdinalIgnoreCase)).ElementAtOrDefault(int.Parse(byType.Groups[2].Value))
+                       ?? throw new HostException($"no {strTarget} in view");
+            }
             Func<Node, bool>[] matches =
             {
                 e => string.Equals(NameOf(e.Element), strTarget, StringComparison.OrdinalIgnoreCase)
