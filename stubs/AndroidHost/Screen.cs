@@ -145,9 +145,9 @@ namespace AndroidHost
             }
 
             Node node = FindItem(strTarget) ?? Find(strTarget, e => Action(e) != null);
-            // A view that takes no taps itself nor has one around it (a colour or number button
-            // view) passes the tap to the first control inside it that does.
-            Node target = Action(node) ?? Walk(Layers.LastOrDefault()).FirstOrDefault(e => IsInside(e, node) && Action(e) == e);
+            // A view that takes no taps itself (a colour or number button view) passes the tap to
+            // the first control inside it that does, else to the nearest around it.
+            Node target = Action(node) == node ? node : Walk(Layers.LastOrDefault()).FirstOrDefault(e => IsInside(e, node) && Action(e) == e) ?? Action(node);
             if (target == null)
                 throw new HostException($"{Describe(node)} takes no taps");
             if (!target.Enabled)
