@@ -157,10 +157,10 @@ namespace AndroidHost
             }
 
             Node node = FindItem(strTarget) ?? Find(strTarget, e => Action(e) != null || Captioned(e) != null);
-            // A label that takes no taps passes the tap to the field it captions; a view that takes
-            // no taps itself nor has one around it (a colour or number button view) to the first
-            // control inside it that does.
-            Node target = Action(node) ?? Captioned(node) ?? Walk(Layers.LastOrDefault()).FirstOrDefault(e => IsInside(e, node) && Action(e) == e);
+            // A view that takes no taps itself (a colour or number button view) passes the tap to
+            // the first control inside it that does, else to the nearest around it; a label with
+            // none of those passes it to the field it captions.
+            Node target = Action(node) == node ? node : Walk(Layers.LastOrDefault()).FirstOrDefault(e => IsInside(e, node) && Action(e) == e) ?? Action(node) ?? Captioned(node);
             if (target == null)
                 throw new HostException($"{Describe(node)} takes no taps");
             if (!target.Enabled)
