@@ -30,6 +30,9 @@ namespace TelemetryRendering.Components
             _sourcePageComponent = pageComponent;
             _fontAwesome = FontAwesomeFamilyName;
             _yOffsetHistory = new float?[ScrollHistoryLength];
+            // A component draws inside its bounds; those that draw outside them (shapes, shift
+            // lights) turn this off in their constructors, and the editor's selection frame skips it.
+            ClipToComponentBounds = true;
             Elements = new List<ILayoutEntity>();
 
             _baseX = pageComponent.X;

@@ -70,7 +70,7 @@ namespace LanteTor.Tests.Rendering
         /// <summary>
         /// An F1 22 packet: the 24-byte header (player car 0), then the body; the rest zero.
         /// </summary>
-        static byte[] F122(byte id, int size, Action<BinaryWriter> body)
+        internal static byte[] F122(byte id, int size, Action<BinaryWriter> body)
         {
             var ms = new MemoryStream(new byte[size]);
             var w = new BinaryWriter(ms);

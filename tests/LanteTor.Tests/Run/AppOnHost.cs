@@ -19,7 +19,11 @@ namespace LanteTor.Tests.Run
     {
         static readonly Lazy<WebApplication> _standIn = new Lazy<WebApplication>(Start);
 
-        public static string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "lantetor-run-" + Guid.NewGuid().ToString("N"));
+        /// <summary>
+        /// The host's data folder: its home is the tests' (AppScope), so the app and the tests of
+        /// 005 share one Sqlite store, migrated once per process.
+        /// </summary>
+        public static string DataFolder => Path.GetDirectoryName(LanteTor.Tests.Shared.AppScope.Home);
 
         public static string StandInAddress => _standIn.Value.Urls.First();
 
@@ -28,7 +32,6 @@ namespace LanteTor.Tests.Run
             WebApplication standIn = ServiceStandIn.Program.Start(0);
             Environment.SetEnvironmentVariable("LANTETOR_SERVICE_ADDRESS", standIn.Urls.First());
             Environment.SetEnvironmentVariable("LANTETOR_NETWORK_PROBE_ADDRESS", "127.0.0.1");
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(DataFolder, true); } catch (IOException) { } };
             AndroidHost.Program.Start(new[] { "--data", DataFolder }, () => new LanteTor.Droid.MainActivity());
 
             // Past the splash to the login page, as the start does once the splash ends.
@@ -70,6 +73,17 @@ namespace LanteTor.Tests.Run
         }
 
         public static void OnMain(Action work) => OnMain(() => { work(); return 0; });
+
+        /// <summary>
+        /// Waits for the screen to show strWanted (up to ten seconds); the screen, else the test
+        /// fails with the screen shown.
+        /// </summary>
+        public static string Shows(string strWanted)
+        {
+            string strScreen = WaitForScreen(e => e.Contains(strWanted));
+            Assert.True(strScreen.Contains(strWanted), $"\"{strWanted}\" not in\n{strScreen}");
+            return strScreen;
+        }
 
         /// <summary>
         /// Shows the screen until it reads as wanted (up to ten seconds); the last screen shown.

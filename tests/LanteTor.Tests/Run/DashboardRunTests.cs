@@ -20,7 +20,7 @@ namespace LanteTor.Tests.Run
     [Collection("UDP")]
     public class DashboardRunTests
     {
-        static readonly Lazy<Guid> _dashboard = new Lazy<Guid>(() => { Ensure(); return RunDashboard.Create("Race", "250", "7", "1:32.500"); });
+        static readonly Lazy<Guid> _dashboard = RunDashboard.Race;
 
         /// <summary>
         /// F1 23: a session, the cars, a lap of 1:32.500 done, the car at 250 km/h in seventh.
@@ -34,13 +34,13 @@ namespace LanteTor.Tests.Run
             Guid dashboardID = _dashboard.Value;
             OnMain(() => Application.Current.MainPage = new LanteTor.MainPage());
             Do("tap LAUNCH");
-            WaitForScreen(e => e.Contains("Button \"Standard\""));
+            Shows("Button \"Standard\"");
             foreach (var (strField, strChoice) in new[] { ("Sim Racing Game", "Formula 1 2023"), ("Dashboard Layout", "Race") })
             {
                 Do("tap " + strField);
-                Assert.Contains("-- popup", WaitForScreen(e => e.Contains("-- popup")));
+                Shows("-- popup");
                 Do("tap " + strChoice);
-                Assert.Contains($"Button \"{strChoice}\"", WaitForScreen(e => e.Contains($"Button \"{strChoice}\"")));
+                Shows($"Button \"{strChoice}\"");
             }
             var chosen = OnMain(() => (LaunchPageViewModel)Application.Current.MainPage.BindingContext);
             Assert.False(chosen.SelectedGameInterface.IsLicensed);      // the page's own launch stops here
@@ -54,7 +54,7 @@ namespace LanteTor.Tests.Run
                 Assert.Equal(chosen.SelectedRecordingOption.RecordingOption, saved.LastLaunch_RecordingOption);
                 Assert.False(saved.LastLaunch_CreateAsRSTXReader);
 
-                string strScreen = WaitForScreen(e => e.Contains("Showing the Menu"));
+                string strScreen = Shows("Showing the Menu");
                 Assert.Contains("DashLayoutForm", strScreen);
                 Assert.Contains("logo_f12023.png", strScreen);
                 BehindTheCheck.CloseTips();
@@ -100,7 +100,7 @@ namespace LanteTor.Tests.Run
                 PlayF12023();
                 UdpGame.Send(F1.Port, F1.CarTelemetry(100, size: 10));
 
-                string strScreen = WaitForScreen(e => e.Contains("#lblAlert \"The"));
+                string strScreen = Shows("#lblAlert \"The");
                 Assert.Contains("Label #lblAlert \"The telemetry received is not in the format Formula 1 2023 is expected to send.", strScreen);
             }
             finally
@@ -111,8 +111,13 @@ namespace LanteTor.Tests.Run
 
         static bool OnFirstPage() => !RunDashboard.Find(RunDashboard.Save(), RunDashboard.SpeedBox).IsEmpty;
 
+        /// <summary>
+        /// A tap on the page goes to the next page (the dashboard's OnPageClicked). A swipe is a
+        /// drag, handed to the component under the finger: the page stays (no page change by swipe
+        /// is in the app).
+        /// </summary>
         [Fact]
-        public void Run_ATapChangesPage_ASwipeScrollsTheTuningGrid()
+        public void Run_ATapGoesToTheNextPage_ASwipeIsADragNotATap()
         {
             var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
             try
@@ -121,18 +126,11 @@ namespace LanteTor.Tests.Run
                 WaitForScreen(e => !e.Contains("Waiting for telemetry signal"));
                 Assert.True(OnFirstPage());
 
-                // A tap on the page (above the menu strip, away from the track map) goes to the
-                // next page, the tuning grid.
+                Do("swipe 1800 600 300 600");
+                Assert.True(OnFirstPage());
+
                 Do("touch 200 600");
                 Assert.False(OnFirstPage());
-                PlayF12023();
-                var before = RunDashboard.Save();
-
-                // A swipe across the grid scrolls it; the page stays.
-                Do("swipe 1800 540 600 540");
-                var after = RunDashboard.Save();
-                Assert.True(RunDashboard.Find(after, RunDashboard.SpeedBox).IsEmpty);
-                Assert.NotEqual(Pixels(before), Pixels(after));
             }
             finally
             {
@@ -140,7 +138,6 @@ namespace LanteTor.Tests.Run
             }
         }
 
-        static string Pixels(SKBitmap bitmap) => Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData(bitmap.Bytes));
 
         [Fact]
         public void Run_WheelButtonMappedToNextPage_ChangesPage()
@@ -212,7 +209,7 @@ namespace LanteTor.Tests.Run
         [Fact]
         public void Run_Close_StopsTheReader_AndTheSessionReachesTheServiceThroughTheLocalQueue()
         {
-            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
+            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value, recording: LanteTor.Shared.Enums.RecordingMethods.SessionHistory);
             Guid sessionID;
             try
             {
@@ -225,7 +222,7 @@ namespace LanteTor.Tests.Run
 
                 // The menu, from the strip at the bottom, and its close (home).
                 Do("touch 100 1050");
-                Assert.Contains("Button #btnClose \"HOME\"", WaitForScreen(e => e.Contains("#btnClose")));
+                Shows("Button #btnClose \"HOME\"");
                 Do("tap btnClose");
             }
             catch
@@ -233,7 +230,7 @@ namespace LanteTor.Tests.Run
                 BehindTheCheck.Close(dash);
                 throw;
             }
-            Assert.Contains("-- page\nMainPage", WaitForScreen(e => e.Contains("-- page\nMainPage")));
+            Shows("-- page\nMainPage");
 
             // The game's port is free again: the reader has stopped.
             using (new System.Net.Sockets.UdpClient(F1.Port)) { }

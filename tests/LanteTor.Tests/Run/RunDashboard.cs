@@ -33,6 +33,12 @@ namespace LanteTor.Tests.Run
                 new TextParams() { ValueType = value, Text = strText, FontSize = 60, BackgroundColor = background, TextColor = SKColors.White });
 
         /// <summary>
+        /// The user's dashboard "Race" for the values the runs send: 250 km/h, seventh gear, a last
+        /// lap of 1:32.500. Made once, in the app in the host.
+        /// </summary>
+        public static readonly Lazy<Guid> Race = new Lazy<Guid>(() => { AppOnHost.Ensure(); return Create("Race", "250", "7", "1:32.500"); });
+
+        /// <summary>
         /// Saves the dashboard (and its pages) for the signed-in user; its ID. speed, gear and lap
         /// are the texts the live boxes are compared with.
         /// </summary>
@@ -45,7 +51,7 @@ namespace LanteTor.Tests.Run
             live.Components.Add(Text(TelemetryValueTypes.None, strGear, 0, -112, GearText));
             live.Components.Add(Text(TelemetryValueTypes.LastLapTime, null, 320, -240, LapBox));
             live.Components.Add(Text(TelemetryValueTypes.None, strLap, 320, -112, LapText));
-            live.Components.Add(new PageComponent(PageComponentTypes.TrackMap, 0, 150, 400, 300, Anchor.None, new TrackMapParams()));
+            live.Components.Add(new PageComponent(PageComponentTypes.TrackMap, 0, 130, 400, 260, Anchor.None, new TrackMapParams()));
             live.BackgroundShiftIndicatorParams = new PageBackgroundShiftIndicatorParams()
             {
                 Lights = new List<ShiftIndicatorLightParams>() { new ShiftIndicatorLightParams() { Color = Flash, RPMOffset = -500, CanBeep = true } },
@@ -75,6 +81,13 @@ namespace LanteTor.Tests.Run
             string strOutput = AppOnHost.Do("save " + strFolder);
             string strFile = Directory.Exists(strFolder) ? Directory.GetFiles(strFolder, "*.png").SingleOrDefault() : null;
             Assert.True(strFile != null, strOutput);
+            // LANTETOR_RUN_PNGS names a folder to keep the PNGs in, to look at them.
+            string strKeep = Environment.GetEnvironmentVariable("LANTETOR_RUN_PNGS");
+            if (!string.IsNullOrEmpty(strKeep))
+            {
+                Directory.CreateDirectory(strKeep);
+                File.Copy(strFile, Path.Combine(strKeep, $"{DateTime.Now:HHmmss.fff}-{new System.Diagnostics.StackTrace().GetFrames().Select(e => e.GetMethod()).First(e => e.DeclaringType.Name.EndsWith("Tests") || e.DeclaringType.DeclaringType?.Name.EndsWith("Tests") == true).Name}.png"));
+            }
             return SKBitmap.Decode(strFile);
         }
 

@@ -26,15 +26,16 @@ namespace LanteTor.Tests.Shared
     /// <summary>
     /// Points the process at a stand-in and at a temporary home folder (with Documents, where 005
     /// keeps its settings and its Sqlite store on Android) for one test, and back afterwards. The
-    /// home folder is one per test run: 005 migrates its store once per process.
+    /// home folder is one per test run: 005 migrates its store once per process (the app run in the
+    /// host inside the test process has the same home).
     /// </summary>
     public sealed class AppScope : IDisposable
     {
         static readonly Lazy<string> _home = new Lazy<string>(() =>
         {
-            string strHome = Path.Combine(Path.GetTempPath(), "lantetor-tests", "home-" + Guid.NewGuid().ToString("N"));
+            string strHome = Path.Combine(Path.GetTempPath(), "lantetor-tests", "run-" + Guid.NewGuid().ToString("N"), "home");
             Directory.CreateDirectory(Path.Combine(strHome, "Documents"));
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(strHome, true); } catch (IOException) { } };
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(Path.GetDirectoryName(strHome), true); } catch (IOException) { } };
             return strHome;
         });
 
@@ -42,6 +43,11 @@ namespace LanteTor.Tests.Shared
         readonly string _oldAddress = Environment.GetEnvironmentVariable("LANTETOR_SERVICE_ADDRESS");
 
         public static string Documents => Path.Combine(_home.Value, "Documents");
+
+        /// <summary>
+        /// The home folder; the app in the host (Run/AppOnHost) lives in it too.
+        /// </summary>
+        public static string Home => _home.Value;
 
         public AppScope(string serviceAddress)
         {

@@ -16,7 +16,7 @@ namespace TelemetryRendering.Components.Tuning
         private TuningSlipGrid _chassis;
         private TuningSlipGrid _differential;
         private TuningSlipGrid _driver;
-        private TuningSlipSources _showing;
+        private TuningSlipSources _showing = TuningSlipSources.Chassis;
         private int _lastLap;
 
         protected override int DefaultWidth

@@ -40,21 +40,21 @@ namespace LanteTor.Tests.Interfaces.ACUDP
         /// <summary>
         /// Receives one handshaker struct (identifier, version, operationId) and gives its operation.
         /// </summary>
-        static int ReceiveOperation(UdpClient console, ref IPEndPoint app)
+        internal static int ReceiveOperation(UdpClient console, ref IPEndPoint app)
         {
             byte[] data = console.Receive(ref app);
             Assert.Equal(12, data.Length);
             return BitConverter.ToInt32(data, 8);
         }
 
-        static byte[] Name(string name)
+        internal static byte[] Name(string name)
         {
             var field = new byte[100];
             Encoding.Unicode.GetBytes(name + "%").CopyTo(field, 0);
             return field;
         }
 
-        static byte[] Datagram(int size, Action<BinaryWriter> write)
+        internal static byte[] Datagram(int size, Action<BinaryWriter> write)
         {
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);

@@ -26,7 +26,7 @@ namespace LanteTor.Tests.Interfaces.PCARS2
         /// Header (packet number, category packet number, partial index 1 of 1, type, version 1),
         /// the fields, then zeros up to the packet's size.
         /// </summary>
-        static byte[] Packet(byte type, int size, Action<BinaryWriter> write)
+        internal static byte[] Packet(byte type, int size, Action<BinaryWriter> write)
         {
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
@@ -36,14 +36,14 @@ namespace LanteTor.Tests.Interfaces.PCARS2
             return ms.ToArray();
         }
 
-        static byte[] Text(string text, int size)
+        internal static byte[] Text(string text, int size)
         {
             var field = new byte[size];
             Encoding.UTF8.GetBytes(text).CopyTo(field, 0);
             return field;
         }
 
-        static byte[] RaceData(ushort lapsTimeInEvent) => Packet(1, 308, w =>
+        internal static byte[] RaceData(ushort lapsTimeInEvent) => Packet(1, 308, w =>
         {
             w.Write(new byte[8 * 4]); w.Write(1929.5f);
             w.Write(Text("Brands_Hatch", 64)); w.Write(Text("Indy", 64)); w.Write(Text("Brands Hatch", 64)); w.Write(Text("Indy", 64));
@@ -54,7 +54,7 @@ namespace LanteTor.Tests.Interfaces.PCARS2
         /// One sParticipantInfo: position (top bit: active), zero-based sector, car index, race
         /// state 1 (racing), lap, current time and current sector time.
         /// </summary>
-        static void Participant(BinaryWriter w, byte position, byte sector, ushort carIndex, byte lap, float time, float sectorTime)
+        internal static void Participant(BinaryWriter w, byte position, byte sector, ushort carIndex, byte lap, float time, float sectorTime)
         {
             w.Write(new byte[14]); w.Write((byte)(0x80 | position)); w.Write(sector); w.Write((short)0);
             w.Write(carIndex); w.Write((byte)1); w.Write(lap); w.Write(time); w.Write(sectorTime); w.Write((ushort)0);
