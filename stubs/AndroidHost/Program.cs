@@ -80,8 +80,9 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// The phone before the app starts: the screen, HOME under the data folder and the
-        /// launcher's output; the data folder, or null for arguments it does not take.
+        /// The phone before the app starts: the screen, HOME under the data folder, and what the
+        /// launcher opens and the speaker plays printed; the data folder, or null for arguments it
+        /// does not take.
         /// </summary>
         private static string Setup(string[] args)
         {

@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Threading;
+using LanteTor.Services;
+using LanteTor.Shared.Enums;
+using LanteTor.Shared.Models;
 using LanteTor.Shared.Services;
 using LanteTor.Tests.Interfaces;
 using LanteTor.ViewModels;
 using LanteTor.Views;
-using SkiaSharp;
 using TelemetryEngine.Telemetry;
+using TelemetryInterfaces.ButtonMappings;
 using Xamarin.Forms;
 using Xunit;
 using F1 = LanteTor.Tests.Interfaces.F12023.F12023ReaderTests;
@@ -138,19 +144,18 @@ namespace LanteTor.Tests.Run
             }
         }
 
-
         [Fact]
         public void Run_WheelButtonMappedToNextPage_ChangesPage()
         {
             const long UdpAction1 = 0x00100000;
             Guid dashboardID = _dashboard.Value;
             var settings = LanteTor.App.SettingsSvc.Settings;
-            settings.ButtonMaps = new System.Collections.Generic.List<LanteTor.Shared.Models.ButtonMapAssignment>()
+            settings.ButtonMaps = new List<ButtonMapAssignment>()
             {
-                new LanteTor.Shared.Models.ButtonMapAssignment()
+                new ButtonMapAssignment()
                 {
-                    Source = TelemetryInterfaces.ButtonMappings.ButtonMapInputSource.Telemetry, Function = TelemetryInterfaces.ButtonMappings.ButtonMapFunctionTypes.NextPage,
-                    RawMappingObject = new LanteTor.Shared.Models.ButtonMap_Telemetry() { GameInterface = GameInterfaces.F1_2023, ControllerButtonFlags = UdpAction1, GameName = "Formula 1 2023", ButtonName = "UDP Action 1" },
+                    Source = ButtonMapInputSource.Telemetry, Function = ButtonMapFunctionTypes.NextPage,
+                    RawMappingObject = new ButtonMap_Telemetry() { GameInterface = GameInterfaces.F1_2023, ControllerButtonFlags = UdpAction1, GameName = "Formula 1 2023", ButtonName = "UDP Action 1" },
                 },
             };
             DashLayoutForm dash = null;
@@ -173,10 +178,10 @@ namespace LanteTor.Tests.Run
         }
 
         [Theory]
-        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.All, true, true)]
-        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.BackgroundOnly, true, false)]
-        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.BeepOnly, false, true)]
-        public void Run_AtTheShiftPoint_FlashesAndBeeps_AsTheUserSet(LanteTor.Shared.Enums.ShiftAlertOptions option, bool bFlash, bool bBeep)
+        [InlineData(ShiftAlertOptions.All, true, true)]
+        [InlineData(ShiftAlertOptions.BackgroundOnly, true, false)]
+        [InlineData(ShiftAlertOptions.BeepOnly, false, true)]
+        public void Run_AtTheShiftPoint_FlashesAndBeeps_AsTheUserSet(ShiftAlertOptions option, bool bFlash, bool bBeep)
         {
             Guid dashboardID = _dashboard.Value;
             var settings = LanteTor.App.SettingsSvc.Settings;
@@ -201,7 +206,7 @@ namespace LanteTor.Tests.Run
             finally
             {
                 Plugin.SimpleAudioPlayer.CrossSimpleAudioPlayer.Played -= played;
-                settings.ShiftAlertOption = LanteTor.Shared.Enums.ShiftAlertOptions.All;
+                settings.ShiftAlertOption = ShiftAlertOptions.All;
                 if (dash != null) BehindTheCheck.Close(dash);
             }
         }
@@ -209,14 +214,16 @@ namespace LanteTor.Tests.Run
         [Fact]
         public void Run_Close_StopsTheReader_AndTheSessionReachesTheServiceThroughTheLocalQueue()
         {
-            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value, recording: LanteTor.Shared.Enums.RecordingMethods.SessionHistory);
+            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value, recording: RecordingMethods.SessionHistory);
             Guid sessionID;
+            int iQueued = 0;
             try
             {
                 UdpGame.Send(F1.Port, F1.Session(1), F1.Participants(1),
                     F1.LapData(0, 10000, 0, 0, 1, 0), F1.LapData(0, 35000, 30000, 0, 1, 1), F1.LapData(0, 70000, 30000, 31000, 1, 2),
                     F1.LapData(92500, 2000, 0, 0, 2, 0), F1.CarTelemetry(250), F1.CarStatus());
-                var processor = LanteTor.Services.ServiceFactory.Factory.GetTelemetryProcessor(false);
+                var processor = ServiceFactory.Factory.GetTelemetryProcessor(false);
+                processor.OnStatusUpdated += (s, e) => iQueued = Math.Max(iQueued, e.PendingCount);
                 Assert.True(UdpGame.WaitFor(() => processor.Session?.LapData?.Count > 0));
                 sessionID = processor.Session.SessionGUID;
 
@@ -233,11 +240,12 @@ namespace LanteTor.Tests.Run
             Shows("-- page\nMainPage");
 
             // The game's port is free again: the reader has stopped.
-            using (new System.Net.Sockets.UdpClient(F1.Port)) { }
+            using (new UdpClient(F1.Port)) { }
 
             // Some seconds after the last update the session is finished, queued and sent.
-            var storage = new LocalTelemetryStorageInterface(LanteTor.Shared.Enums.RuntimePlatform.Android);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessionID), 30000), "the session is uploaded");
+            var storage = new LocalTelemetryStorageInterface(RuntimePlatform.Android);
+            Assert.True(SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessionID), 30000), "the session is uploaded");
+            Assert.True(iQueued > 0, "it was queued first");
             Assert.True(UdpGame.WaitFor(() => storage.PendingCount().Result == 0), "the queue is emptied once sent");
         }
     }

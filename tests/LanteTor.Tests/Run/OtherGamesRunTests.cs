@@ -28,11 +28,14 @@ namespace LanteTor.Tests.Run
         static readonly Lazy<Guid> _dashboard = RunDashboard.Race;
 
         /// <summary>
-        /// F1 22 round a 1000 m circle at Silverstone: a lap data and a motion packet every 5 m,
-        /// laps of 1:32.500, then the car at 250 km/h in seventh.
+        /// F1 22: the car at 250 km/h in seventh.
         /// </summary>
         static readonly byte[] CarTelemetry = F122(6, 1347, w => { w.Write((ushort)250); w.Write(0.8f); w.Write(0f); w.Write(0f); w.Write((byte)0); w.Write((sbyte)7); w.Write((ushort)11000); });
 
+        /// <summary>
+        /// F1 22 round a 1000 m circle at Silverstone: a lap data and a motion packet every 5 m,
+        /// laps of 1:32.500 and the start of the next, then the car's status and telemetry.
+        /// </summary>
         static void PlayF12022Laps(int iLaps)
         {
             var datagrams = new System.Collections.Generic.List<byte[]>
@@ -67,11 +70,12 @@ namespace LanteTor.Tests.Run
         public void Run_F12022_DrawsTheValues_RecordsTheTrackMap_AndATapOnTheMapTogglesItsMode()
         {
             Guid dashboardID = _dashboard.Value;
+            var mapFile = Utils.ResolveTrackMapReference(GameInterfaces.F1_2022, new Track() { TrackName = "Silverstone" }).AsTrackMapLocalFilePath();
+            if (File.Exists(mapFile)) File.Delete(mapFile);
             var dash = BehindTheCheck.Run(GameInterfaces.F1_2022, dashboardID);
             try
             {
                 PlayF12022Laps(2);
-                var mapFile = Utils.ResolveTrackMapReference(GameInterfaces.F1_2022, new Track() { TrackName = "Silverstone" }).AsTrackMapLocalFilePath();
                 Assert.True(UdpGame.WaitFor(() => File.Exists(mapFile)), "the map recorded from the laps is saved");
                 // The game goes on sending; the next update shows the map.
                 UdpGame.Send(20777, CarTelemetry);
@@ -95,6 +99,7 @@ namespace LanteTor.Tests.Run
             finally
             {
                 BehindTheCheck.Close(dash);
+                if (File.Exists(mapFile)) File.Delete(mapFile);
             }
         }
 
