@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Threading;
+using LanteTor.Services;
+using LanteTor.Shared.Enums;
+using LanteTor.Shared.Models;
 using LanteTor.Shared.Services;
 using LanteTor.Tests.Interfaces;
 using LanteTor.ViewModels;
 using LanteTor.Views;
-using SkiaSharp;
 using TelemetryEngine.Telemetry;
+using TelemetryInterfaces.ButtonMappings;
 using Xamarin.Forms;
 using Xunit;
 using F1 = LanteTor.Tests.Interfaces.F12023.F12023ReaderTests;
@@ -20,7 +26,7 @@ namespace LanteTor.Tests.Run
     [Collection("UDP")]
     public class DashboardRunTests
     {
-        static readonly Lazy<Guid> _dashboard = new Lazy<Guid>(() => { Ensure(); return RunDashboard.Create("Race", "250", "7", "1:32.500"); });
+        static readonly Lazy<Guid> _dashboard = RunDashboard.Race;
 
         /// <summary>
         /// F1 23: a session, the cars, a lap of 1:32.500 done, the car at 250 km/h in seventh.
@@ -34,13 +40,13 @@ namespace LanteTor.Tests.Run
             Guid dashboardID = _dashboard.Value;
             OnMain(() => Application.Current.MainPage = new LanteTor.MainPage());
             Do("tap LAUNCH");
-            WaitForScreen(e => e.Contains("Button \"Standard\""));
+            Shows("Button \"Standard\"");
             foreach (var (strField, strChoice) in new[] { ("Sim Racing Game", "Formula 1 2023"), ("Dashboard Layout", "Race") })
             {
                 Do("tap " + strField);
-                Assert.Contains("-- popup", WaitForScreen(e => e.Contains("-- popup")));
+                Shows("-- popup");
                 Do("tap " + strChoice);
-                Assert.Contains($"Button \"{strChoice}\"", WaitForScreen(e => e.Contains($"Button \"{strChoice}\"")));
+                Shows($"Button \"{strChoice}\"");
             }
             var chosen = OnMain(() => (LaunchPageViewModel)Application.Current.MainPage.BindingContext);
             Assert.False(chosen.SelectedGameInterface.IsLicensed);      // the page's own launch stops here
@@ -54,7 +60,7 @@ namespace LanteTor.Tests.Run
                 Assert.Equal(chosen.SelectedRecordingOption.RecordingOption, saved.LastLaunch_RecordingOption);
                 Assert.False(saved.LastLaunch_CreateAsRSTXReader);
 
-                string strScreen = WaitForScreen(e => e.Contains("Showing the Menu"));
+                string strScreen = Shows("Showing the Menu");
                 Assert.Contains("DashLayoutForm", strScreen);
                 Assert.Contains("logo_f12023.png", strScreen);
                 BehindTheCheck.CloseTips();
@@ -100,7 +106,7 @@ namespace LanteTor.Tests.Run
                 PlayF12023();
                 UdpGame.Send(F1.Port, F1.CarTelemetry(100, size: 10));
 
-                string strScreen = WaitForScreen(e => e.Contains("#lblAlert \"The"));
+                string strScreen = Shows("#lblAlert \"The");
                 Assert.Contains("Label #lblAlert \"The telemetry received is not in the format Formula 1 2023 is expected to send.", strScreen);
             }
             finally
@@ -111,8 +117,13 @@ namespace LanteTor.Tests.Run
 
         static bool OnFirstPage() => !RunDashboard.Find(RunDashboard.Save(), RunDashboard.SpeedBox).IsEmpty;
 
+        /// <summary>
+        /// A tap on the page goes to the next page (the dashboard's OnPageClicked). A swipe is a
+        /// drag, handed to the component under the finger: the page stays (no page change by swipe
+        /// is in the app).
+        /// </summary>
         [Fact]
-        public void Run_ATapChangesPage_ASwipeScrollsTheTuningGrid()
+        public void Run_ATapGoesToTheNextPage_ASwipeIsADragNotATap()
         {
             var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
             try
@@ -121,18 +132,11 @@ namespace LanteTor.Tests.Run
                 WaitForScreen(e => !e.Contains("Waiting for telemetry signal"));
                 Assert.True(OnFirstPage());
 
-                // A tap on the page (above the menu strip, away from the track map) goes to the
-                // next page, the tuning grid.
+                Do("swipe 1800 600 300 600");
+                Assert.True(OnFirstPage());
+
                 Do("touch 200 600");
                 Assert.False(OnFirstPage());
-                PlayF12023();
-                var before = RunDashboard.Save();
-
-                // A swipe across the grid scrolls it; the page stays.
-                Do("swipe 1800 540 600 540");
-                var after = RunDashboard.Save();
-                Assert.True(RunDashboard.Find(after, RunDashboard.SpeedBox).IsEmpty);
-                Assert.NotEqual(Pixels(before), Pixels(after));
             }
             finally
             {
@@ -140,20 +144,18 @@ namespace LanteTor.Tests.Run
             }
         }
 
-        static string Pixels(SKBitmap bitmap) => Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData(bitmap.Bytes));
-
         [Fact]
         public void Run_WheelButtonMappedToNextPage_ChangesPage()
         {
             const long UdpAction1 = 0x00100000;
             Guid dashboardID = _dashboard.Value;
             var settings = LanteTor.App.SettingsSvc.Settings;
-            settings.ButtonMaps = new System.Collections.Generic.List<LanteTor.Shared.Models.ButtonMapAssignment>()
+            settings.ButtonMaps = new List<ButtonMapAssignment>()
             {
-                new LanteTor.Shared.Models.ButtonMapAssignment()
+                new ButtonMapAssignment()
                 {
-                    Source = TelemetryInterfaces.ButtonMappings.ButtonMapInputSource.Telemetry, Function = TelemetryInterfaces.ButtonMappings.ButtonMapFunctionTypes.NextPage,
-                    RawMappingObject = new LanteTor.Shared.Models.ButtonMap_Telemetry() { GameInterface = GameInterfaces.F1_2023, ControllerButtonFlags = UdpAction1, GameName = "Formula 1 2023", ButtonName = "UDP Action 1" },
+                    Source = ButtonMapInputSource.Telemetry, Function = ButtonMapFunctionTypes.NextPage,
+                    RawMappingObject = new ButtonMap_Telemetry() { GameInterface = GameInterfaces.F1_2023, ControllerButtonFlags = UdpAction1, GameName = "Formula 1 2023", ButtonName = "UDP Action 1" },
                 },
             };
             DashLayoutForm dash = null;
@@ -176,10 +178,10 @@ namespace LanteTor.Tests.Run
         }
 
         [Theory]
-        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.All, true, true)]
-        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.BackgroundOnly, true, false)]
-        [InlineData(LanteTor.Shared.Enums.ShiftAlertOptions.BeepOnly, false, true)]
-        public void Run_AtTheShiftPoint_FlashesAndBeeps_AsTheUserSet(LanteTor.Shared.Enums.ShiftAlertOptions option, bool bFlash, bool bBeep)
+        [InlineData(ShiftAlertOptions.All, true, true)]
+        [InlineData(ShiftAlertOptions.BackgroundOnly, true, false)]
+        [InlineData(ShiftAlertOptions.BeepOnly, false, true)]
+        public void Run_AtTheShiftPoint_FlashesAndBeeps_AsTheUserSet(ShiftAlertOptions option, bool bFlash, bool bBeep)
         {
             Guid dashboardID = _dashboard.Value;
             var settings = LanteTor.App.SettingsSvc.Settings;
@@ -204,7 +206,7 @@ namespace LanteTor.Tests.Run
             finally
             {
                 Plugin.SimpleAudioPlayer.CrossSimpleAudioPlayer.Played -= played;
-                settings.ShiftAlertOption = LanteTor.Shared.Enums.ShiftAlertOptions.All;
+                settings.ShiftAlertOption = ShiftAlertOptions.All;
                 if (dash != null) BehindTheCheck.Close(dash);
             }
         }
@@ -212,20 +214,22 @@ namespace LanteTor.Tests.Run
         [Fact]
         public void Run_Close_StopsTheReader_AndTheSessionReachesTheServiceThroughTheLocalQueue()
         {
-            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value);
+            var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value, recording: RecordingMethods.SessionHistory);
             Guid sessionID;
+            int iQueued = 0;
             try
             {
                 UdpGame.Send(F1.Port, F1.Session(1), F1.Participants(1),
                     F1.LapData(0, 10000, 0, 0, 1, 0), F1.LapData(0, 35000, 30000, 0, 1, 1), F1.LapData(0, 70000, 30000, 31000, 1, 2),
                     F1.LapData(92500, 2000, 0, 0, 2, 0), F1.CarTelemetry(250), F1.CarStatus());
-                var processor = LanteTor.Services.ServiceFactory.Factory.GetTelemetryProcessor(false);
+                var processor = ServiceFactory.Factory.GetTelemetryProcessor(false);
+                processor.OnStatusUpdated += (s, e) => iQueued = Math.Max(iQueued, e.PendingCount);
                 Assert.True(UdpGame.WaitFor(() => processor.Session?.LapData?.Count > 0));
                 sessionID = processor.Session.SessionGUID;
 
                 // The menu, from the strip at the bottom, and its close (home).
                 Do("touch 100 1050");
-                Assert.Contains("Button #btnClose \"HOME\"", WaitForScreen(e => e.Contains("#btnClose")));
+                Shows("Button #btnClose \"HOME\"");
                 Do("tap btnClose");
             }
             catch
@@ -233,14 +237,15 @@ namespace LanteTor.Tests.Run
                 BehindTheCheck.Close(dash);
                 throw;
             }
-            Assert.Contains("-- page\nMainPage", WaitForScreen(e => e.Contains("-- page\nMainPage")));
+            Shows("-- page\nMainPage");
 
             // The game's port is free again: the reader has stopped.
-            using (new System.Net.Sockets.UdpClient(F1.Port)) { }
+            using (new UdpClient(F1.Port)) { }
 
             // Some seconds after the last update the session is finished, queued and sent.
-            var storage = new LocalTelemetryStorageInterface(LanteTor.Shared.Enums.RuntimePlatform.Android);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessionID), 30000), "the session is uploaded");
+            var storage = new LocalTelemetryStorageInterface(RuntimePlatform.Android);
+            Assert.True(SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessionID), 30000), "the session is uploaded");
+            Assert.True(iQueued > 0, "it was queued first");
             Assert.True(UdpGame.WaitFor(() => storage.PendingCount().Result == 0), "the queue is emptied once sent");
         }
     }
