@@ -51,9 +51,10 @@ namespace LanteTor.Tests.Designer
         public static string[] Add(string strType) => new[] { Bar("Add"), "wait 1", "tap " + strType, "wait 2", "tap \\uf058", "wait 1" };
 
         /// <summary>
-        /// The PNG the n-th save wrote (from 1) of the editor canvas.
+        /// The PNG of the editor canvas the n-th save (from 1) wrote; canvases of a popup above it
+        /// are saved too, under their own names.
         /// </summary>
-        public static SKBitmap Png(HostRun host, int n) => SKBitmap.Decode(Path.Combine(host.DataFolder, "png", $"{n:000}-glview.png"));
+        public static SKBitmap Png(HostRun host, int n) => SKBitmap.Decode(Directory.GetFiles(Path.Combine(host.DataFolder, "png"), "*-glview.png").OrderBy(e => e).ElementAt(n - 1));
 
         /// <summary>
         /// Runs the host with the steps; returns what it printed.
