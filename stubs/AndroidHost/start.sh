@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
 # The start on this machine: builds and starts the service stand-in on 127.0.0.1 (port
 # LANTETOR_STANDIN_PORT, default 5080) and the Android host with LANTETOR_SERVICE_ADDRESS pointing
-# at it; the host's arguments are passed on (--portrait, --screen WxHxD, --data FOLDER) and its
-# commands come from standard input. The stand-in is stopped when the host ends.
+# at it (and LANTETOR_NETWORK_PROBE_ADDRESS at 127.0.0.1); the host's arguments are passed on
+# (--portrait, --screen WxHxD, --data FOLDER) and its commands come from standard input. The
+# stand-in is stopped when the host ends.
 set -euo pipefail
 cd "$(dirname "$0")/../.."
 port="${LANTETOR_STANDIN_PORT:-5080}"
@@ -23,4 +24,4 @@ for _ in $(seq 100); do
     sleep 0.2
 done
 
-LANTETOR_SERVICE_ADDRESS="http://127.0.0.1:$port" dotnet stubs/AndroidHost/bin/Debug/net10.0/AndroidHost.dll "$@"
+LANTETOR_SERVICE_ADDRESS="http://127.0.0.1:$port" LANTETOR_NETWORK_PROBE_ADDRESS=127.0.0.1 dotnet stubs/AndroidHost/bin/Debug/net10.0/AndroidHost.dll "$@"
