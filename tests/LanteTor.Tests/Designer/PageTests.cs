@@ -77,5 +77,24 @@ namespace LanteTor.Tests.Designer
             // The light set at its creation: 400 below the maximum RPM, as the pad shows it.
             Assert.Equal(-400, page.BackgroundShiftIndicatorParams.Lights.Single().RPMOffset);
         }
+
+        [Fact]
+        public async Task APageWithNoName_IsRefusedWithTheMessage_AndTheNamedPageIsListed()
+        {
+            // A stand-in of its own, which keeps this test's page alone.
+            using var standIn = new StandInFixture();
+            using var host = new HostRun();
+            string strScreen = host.Run(standIn, ToPages, new[]
+            {
+                "tap \\uf055", "wait 2", "type Name  ", "tap Create", "wait 1", "show", "tap Close", "wait 1",
+                "type Name Named Page", "tap Create", "wait 4", Bar("Close"), "wait 2", "show",
+            });
+
+            string strRefused = Shown(strScreen, 0);
+            Assert.Contains("Label #lblBody \"Enter a name for the page.\"", strRefused);
+            Assert.Contains("Label \"Create Page\"", strRefused);
+            Assert.Contains("Label \"Named Page\"", Shown(strScreen, 1));
+            Assert.Equal("Named Page", (await Saved(standIn)).GetPages().Single(e => e.IsUserPage).Page.PageName);
+        }
     }
 }

@@ -584,8 +584,15 @@ namespace LanteTor.Views.Editor
         /// Collects the settings into PageProperties and closes with a confirmed result. Design
         /// sizes are listed long side first, so a portrait page swaps them.
         /// </summary>
-        private void CreateOrSaveTapped()
+        private async void CreateOrSaveTapped()
         {
+            // A blank or whitespace-only name blocks saving. The popup stays open so the user can
+            // correct it.
+            if (string.IsNullOrWhiteSpace(_viewModel.PageName))
+            {
+                await PopupManager.ShowAlert(this, LanteTor.Shared.Strings.Editor_Pages_UpdatePageSettings, LanteTor.Shared.Strings.Editor_Validation_Common_MustSpecifyPageName, LanteTor.Shared.Strings.Popup_Button_Close);
+                return;
+            }
             int width = _viewModel.CustomSizeVisible ? _viewModel.CustomPageWidth : _viewModel.SelectedDesignSize?.Width ?? _viewModel.CustomPageWidth;
             int height = _viewModel.CustomSizeVisible ? _viewModel.CustomPageHeight : _viewModel.SelectedDesignSize?.Height ?? _viewModel.CustomPageHeight;
             int longSide = Math.Max(width, height);
