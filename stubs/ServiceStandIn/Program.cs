@@ -6,8 +6,9 @@
 // GetAll, Get?dataType=&dataID=; POST /api/v2/Dashboard/Update, Delete; each user's own, in memory.
 // Account (UserAccountHelper): POST /api/v2/Account/UpdateDevice, UpdateUserSettings, DeleteAccount;
 // GET /api/v2/Account/GetDevices, GetAccount, GetStatistics (counted from the uploads received).
-// Licensing: GET /api/v2/Licensing/GetActiveLicenses, GetLicenseHistory, GetLicenseInfoForPurchasing
-// (always empty); POST /api/v2/Licensing/ActivateTrial and UpdateLicenses (always refused, 403).
+// Licensing: GET /api/v2/Licensing/GetActiveLicenses, GetLicenseHistory (always empty),
+// GetLicenseInfoForPurchasing (the licences for sale in licences-for-sale.json beside it);
+// POST /api/v2/Licensing/ActivateTrial and UpdateLicenses (always refused, 403).
 // GET /api/v2/AppVersion/GetVersion (AppVersionHelper): the version the app signed in with, never
 // newer unless a test sets one (below).
 // Every /api route refuses a missing or unknown token with 401.
@@ -180,10 +181,13 @@ namespace ServiceStandIn
                 return Results.Ok();
             });
 
-            foreach (string strRoute in new[] { "/api/v2/Licensing/GetActiveLicenses", "/api/v2/Licensing/GetLicenseHistory", "/api/v2/Licensing/GetLicenseInfoForPurchasing" })
+            foreach (string strRoute in new[] { "/api/v2/Licensing/GetActiveLicenses", "/api/v2/Licensing/GetLicenseHistory" })
             {
                 app.MapGet(strRoute, (HttpRequest request) => SignedIn(request) == null ? Results.Unauthorized() : Results.Json(new object[0]));
             }
+            // Offered for sale only: buying or a trial is still refused below.
+            JsonElement licencesForSale = JsonSerializer.Deserialize<JsonElement>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "licences-for-sale.json")));
+            app.MapGet("/api/v2/Licensing/GetLicenseInfoForPurchasing", (HttpRequest request) => SignedIn(request) == null ? Results.Unauthorized() : Results.Json(licencesForSale));
 
             // A licence server stand-in always refuses, whatever the code, product or account.
             app.MapPost("/api/v2/Licensing/ActivateTrial", (HttpRequest request) =>
