@@ -89,6 +89,11 @@ namespace TelemetryProcessing
 
         public void AttachTelemetryInterface(IInterfaceReader telemetryInterface, SyncOptions options)
         {
+            // A new reader records a new session: the one the previous reader left is finalised
+            // first, under its own options, as a session change within one reader is.
+            if (telemetryInterface != null)
+                this.FinaliseCurrentSession(false);
+
             // A null options object falls back to defaults, so the sync checks never see null.
             this._options = options ?? new SyncOptions();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using LanteTor.Services;
@@ -247,6 +248,46 @@ namespace LanteTor.Tests.Run
             Assert.True(SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessionID), 30000), "the session is uploaded");
             Assert.True(iQueued > 0, "it was queued first");
             Assert.True(UdpGame.WaitFor(() => storage.PendingCount().Result == 0), "the queue is emptied once sent");
+        }
+
+        [Fact]
+        public void EachLaunch_RecordsItsOwnSession()
+        {
+            var sessions = new List<Guid>();
+            // Two launches in one run of the app: the first with laps of 92.5 s and 91.8 s, the next 95.0 s.
+            foreach (uint[] laps in new[] { new uint[] { 92500, 91800 }, new uint[] { 95000 } })
+            {
+                var dash = BehindTheCheck.Run(GameInterfaces.F1_2023, _dashboard.Value, recording: RecordingMethods.SessionHistory);
+                try
+                {
+                    var packets = new List<byte[]> { F1.Session(1), F1.Participants(1) };
+                    uint last = 0;
+                    for (byte lap = 1; lap <= laps.Length; last = laps[lap - 1], lap++)
+                        packets.AddRange(new[] { F1.LapData(last, 10000, 0, 0, lap, 0), F1.LapData(last, 35000, 30000, 0, lap, 1), F1.LapData(last, 70000, 30000, 31000, lap, 2) });
+                    packets.AddRange(new[] { F1.LapData(last, 2000, 0, 0, (byte)(laps.Length + 1), 0), F1.CarTelemetry(250), F1.CarStatus() });
+                    UdpGame.Send(F1.Port, packets.ToArray());
+                    var processor = ServiceFactory.Factory.GetTelemetryProcessor(false);
+                    Assert.True(UdpGame.WaitFor(() => processor.Session?.LapData?.Count >= laps.Length));
+                    sessions.Add(processor.Session.SessionGUID);
+                }
+                finally
+                {
+                    BehindTheCheck.Close(dash);
+                }
+            }
+
+            // Each reaches the service as a session of its own, with its own laps.
+            Assert.NotEqual(sessions[0], sessions[1]);
+            Assert.True(SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessions[1]), 30000), "the second session is uploaded");
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var received = Newtonsoft.Json.Linq.JArray.Parse(client.GetStringAsync(StandInAddress + "/standin/received").Result);
+                foreach (var (session, strLaps) in new[] { (sessions[0], "92.5 91.8"), (sessions[1], "95.0") })
+                {
+                    var body = received.Last(e => (string)e["route"] == "/api/v2/Telemetry/SaveSession" && Guid.Parse((string)e["body"]["sessionGUID"]) == session)["body"];
+                    Assert.Equal(strLaps, string.Join(" ", body["lapData"].Select(e => ((decimal)e["lapTime"]).ToString("0.0#", System.Globalization.CultureInfo.InvariantCulture))));
+                }
+            }
         }
     }
 }
