@@ -279,14 +279,11 @@ namespace LanteTor.Tests.Run
             // Each reaches the service as a session of its own, with its own laps.
             Assert.NotEqual(sessions[0], sessions[1]);
             Assert.True(SpinWait.SpinUntil(() => RunDashboard.SessionsReceived().Contains(sessions[1]), 30000), "the second session is uploaded");
-            using (var client = new System.Net.Http.HttpClient())
+            var received = RunDashboard.SessionBodiesReceived();
+            foreach (var (session, strLaps) in new[] { (sessions[0], "92.5 91.8"), (sessions[1], "95.0") })
             {
-                var received = Newtonsoft.Json.Linq.JArray.Parse(client.GetStringAsync(StandInAddress + "/standin/received").Result);
-                foreach (var (session, strLaps) in new[] { (sessions[0], "92.5 91.8"), (sessions[1], "95.0") })
-                {
-                    var body = received.Last(e => (string)e["route"] == "/api/v2/Telemetry/SaveSession" && Guid.Parse((string)e["body"]["sessionGUID"]) == session)["body"];
-                    Assert.Equal(strLaps, string.Join(" ", body["lapData"].Select(e => ((decimal)e["lapTime"]).ToString("0.0#", System.Globalization.CultureInfo.InvariantCulture))));
-                }
+                var body = received.Last(e => Guid.Parse((string)e["sessionGUID"]) == session);
+                Assert.Equal(strLaps, string.Join(" ", body["lapData"].Select(e => ((decimal)e["lapTime"]).ToString("0.0#", System.Globalization.CultureInfo.InvariantCulture))));
             }
         }
     }

@@ -141,13 +141,18 @@ namespace LanteTor.Tests.Run
         /// <summary>
         /// The sessions the service stand-in has been sent.
         /// </summary>
-        public static List<Guid> SessionsReceived()
+        public static List<Guid> SessionsReceived() =>
+            SessionBodiesReceived().Select(e => Guid.Parse((string)(e["sessionGUID"] ?? e["SessionGUID"]))).ToList();
+
+        /// <summary>
+        /// The sessions the service stand-in has been sent, as posted, in the order they came.
+        /// </summary>
+        public static List<Newtonsoft.Json.Linq.JToken> SessionBodiesReceived()
         {
             using (var client = new System.Net.Http.HttpClient())
             {
                 var received = Newtonsoft.Json.Linq.JArray.Parse(client.GetStringAsync(AppOnHost.StandInAddress + "/standin/received").Result);
-                return received.Where(e => (string)e["route"] == "/api/v2/Telemetry/SaveSession")
-                    .Select(e => Guid.Parse((string)(e["body"]["sessionGUID"] ?? e["body"]["SessionGUID"]))).ToList();
+                return received.Where(e => (string)e["route"] == "/api/v2/Telemetry/SaveSession").Select(e => e["body"]).ToList();
             }
         }
     }
