@@ -43,6 +43,7 @@ namespace SyreBex.AppLogging
                 + "\t\"" + thread + "\""
                 + "\t\"" + userString + "\""
                 + "\t\"" + message + "\"";
+            Console.WriteLine(msg);
         }
 
         public void WriteToExceptionTraceLog(LogSeverity severity, LogCategory category, string traceID, string prefix, string thread, string userString, string message, Exception ex)
