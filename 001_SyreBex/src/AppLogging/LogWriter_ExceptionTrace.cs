@@ -245,6 +245,7 @@ namespace SyreBex.AppLogging
         private void SendTrace()
         {
             ExceptionTraceBindingModel exceptionTrace = null;
+            string exceptionKey = null;
 
             try
             {
@@ -261,9 +262,11 @@ namespace SyreBex.AppLogging
 
                     if (this._tokenHelper == null) return;
                   
-                    // The head of the queue is sent, and on completion the head key is removed;
-                    // both rely on the dictionary's enumeration order.
-                    exceptionTrace = _pending.Values.First();
+                    // The head of the queue is sent, and on completion that same key is removed;
+                    // the head relies on the dictionary's enumeration order.
+                    var head = _pending.First();
+                    exceptionKey = head.Key;
+                    exceptionTrace = head.Value;
                     _requestInProgress = true;
                 }
 
@@ -284,7 +287,7 @@ namespace SyreBex.AppLogging
                             {
                                 if (_pending.Count > 0)
                                 {
-                                    string key = _pending.Keys.First();
+                                    string key = exceptionKey;
                                     _pending.Remove(key);
                                     if (completed.Result.Success)
                                     {
