@@ -112,12 +112,14 @@ namespace LanteTor.ViewModels
         }
 
         /// <summary>
-        /// This appends to the sortable lists without clearing them, so calling it again adds
-        /// duplicates of every page.
+        /// This rebuilds the sortable lists from the data source, so calling it again replaces
+        /// their contents.
         /// </summary>
         public override void LoadParams()
         {
             DashboardName = _dataSource.Name;
+            _sortableLandscapePages.Clear();
+            _sortablePortraitPages.Clear();
 
             var availablePages = _editorSyncHelper.GetPages();
 
