@@ -30,9 +30,9 @@ namespace LanteTor.ViewModels.Editor.Common
             AllowNone = bAllowNone;
             AllowAlpha = bAllowAlpha;
 
-            // Transparent becomes null in ToSKColorEx, and casting null to SKColor throws, so
-            // callers must not pass Color.Transparent here.
-            this.PickerColor = (SKColor)ToSKColorEx(color);
+            // Transparent becomes null in ToSKColorEx, so a null result is taken as a
+            // transparent SKColor (none).
+            this.PickerColor = ToSKColorEx(color) is SKColorEx skColor ? (SKColor)skColor : SKColors.Transparent;
             // The palette starts at the same colour as the picker so both views open in sync.
             this.PaletteColor = this.PickerColor;
 
