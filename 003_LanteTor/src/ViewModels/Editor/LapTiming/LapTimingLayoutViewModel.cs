@@ -53,8 +53,7 @@ namespace LanteTor.ViewModels.Editor.LapTiming
         public ObservableCollection<LapTimingColumnViewModel> Columns
         {
             get { return _columnsCollection; }
-            // Replaces the reference without raising a change notice; SaveParams uses it to give
-            // the column list to the source view model.
+            // Replaces the reference without raising a change notice.
             set { _columnsCollection = value; }
         }
 
@@ -205,9 +204,11 @@ namespace LanteTor.ViewModels.Editor.LapTiming
                 LapTimingLayoutViewModel viewModelSource = _dataSource as LapTimingLayoutViewModel;
 
                 viewModelSource.LayoutName = LayoutName;
-                // The source takes this collection object as its own, so both view models share
-                // one collection from here on.
-                viewModelSource.Columns = Columns;
+                // The source's working list takes this column order, and the source refills its own
+                // collection from it.
+                viewModelSource._sortableColumns.Clear();
+                viewModelSource._sortableColumns.AddRange(_sortableColumns);
+                viewModelSource.UpdateView();
             }
         }
 
