@@ -226,14 +226,14 @@ namespace LanteTor.ViewModels.Editor.RPMIndicator
         }
 
         /// <summary>
-        /// SpeedoStyle is loaded but not written back here, so the stored speedo style is kept as
-        /// it was.
+        /// SpeedoStyle is written back along with the other style selections.
         /// </summary>
         public override void SaveParams()
         {
             //save properties
             _componentParams.GearStyle = SelectedGearStyle?.EnumValue ?? default(AnalogTachoGearStyle);
             _componentParams.ShiftIndicatorStyle = SelectedShiftStyle?.EnumValue ?? default(AnalogTachoShiftIndicatorStyle);
+            _componentParams.SpeedoStyle = SelectedSpeedoStyle?.EnumValue ?? default(AnalogTachoSpeedoStyle);
             _componentParams.TachoStyle = SelectedTachoStyle?.EnumValue ?? default(AnalogTachoStyle);
 
             // Transparent is saved as null, so a tint that is truly transparent cannot be stored.
