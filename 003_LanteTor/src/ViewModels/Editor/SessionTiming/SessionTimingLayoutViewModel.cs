@@ -166,6 +166,7 @@ namespace LanteTor.ViewModels.Editor.SessionTiming
                 // Hands over this editor's collection itself, so the other view model then holds
                 // the same collection instance.
                 target.Columns = Columns;
+                target._sortableColumns = new List<SessionTimingColumnViewModel>(Columns);
             }
         }
 
