@@ -375,9 +375,11 @@ namespace LanteTor.ViewModels.Editor.Text
                 ds.IsItalic = IsItalic;
                 ds.ShrinkToFit = ShrinkToFit;
                 ds.ValueSource = ValueSource;
-                // The source gets this instance's Alerts collection itself, not a copy, so both
-                // share the same alert objects from here on.
-                ds.Alerts = Alerts;
+                // The source's working list is refilled with this instance's alerts, not copies, so
+                // both share the same alert objects from here on.
+                ds._sortableAlerts.Clear();
+                ds._sortableAlerts.AddRange(Alerts);
+                ds.UpdateView();
             }
         }
 
