@@ -144,6 +144,8 @@ namespace LanteTor.Views
 
       _view.SizeChanged += OnView_SizeChanged;
 
+      _activityTimer?.Start();
+
       // Assign Images
       ResourceHelper resourceHelper = new ResourceHelper();
       imgInterfaceLogo.Source = resourceHelper.GetInterfaceLogo(_launchProfile.InterfaceReader.InterfaceCode);
