@@ -52,9 +52,9 @@ namespace LanteTor.Views.Editor.LapTiming
                     }
                 };
 
-                // The visual states go on the grid, not the outer StackLayout, so only the grid's
-                // background changes on selection or focus.
-                VisualStateManager.SetVisualStateGroups(grid, new VisualStateGroupList
+                // The visual states go on the outer StackLayout, the template root, because that is
+                // the element the list moves between states on selection or focus.
+                var stateGroups = new VisualStateGroupList
                 {
                     new VisualStateGroup
                     {
@@ -105,7 +105,7 @@ namespace LanteTor.Views.Editor.LapTiming
                             }
                         }
                     }
-                });
+                };
 
                 var label = new Label
                 {
@@ -168,9 +168,9 @@ namespace LanteTor.Views.Editor.LapTiming
                 Grid.SetColumn(deleteButton, 2);
                 grid.Children.Add(deleteButton);
 
-                // The wrapper's 4 top margin separates consecutive rows. Its transparent
-                // background lets the grid's state color show.
-                return new StackLayout
+                // The wrapper's 4 top margin separates consecutive rows. Its background is set by
+                // the visual states, and the transparent grid lets that color show.
+                var root = new StackLayout
                 {
                     Spacing = 0d,
                     Margin = new Thickness(0d, 4d, 0d, 0d),
@@ -181,6 +181,8 @@ namespace LanteTor.Views.Editor.LapTiming
                         grid
                     }
                 };
+                VisualStateManager.SetVisualStateGroups(root, stateGroups);
+                return root;
             });
         }
     }
