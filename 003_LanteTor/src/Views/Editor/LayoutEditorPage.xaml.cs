@@ -51,7 +51,7 @@ namespace LanteTor.Views.Editor
         {
             // The view model is built before InitializeComponent because the XAML bindings read
             // orientation warning state from it as soon as BindingContext is set.
-            _viewModel = new LayoutEditorPageViewModel(page.PageOrientation);
+            _viewModel = new LayoutEditorPageViewModel(page == null ? default : page.PageOrientation);
             InitializeComponent();
             BindingContext = _viewModel;
 
@@ -110,6 +110,7 @@ namespace LanteTor.Views.Editor
             if (_page == null)
             {
                 _page = new Page("New Page", Math.Max((int)glview.Width, (int)glview.Height), Math.Min((int)glview.Width, (int)glview.Height));
+                _viewModel.RequiredOrientation = _page.PageOrientation;
             }
 
             // The page loads with the account's units so widget values show in the user's chosen
@@ -121,7 +122,8 @@ namespace LanteTor.Views.Editor
             // what SaveChangesIfRequired serializes later. Any serializable change, including page
             // properties, then counts as unsaved. _page is never null here, so the null branch
             // does not run.
-            _originalPageJSON = (_page == null ? null : Newtonsoft.Json.JsonConvert.SerializeObject(_helper.Editor_CurrentPage));
+            if (_originalPageJSON == null)
+                _originalPageJSON = (_page == null ? null : Newtonsoft.Json.JsonConvert.SerializeObject(_helper.Editor_CurrentPage));
 
             // No preview reader is given where the tree has none (GetEditorSyncHelper); the
             // editor then runs without live values.
@@ -143,6 +145,7 @@ namespace LanteTor.Views.Editor
 
         protected override void OnDisappearing()
         {
+            _page = _helper.Editor_CurrentPage;
             _helper.OnLayoutItemsChanged -= _layoutHelper_OnLayoutItemsChanged;
             _helper.OnComponentClicked -= _layoutHelper_OnComponentClicked;
             _helper.OnComponentChanged -= _layoutHelper_OnComponentChanged;
