@@ -177,6 +177,8 @@ namespace LanteTor.Views
             }
             catch (Exception)
             {
+                success = false;
+                await PopupManager.ShowAlert(this, Shared.Strings.Message_Title_LoginFailed, Shared.Strings.Message_Description_UnknownError, Shared.Strings.Message_Button_Close);
                 return;
             }
             finally
