@@ -51,6 +51,7 @@ namespace LanteTor.Shared.Helpers
             }
 
             // Always cache the last value
+            var newlyPressedFlags = telemetry.ControllerButtonFlags & ~this._lastControllerButtonFlags;
             this._lastControllerButtonFlags = telemetry.ControllerButtonFlags;
 
             // Check each mapping for a match
@@ -59,7 +60,7 @@ namespace LanteTor.Shared.Helpers
                 var e = this._buttonMappings[i];
                 if (e != null && e.Input != null
                     && e.Input.GameInterface == telemetry.GameInterface
-                    && (e.Input.ControllerButtonFlags & telemetry.ControllerButtonFlags) > 0)
+                    && (e.Input.ControllerButtonFlags & newlyPressedFlags) > 0)
                 {
                     return e.Function;
                 }
