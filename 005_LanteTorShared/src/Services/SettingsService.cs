@@ -79,7 +79,7 @@ namespace LanteTor.Shared.Services
 
                 //Read Json, deserialise
                 string serialisedJSON = File.ReadAllText(_settingsFile, System.Text.Encoding.UTF8);
-                Settings = JsonConvert.DeserializeObject<Models.Settings>(serialisedJSON);
+                Settings = JsonConvert.DeserializeObject<Models.Settings>(serialisedJSON) ?? new Models.Settings();
             }
             catch (Exception ex) 
             {
