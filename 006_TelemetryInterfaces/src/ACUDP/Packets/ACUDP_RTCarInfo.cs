@@ -308,7 +308,7 @@ namespace TelemetryInterfaces.ACUDP.Packets
                 telemetry.Car.ShiftIndicatorPercentage = 0;
             }
 
-            telemetry.Car.GForceLat = this.accG_vertical;
+            telemetry.Car.GForceLat = this.accG_horizontal;
             telemetry.Car.GForceLong = this.accG_frontal;
 
             telemetry.Car.ABS.IsEquipped = this._bIsAbsEnabled;
