@@ -494,7 +494,7 @@ namespace TelemetryProcessing.Entities
         {
             // The sample count is rebuilt from the existing array length, giving the same array
             // sizes as the source.
-            var clone = new AnalysisLap(this.Lap, (decimal)this.LapTime.Length, this.SamplesPerMeter)
+            var clone = new AnalysisLap(this.Lap, (decimal)this.LapTime.Length, 1)
             {
                 Lap = this.Lap,
                 Samples = this.Samples,
