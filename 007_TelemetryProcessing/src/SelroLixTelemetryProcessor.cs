@@ -483,6 +483,12 @@ namespace TelemetryProcessing
             catch (Exception ex)
             {
                 _log.AddExceptionLog("SyncWithServer Exception", ex);
+
+                // Cleared under the same lock StartSyncTask takes, so a later call starts a new task.
+                lock (_pendingLock)
+                {
+                    this.SyncWithServerTask = null;
+                }
             }
 
             this.DebugOutput("SyncWithServer has completed, task has stopped.");
