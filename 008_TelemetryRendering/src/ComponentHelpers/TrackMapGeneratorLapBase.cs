@@ -132,7 +132,7 @@ namespace TelemetryRendering.ComponentHelpers
 
 		private uint LastPopulatedIndex()
 		{
-			for (uint i = Samples-1; i >= 0; i--)
+			for (uint i = Samples-1; i < Samples; i--)
 			{
 				if (_x[i].HasValue)
 					return i; 
