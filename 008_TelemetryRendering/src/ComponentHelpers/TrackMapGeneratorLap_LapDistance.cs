@@ -165,9 +165,9 @@ namespace TelemetryRendering.ComponentHelpers
 			if (bLapInvalid)
 				_bLapInvalid = true;
 
-			// Finishing means reaching the last 500 slots. The unsigned subtraction wraps when
-			// Samples is below 500.
-			if (sampleIndex > Samples - 500)
+			// Finishing means reaching the last 500 slots. When Samples is below 500 every slot
+			// is within that range.
+			if (sampleIndex + 500 > Samples)
 				IsFinished = true;
 		}
 
