@@ -126,7 +126,7 @@ namespace TelemetryRendering.Components.ShiftIndicator
                 // light.
                 var shiftIndicatorRPM = telemetry.Car.RedlineRPM > 0 ? telemetry.Car.RedlineRPM : telemetry.Car.MaxRPM;
 
-                for (var i = 0; i < _lights.Count; i++)
+                for (var i = 0; shiftIndicatorRPM > 0 && i < _lights.Count; i++)
                 {
                     if (telemetry.Car.RPM >= shiftIndicatorRPM + _lights[i].RPMOffset)
                     {
