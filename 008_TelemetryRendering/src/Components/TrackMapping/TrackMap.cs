@@ -207,7 +207,7 @@ namespace TelemetryRendering.Components.TrackMapping
                 // its progress line, or "No Track Map".
                 if (map == null)
                 {
-                    if (mapGenerator?.IsGenerating == true)
+                    if (mapGenerator != null)
                     {
                         if (!mapGenerator.IsGenerating)
                         {
