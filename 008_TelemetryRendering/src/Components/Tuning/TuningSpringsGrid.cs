@@ -74,8 +74,9 @@ namespace TelemetryRendering.Components.Tuning
                 currentY = currentY + (rowHeight * 2) + 1;
             }
 
-            // The average and fastest rows share the same position.
+            // The average row sits below the lap rows, and the fastest row sits below it.
             _avgLine = new TuningSpringsLine(springSource, currentX, currentY + 4, rowWidth, rowHeight, base.Anchor);
+            currentY = currentY + (rowHeight * 2) + 1;
             _fastestLine = new TuningSpringsLine(springSource, currentX, currentY + 4, rowWidth, rowHeight, base.Anchor);
             currentY = currentY + (rowHeight * 2) + 1;
 
@@ -156,7 +157,7 @@ namespace TelemetryRendering.Components.Tuning
         {
             if (IsHidden) return;
 
-            // Draws the header, the lap rows and the fastest row in that order.
+            // Draws the header, the lap rows, the average row and the fastest row in that order.
             _header.Render(canvas);
 
             foreach (int key in _lines.Keys)
@@ -164,6 +165,7 @@ namespace TelemetryRendering.Components.Tuning
                 _lines[key].Render(canvas);
             }
 
+            _avgLine.Render(canvas);
             _fastestLine.Render(canvas);
 
             base.Render(canvas, X, Y);
