@@ -302,7 +302,7 @@ namespace TelemetryRendering.LayoutEntities
 
         }
 
-        private void PreRender_FullFace(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, float xScale, float yScale)
+        private void PreRender_FullFace(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, decimal xScale, decimal yScale)
         {
             SKRect renderBounds = SKRect.Create(0, 0, 1024, 1024);
             SKPoint gearBasePos = new SKPoint(384, 212);
@@ -347,24 +347,24 @@ namespace TelemetryRendering.LayoutEntities
 
             // Positions are scaled to output pixels and truncated to whole pixels; with xScale
             // 0.25 the gear box lands at x 96.
-            _yellowPos = new SKPoint((int)(((int)(_yellowPos.X * xScale))), (int)(((int)(_redPos.Y * yScale))));
-            _redPos = new SKPoint((int)(((int)(_redPos.X * xScale))), (int)(((int)(_redPos.Y * yScale))));
+            _yellowPos = new SKPoint((int)(((int)((decimal)_yellowPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
+            _redPos = new SKPoint((int)(((int)((decimal)_redPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
 
             _gearBaseRect = SKRect.Create(
-                                (int)(((int)(gearBasePos.X * xScale))),
-                                (int)(((int)(gearBasePos.Y * yScale))),
-                                (int)(((int)(gearSizeBase.Width * xScale))),
-                                (int)(((int)(gearSizeBase.Height * yScale))));
+                                (int)(((int)((decimal)gearBasePos.X * xScale))),
+                                (int)(((int)((decimal)gearBasePos.Y * yScale))),
+                                (int)(((int)((decimal)gearSizeBase.Width * xScale))),
+                                (int)(((int)((decimal)gearSizeBase.Height * yScale))));
 
             _speedBaseRect = SKRect.Create(
-                                (int)(((int)(speedBasePos.X * xScale))),
-                                (int)(((int)(speedBasePos.Y * yScale))),
-                                (int)(((int)(speedSizeBase.Width * xScale))),
-                                (int)(((int)(speedSizeBase.Height * yScale))));
+                                (int)(((int)((decimal)speedBasePos.X * xScale))),
+                                (int)(((int)((decimal)speedBasePos.Y * yScale))),
+                                (int)(((int)((decimal)speedSizeBase.Width * xScale))),
+                                (int)(((int)((decimal)speedSizeBase.Height * yScale))));
         }
 
 
-        private void PreRender_HalfCut(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, float xScale, float yScale)
+        private void PreRender_HalfCut(SKCanvas buildCanvas, RenderLayoutSkiaCanvasRendererBase canvas, decimal xScale, decimal yScale)
         {
             SKRect renderBounds = SKRect.Create(0, 0, 1024, 1024);
             SKPoint gearBasePos = new SKPoint(384, 212);
@@ -397,20 +397,20 @@ namespace TelemetryRendering.LayoutEntities
                 RenderNotches(buildCanvas, canvas);
             }
            
-            _yellowPos = new SKPoint((int)(((int)(_yellowPos.X * xScale))), (int)(((int)(_redPos.Y * yScale))));
-            _redPos = new SKPoint((int)(((int)(_redPos.X * xScale))), (int)(((int)(_redPos.Y * yScale))));
+            _yellowPos = new SKPoint((int)(((int)((decimal)_yellowPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
+            _redPos = new SKPoint((int)(((int)((decimal)_redPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
 
             _gearBaseRect = SKRect.Create(
-                                (int)(((int)(gearBasePos.X * xScale))),
-                                (int)(((int)(gearBasePos.Y * yScale))),
-                                (int)(((int)(gearSizeBase.Width * xScale))),
-                                (int)(((int)(gearSizeBase.Height * yScale))));
+                                (int)(((int)((decimal)gearBasePos.X * xScale))),
+                                (int)(((int)((decimal)gearBasePos.Y * yScale))),
+                                (int)(((int)((decimal)gearSizeBase.Width * xScale))),
+                                (int)(((int)((decimal)gearSizeBase.Height * yScale))));
 
             _speedBaseRect = SKRect.Create(
-                                (int)(((int)(speedBasePos.X * xScale))),
-                                (int)(((int)(speedBasePos.Y * yScale))),
-                                (int)(((int)(speedSizeBase.Width * xScale))),
-                                (int)(((int)(speedSizeBase.Height * yScale))));
+                                (int)(((int)((decimal)speedBasePos.X * xScale))),
+                                (int)(((int)((decimal)speedBasePos.Y * yScale))),
+                                (int)(((int)((decimal)speedSizeBase.Width * xScale))),
+                                (int)(((int)((decimal)speedSizeBase.Height * yScale))));
         }
 
         private void PreRender(RenderLayoutSkiaCanvasRendererBase canvas)
@@ -443,9 +443,9 @@ namespace TelemetryRendering.LayoutEntities
                         buildCanvas.DrawBitmap(redline, 0, 0);
 
                         if (ComponentParams.TachoStyle == AnalogTachoStyle.HalfCut)
-                            PreRender_HalfCut(buildCanvas, canvas, (float)xScale, (float)yScale);
+                            PreRender_HalfCut(buildCanvas, canvas, xScale, yScale);
                         else
-                            PreRender_FullFace(buildCanvas, canvas, (float)xScale, (float)yScale);
+                            PreRender_FullFace(buildCanvas, canvas, xScale, yScale);
 
                     }
 
