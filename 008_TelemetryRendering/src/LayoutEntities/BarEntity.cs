@@ -142,8 +142,15 @@ namespace TelemetryRendering.LayoutEntities
 
         private void ApplyAlerts()
         {
-            // The float is cast to decimal for the helper; a NaN or out-of-range float would make
-            // this cast throw.
+            // The float is cast to decimal for the helper; NaN and infinite values skip the lookup
+            // and use the configured colours.
+            if (float.IsNaN(_value) || float.IsInfinity(_value))
+            {
+                ActiveTextColor = TextColor;
+                ActiveBarColor = BarColor;
+                return;
+            }
+
             var result = _alertHelper.GetAlertColor((decimal)_value);
 
             // A null colour from the helper means no alert applies, so the configured colour is
