@@ -155,23 +155,16 @@ namespace TelemetryRendering.LayoutEntities
                         }
 
                         int divisions = (int)(maxValue / 1000);
-                        // Positions come from path point indices, not arc length. With 7000, there
-                        // are 7 steps and step n uses index (int)(n * PointCount / 7), clamped to
-                        // the last point.
-                        decimal offsetValue = (decimal)pathToMeasure.PointCount / divisions;
+                        // Positions are spread evenly by arc length. With 7000, there are 7 steps
+                        // and step n sits at n sevenths of the curve's length.
+                        using SKPathMeasure measure = new SKPathMeasure(pathToMeasure);
+                        decimal offsetValue = (decimal)measure.Length / divisions;
 
                         for (int num = 0; num <= divisions; num++)
                         {
                             if (num != 0)
                             {
-                                int offsetInt = (int)(num * offsetValue);
-
-                                if (offsetInt >= pathToMeasure.PointCount)
-                                {
-                                    offsetInt = (pathToMeasure.PointCount - 1);
-                                }
-
-                                SKPoint pt = pathToMeasure[offsetInt];
+                                SKPoint pt = measure.GetPosition((float)(num * offsetValue));
 
                                 // The final step gets its number but no tick line.
                                 if (num < divisions)
@@ -186,27 +179,22 @@ namespace TelemetryRendering.LayoutEntities
                             }
                         }
 
-                        offsetValue = (decimal)pathToMeasure.PointCount / maxValue;
+                        offsetValue = (decimal)measure.Length / maxValue;
 
                         // One entry per unit, so 7000 fills 7001 points. Rebuild cost grows with
                         // MaxSpeed.
                         for (int num2 = 0; num2 <= maxValue; num2++)
                         {
 
-                            int offsetInt = (int)(num2 * offsetValue);
+                            SKPoint pos = measure.GetPosition((float)(num2 * offsetValue));
 
-                            if (offsetInt >= pathToMeasure.PointCount)
-                            {
-                                offsetInt = (pathToMeasure.PointCount - 1);
-                            }
-
-                            _rpmOffset[num2] = new SKPoint((int)pathToMeasure[offsetInt].X, (int)(pathToMeasure[offsetInt].Y));
+                            _rpmOffset[num2] = new SKPoint((int)pos.X, (int)(pos.Y));
 
                             // With 7000 the marker sits at 6500. Only integral units are visited,
                             // so a fractional maximum never matches and gets no marker.
                             if (num2 == maxValue - 500)
                             {
-                                SKPoint pt = pathToMeasure[offsetInt];
+                                SKPoint pt = pos;
 
                                 int pointHeight = (int)(rect.Height * 0.35);
 
