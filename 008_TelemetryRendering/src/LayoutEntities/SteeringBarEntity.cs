@@ -65,7 +65,7 @@ namespace TelemetryRendering.LayoutEntities
             SKRect currRect;
             // Integer rounding leaves totalW an exact multiple of segW, so the last tick lands on
             // the line end.
-            for (int x = 0; x <= totalW; x+=segW)
+            for (int x = 0; x <= totalW; x += Math.Max(1, segW))
             {
                 canvas.DrawLine(lineStartX + x, r.Bottom - _tickSize - 2, lineStartX + x, r.Bottom - 2, SKColors.Yellow, widthScale, pathEffect);
             }
