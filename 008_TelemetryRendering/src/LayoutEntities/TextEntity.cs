@@ -144,6 +144,8 @@ namespace TelemetryRendering.LayoutEntities
                     if (Value != _stfLastText)
                     {
                         _stfLastText = Value;
+                        _stfLastXScale = 1f;
+                        _stfLastYScale = 1f;
                         var measuredText = canvas.MeasureSimpleText(Value, _textPainter);
                         if(measuredText.Width > rect.Width)
                         {
@@ -152,8 +154,8 @@ namespace TelemetryRendering.LayoutEntities
                             _stfLastXScale = (int)(rect.Width / measuredText.Width * 980) / 1000f; //need some wiggle room    
 
                         }
-                        // Scales are never reset to 1 once set, so later text that fits still gets
-                        // the earlier shrink.
+                        // Scales are reset to 1 for each new text, so later text that fits is drawn
+                        // without the earlier shrink.
                         if (measuredText.Height > rect.Height)
                         {
                             _stfLastYScale = (int)(rect.Height / measuredText.Height * 980) / 1000f; //need some wiggle room    
