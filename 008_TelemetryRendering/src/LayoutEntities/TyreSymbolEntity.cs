@@ -82,7 +82,9 @@ namespace TelemetryRendering.LayoutEntities
 
                 int circBorderWidth = (int)(3 * FontScale);
                 canvas.FillCircle(circleRect, BackgroundColor, TextColor, circBorderWidth);               
-                canvas.DrawSimpleText(rect, Value, AlignmentMethods.TopLeft, _textPainter);
+                float textWidth = _textPainter.MeasureText(Value);
+                SKRect textRect = SKRect.Create(circleRect.MidX - textWidth / 2f, circleRect.MidY - fontSize / 2f, textWidth, fontSize);
+                canvas.DrawSimpleText(textRect, Value, AlignmentMethods.TopLeft, _textPainter);
             }
         }
     }
