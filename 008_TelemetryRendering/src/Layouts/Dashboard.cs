@@ -91,9 +91,8 @@ namespace TelemetryRendering.Layouts
                     var match = clone.DashboardPages_Landscape.Where(e => e.DashboardPageID == p.DashboardPageID).FirstOrDefault();
                     if (match != null)
                     {
-                        // Assumes each source page has a Page attached; a null Page would throw
-                        // here.
-                        match.Page = p.Page.Clone();
+                        // Source pages with no Page attached leave the clone's Page unset.
+                        match.Page = p.Page?.Clone();
                     }
                 });
 
@@ -102,7 +101,7 @@ namespace TelemetryRendering.Layouts
                     var match = clone.DashboardPages_Portrait.Where(e => e.DashboardPageID == p.DashboardPageID).FirstOrDefault();
                     if (match != null)
                     {
-                        match.Page = p.Page.Clone();
+                        match.Page = p.Page?.Clone();
                     }
                 });
             }
