@@ -603,8 +603,8 @@ namespace TelemetryRendering
         {
             using (new SKAutoCanvasRestore(canvas))
             {
-                // Rotation and flips pivot on the centre of srcRect, not on dstRect.
-                SKPoint centerPoint = ToCenterPoint(srcRect);
+                // Rotation and flips pivot on the centre of dstRect, where the image is drawn.
+                SKPoint centerPoint = ToCenterPoint(dstRect);
 
                 if (angle != 0)
                 {
@@ -776,7 +776,7 @@ namespace TelemetryRendering
             if (image == null)
                 return;
 
-            SKRect deviceRect = new SKRect(rect.Left, rect.Top, rect.Right, rect.Bottom);
+            SKRect deviceRect = new SKRect(rect.Left, rect.Top, rect.Left + image.Width, rect.Top + image.Height);
 
 
             // we want to take the largest of the borders and scale every base image to fit in that
