@@ -340,7 +340,7 @@ namespace TelemetryRendering
                         // The branch is chosen by the pressure setting, with whole PSI or bar to
                         // two decimals. The same mapping is repeated for oil, fuel and every tyre
                         // pressure, so any change must be made in all of them together.
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return telemetry.Car.WaterPressureKPA.ToPSI(0).ToString();
                         }
@@ -358,7 +358,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.OilPressure:
                     {
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return telemetry.Car.OilPressureKPA.ToPSI(0).ToString();
                         }
@@ -389,7 +389,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.FuelPressure:
                     {
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return telemetry.Car.FuelPressureKPA.ToPSI(0).ToString();
                         }
@@ -619,7 +619,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return telemetry.Car.FrontLeft.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -688,7 +688,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return telemetry.Car.FrontRight.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -752,7 +752,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return telemetry.Car.RearLeft.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -816,7 +816,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return telemetry.Car.RearRight.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -1368,7 +1368,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.WaterPressure:
                     {
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return metric.WaterPressureKPA.ToPSI(0).ToString();
                         }
@@ -1386,7 +1386,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.OilPressure:
                     {
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return metric.OilPressureKPA.ToPSI(0).ToString();
                         }
@@ -1415,7 +1415,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.FuelPressure:
                     {
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return metric.FuelPressureKPA.ToPSI(0).ToString();
                         }
@@ -1463,7 +1463,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return metric.FrontLeft.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -1524,7 +1524,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return metric.FrontRight.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -1584,7 +1584,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return metric.RearLeft.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -1644,7 +1644,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return "--";
 
-                        if (ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial)
+                        if (ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial)
                         {
                             return metric.RearRight.TyrePressureKPA.ToPSI(1).ToString();
                         }
@@ -2003,7 +2003,7 @@ namespace TelemetryRendering
                     {
                         // The branch order matches the text method, so raw and text values for a
                         // pressure always agree.
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             telemetry.Car.WaterPressureKPA.ToBar(2) : 
                             telemetry.Car.WaterPressureKPA.ToPSI(0);
                     }
@@ -2015,7 +2015,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.OilPressure:
                     {
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             telemetry.Car.OilPressureKPA.ToBar(2) : 
                             telemetry.Car.OilPressureKPA.ToPSI(0);
                     }
@@ -2037,7 +2037,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.FuelPressure:
                     {
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             telemetry.Car.FuelPressureKPA.ToBar(2) : 
                             telemetry.Car.FuelPressureKPA.ToPSI(0);
                     }
@@ -2219,7 +2219,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             telemetry.Car.FrontLeft.TyrePressureKPA.ToBar(2) : 
                             telemetry.Car.FrontLeft.TyrePressureKPA.ToPSI(1);
                     }
@@ -2273,7 +2273,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             telemetry.Car.FrontRight.TyrePressureKPA.ToBar(2) : 
                             telemetry.Car.FrontRight.TyrePressureKPA.ToPSI(1);
                     }
@@ -2325,7 +2325,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             telemetry.Car.RearLeft.TyrePressureKPA.ToBar(2) : 
                             telemetry.Car.RearLeft.TyrePressureKPA.ToPSI(1);
                     }
@@ -2377,7 +2377,7 @@ namespace TelemetryRendering
                         if (!telemetry.GameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             telemetry.Car.RearRight.TyrePressureKPA.ToBar(2) : 
                             telemetry.Car.RearRight.TyrePressureKPA.ToPSI(1);
                     }
@@ -2866,7 +2866,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.WaterPressure:
                     {
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             metric.WaterPressureKPA.ToBar(2) : 
                             metric.WaterPressureKPA.ToPSI(0);
                     }
@@ -2878,7 +2878,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.OilPressure:
                     {
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             metric.OilPressureKPA.ToBar(2) : 
                             metric.OilPressureKPA.ToPSI(0);
                     }
@@ -2896,7 +2896,7 @@ namespace TelemetryRendering
                     }
                 case TelemetryValueTypes.FuelPressure:
                     {
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             metric.FuelPressureKPA.ToBar(2) : 
                             metric.FuelPressureKPA.ToPSI(0);
                     }
@@ -2938,7 +2938,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             metric.FrontLeft.TyrePressureKPA.ToBar(2) : 
                             metric.FrontLeft.TyrePressureKPA.ToPSI(1);
                     }
@@ -2986,7 +2986,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             metric.FrontRight.TyrePressureKPA.ToBar(2) : 
                             metric.FrontRight.TyrePressureKPA.ToPSI(1);
                     }
@@ -3034,7 +3034,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             metric.RearLeft.TyrePressureKPA.ToBar(2) : 
                             metric.RearLeft.TyrePressureKPA.ToPSI(1);
                     }
@@ -3082,7 +3082,7 @@ namespace TelemetryRendering
                         if (!gameCapabilities.HasFlag(GameCapabilities.TyrePressure))
                             return 0m;
 
-                        return ComponentFactory.UOM_Pressure == SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
+                        return ComponentFactory.UOM_Pressure != SyreBex.Enums.UOM_Method_Pressure.Imperial ? 
                             metric.RearRight.TyrePressureKPA.ToBar(2) : 
                             metric.RearRight.TyrePressureKPA.ToPSI(1);
                     }
