@@ -300,7 +300,7 @@ namespace TelemetryInterfaces.ACCUDP.Packets
                 telemetry.Car.ShiftIndicatorPercentage = 0M;
             }
 
-            telemetry.Car.GForceLat = this.accG_vertical;
+            telemetry.Car.GForceLat = this.accG_horizontal;
             telemetry.Car.GForceLong = this.accG_frontal;
 
             telemetry.Car.ABS.IsEquipped = this._bIsAbsEnabled;
