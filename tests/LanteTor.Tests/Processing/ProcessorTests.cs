@@ -45,10 +45,10 @@ namespace LanteTor.Tests.Processing
             public readonly List<(Status Status, SyncStatus Sync, int Pending)> Statuses = new List<(Status, SyncStatus, int)>();
             int _iUpdates;
 
-            public Rig(ISyncInterface_Telemetry sync, AnalysisSyncMode mode)
+            public Rig(ISyncInterface_Telemetry sync, AnalysisSyncMode mode, ILocalTelemetryStorageInterface storage = null)
             {
                 Processor.OnStatusUpdated += (s, e) => { lock (Statuses) Statuses.Add((e.Status, e.SyncStatus, e.PendingCount)); };
-                if (sync != null) Processor.AttachSyncInterface(sync, new NoLocalTelemetryStorageStub());
+                if (sync != null) Processor.AttachSyncInterface(sync, storage ?? new NoLocalTelemetryStorageStub());
                 Processor.AttachTelemetryInterface(Reader, new SyncOptions() { SyncSessionPractice = true, SyncSessionRace = true, AnalysisModePractice = mode, AnalysisModeRace = mode });
                 Reader.OnUpdateUI += (s, e) => Interlocked.Increment(ref _iUpdates);
                 Reader.Start();
@@ -68,6 +68,18 @@ namespace LanteTor.Tests.Processing
                 Reader.Stop();
                 Processor.DetachTelemetryInterface();
             }
+        }
+
+        /// <summary>
+        /// Local storage whose first removal of a sent item fails, as a locked database would.
+        /// </summary>
+        class StorageFailingOnce : ILocalTelemetryStorageInterface
+        {
+            int _iDequeues;
+            public Task<int> PendingCount(SyncQueueItem.JsonDataType? dataTypeFilter) => Task.FromResult(0);
+            public Task<List<SyncQueueItem>> GetPending(int maxResults) => Task.FromResult(new List<SyncQueueItem>());
+            public Task<bool> Queue(List<SyncQueueItem> queueItems) => Task.FromResult(true);
+            public Task<bool> Dequeue(Guid recordID) => Interlocked.Increment(ref _iDequeues) == 1 ? throw new IOException("database is locked") : Task.FromResult(true);
         }
 
         SyncInterface_Telemetry Sync() => new SyncInterface_Telemetry(_standIn.NewTokenHelper());
@@ -247,6 +259,24 @@ namespace LanteTor.Tests.Processing
 
                 Assert.True(UdpGame.WaitFor(() => rig.Processor.GetStatus().PendingCount == 0));
                 Assert.True(rig.Saw(e => e.Status == Status.SessionCompleted) && rig.Saw(e => e.Pending == 3) && rig.Saw(e => e.Sync == SyncStatus.SubmitAnalysisLaps));
+            }
+        }
+
+        [Fact]
+        public async Task StorageFailingOnce_TheNextSessionIsStillSent()
+        {
+            using (var rig = new Rig(Sync(), AnalysisSyncMode.None, new StorageFailingOnce()))
+            {
+                rig.Play(TwoLaps(1, P1, "Tester"));
+                Guid first = rig.Processor.Session.SessionGUID;
+                rig.Play(Session(2, 1));
+                Assert.Single(await Posts(first, 1));
+
+                rig.Play(TwoLaps(1, P1, "Tester"));
+                Guid second = rig.Processor.Session.SessionGUID;
+                rig.Play(Session(3, 1));
+
+                Assert.Single(await Posts(second, 1));
             }
         }
 

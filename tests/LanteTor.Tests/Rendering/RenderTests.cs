@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using SkiaSharp;
 using SyreBex.Enums;
 using TelemetryEngine.Telemetry;
 using TelemetryInterfaces;
 using TelemetryRendering;
+using TelemetryRendering.Components.SteeringIndicator;
 using TelemetryRendering.Layouts;
 using TelemetryRendering.Layouts.ComponentParams;
 using LanteTor.Tests.Interfaces;
@@ -89,6 +91,16 @@ namespace LanteTor.Tests.Rendering
             var barArea = Area(200, 0, 64, 400);
             var litRows = Enumerable.Range(barArea.Top, barArea.Height).Count(y => TestCanvas.Count(at250, SKRectI.Create(barArea.Left, y, barArea.Width, 1), c => c.Green > 150 && c.Red < 120 && c.Blue < 120) > 0);
             Assert.InRange(litRows, 290, 350);
+        }
+
+        [Fact]
+        public void ANarrowSteeringBar_IsDrawn()
+        {
+            // 40 wide and 64 high: the caret's padding leaves less than one pixel for each tick.
+            var bar = new PageComponent(PageComponentTypes.SteeringIndicator, 0, 0, 40, 64, Anchor.None, new SteeringIndicatorParams() { IndicatorType = SteeringIndicatorType.Bar });
+            var canvas = new TestCanvas(Load(OnePageDashboard(bar)), W, H);
+
+            Assert.True(Task.Run(() => canvas.Paint()).Wait(TimeSpan.FromSeconds(30)), "the bar is drawn");
         }
 
         [Fact]

@@ -135,15 +135,16 @@ namespace LanteTor.Tests.Shared
                 profile.InterfaceReader.Start();
                 try
                 {
-                    // Pressed, held, released, pressed again.
-                    UdpGame.Send(Game.Port, Game.Event("BUTN", (uint)UdpAction1), Game.Event("BUTN", (uint)UdpAction1), Game.Event("BUTN", 0), Game.Event("BUTN", (uint)UdpAction1));
-                    Assert.True(UdpGame.WaitFor(() => { lock (functions) return functions.Count == 4; }));
+                    // Pressed, held, released, pressed again, then held while another button is pressed.
+                    UdpGame.Send(Game.Port, Game.Event("BUTN", (uint)UdpAction1), Game.Event("BUTN", (uint)UdpAction1), Game.Event("BUTN", 0), Game.Event("BUTN", (uint)UdpAction1),
+                        Game.Event("BUTN", (uint)(UdpAction1 | CrossOrA)));
+                    Assert.True(UdpGame.WaitFor(() => { lock (functions) return functions.Count == 5; }));
                 }
                 finally
                 {
                     profile.InterfaceReader.Stop();
                 }
-                Assert.Equal(new[] { ButtonMapFunctionTypes.NextPage, ButtonMapFunctionTypes.None, ButtonMapFunctionTypes.None, ButtonMapFunctionTypes.NextPage }, functions);
+                Assert.Equal(new[] { ButtonMapFunctionTypes.NextPage, ButtonMapFunctionTypes.None, ButtonMapFunctionTypes.None, ButtonMapFunctionTypes.NextPage, ButtonMapFunctionTypes.None }, functions);
             }
         }
     }

@@ -44,6 +44,20 @@ namespace LanteTor.Tests.Shared
         }
 
         [Fact]
+        public void AnEmptySettingsFile_LoadsAsNewSettings()
+        {
+            using (new AppScope(null))
+            {
+                File.WriteAllText(Path.Combine(AppScope.Documents, "lantetor.settings"), "");
+
+                var service = new SettingsService();
+
+                Assert.True(service.CanDisplayPopup((int)CustomPopup.AC_UDP_TelemetryLimitations));
+                service.Save();
+            }
+        }
+
+        [Fact]
         public void CredentialsThatDoNotDecrypt_ReadAsEmpty()
         {
             var settings = new LanteTor.Shared.Models.Settings() { SelvoVanPassword_Encrypted = Convert.ToBase64String(new byte[16]) };

@@ -84,12 +84,12 @@ namespace LanteTor.Tests.Interfaces.ACUDP
                     Assert.Equal(2, ReceiveOperation(console, ref app));
 
                     // Lap spot event (car id, lap, driver, car, time), then a car update: 201.5 km/h,
-                    // lap time 12.345 s, last lap 95.123 s, lap count 1, gas 0.75, brake 0.25,
-                    // 7200 RPM, raw gear 4 (third).
+                    // G vertical 0.1, horizontal 1.5, frontal -0.5, lap time 12.345 s, last lap
+                    // 95.123 s, lap count 1, gas 0.75, brake 0.25, 7200 RPM, raw gear 4 (third).
                     byte[] lap = Datagram(212, w => { w.Write(0); w.Write(1); w.Write(Name("Ann Driver")); w.Write(Name("ks_ferrari")); w.Write(95123); });
                     byte[] car = Datagram(328, w =>
                     {
-                        w.Write(Encoding.Unicode.GetBytes("a%")); w.Write(328); w.Write(201.5f); w.Write(new byte[8 + 8 + 12]);
+                        w.Write(Encoding.Unicode.GetBytes("a%")); w.Write(328); w.Write(201.5f); w.Write(new byte[8 + 8]); w.Write(0.1f); w.Write(1.5f); w.Write(-0.5f);
                         w.Write(12345); w.Write(95123); w.Write(95123); w.Write(1);
                         w.Write(0.75f); w.Write(0.25f); w.Write(0f); w.Write(7200f); w.Write(0f); w.Write(4);
                     });
@@ -101,6 +101,8 @@ namespace LanteTor.Tests.Interfaces.ACUDP
                     Assert.Equal(3, telemetry.Car.Gear);
                     Assert.Equal(75M, telemetry.Car.ThrottlePct);
                     Assert.Equal(25M, telemetry.Car.BrakePct);
+                    Assert.Equal(1.5f, telemetry.Car.GForceLat);
+                    Assert.Equal(-0.5f, telemetry.Car.GForceLong);
                     Assert.Equal("Monza", telemetry.Track.TrackName);
                     Driver player = telemetry.Drivers["Ann Driver"];
                     Assert.True(player.IsPlayer);
