@@ -564,15 +564,15 @@ namespace TelemetryRendering
                     // is left unchanged.
                     if (tint != null)
                     {
-                        float opacity = tint.Value.Red / 255f;
-                        float red = tint.Value.Green / 255f;
-                        float green = tint.Value.Blue / 255f;
+                        float red = tint.Value.Red / 255f;
+                        float green = tint.Value.Green / 255f;
+                        float blue = tint.Value.Blue / 255f;
 
                         float[] matrix = new float[]
                         {
-                            opacity, 0, 0, 0, 0, // red
-                            0, red, 0, 0, 0, // green
-                            0, 0, green, 0, 0, // blue
+                            red, 0, 0, 0, 0, // red
+                            0, green, 0, 0, 0, // green
+                            0, 0, blue, 0, 0, // blue
                             0, 0, 0, 1, 0 // alpha
                         };
                         paint.ColorFilter = SKColorFilter.CreateColorMatrix(matrix);
@@ -621,15 +621,15 @@ namespace TelemetryRendering
                 {
                     if (tint != null)
                     {
-                        float opacity = tint.Value.Red / 255f;
-                        float red = tint.Value.Green / 255f;
-                        float green = tint.Value.Blue / 255f;
+                        float red = tint.Value.Red / 255f;
+                        float green = tint.Value.Green / 255f;
+                        float blue = tint.Value.Blue / 255f;
 
                         float[] matrix = new float[]
                         {
-                            opacity, 0, 0, 0, 0, // red
-                            0, red, 0, 0, 0, // green
-                            0, 0, green, 0, 0, // blue
+                            red, 0, 0, 0, 0, // red
+                            0, green, 0, 0, 0, // green
+                            0, 0, blue, 0, 0, // blue
                             0, 0, 0, 1, 0 // alpha
                         };
                         paint.ColorFilter = SKColorFilter.CreateColorMatrix(matrix);
@@ -703,15 +703,15 @@ namespace TelemetryRendering
                 {
                     if (tint != null)
                     {
-                        float opacity = tint.Value.Red / 255f;
-                        float red = tint.Value.Green / 255f;
-                        float green = tint.Value.Blue / 255f;
+                        float red = tint.Value.Red / 255f;
+                        float green = tint.Value.Green / 255f;
+                        float blue = tint.Value.Blue / 255f;
 
                         float[] matrix = new float[]
                         {
-                            opacity, 0, 0, 0, 0, // red
-                            0, red, 0, 0, 0, // green
-                            0, 0, green, 0, 0, // blue
+                            red, 0, 0, 0, 0, // red
+                            0, green, 0, 0, 0, // green
+                            0, 0, blue, 0, 0, // blue
                             0, 0, 0, 1, 0 // alpha
                         };
                         paint.ColorFilter = SKColorFilter.CreateColorMatrix(matrix);
