@@ -287,13 +287,12 @@ namespace SyreBex.AppLogging
                             {
                                 if (_pending.Count > 0)
                                 {
-                                    string key = exceptionKey;
-                                    _pending.Remove(key);
+                                    _pending.Remove(exceptionKey);
                                     if (completed.Result.Success)
                                     {
                                         try
                                         {
-                                            if (File.Exists(key)) File.Delete(key);
+                                            if (File.Exists(exceptionKey)) File.Delete(exceptionKey);
                                         }
                                         catch (Exception e)
                                         {
@@ -303,7 +302,7 @@ namespace SyreBex.AppLogging
                                                 // When the delete fails, the file is renamed so the
                                                 // .delete sweep in LoadSavedTraces removes it later
                                                 // and it is not resent as a .trace.
-                                                File.Move(key, key + ".delete");
+                                                File.Move(exceptionKey, exceptionKey + ".delete");
                                             }
                                             catch (Exception e1)
                                             {
