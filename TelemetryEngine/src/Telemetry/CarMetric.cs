@@ -16,7 +16,7 @@ namespace TelemetryEngine.Telemetry
             SteeringPct = Wheel.Pick(SteeringPct, car.SteeringPct, bMax, bFirst);
             FuelLevel = Wheel.Pick(FuelLevel, car.FuelLevel, bMax, bFirst);
             FuelLevelPct = Wheel.Pick(FuelLevelPct, car.FuelLevelPct, bMax, bFirst);
-            FuelMix = (FuelMix)(int)Wheel.Pick((int)FuelMix, (int)car.FuelMix, bMax, bFirst);
+            FuelMix = (FuelMix)Wheel.Pick((int)FuelMix, (int)car.FuelMix, bMax, bFirst);
             FuelPressureKPA = Wheel.Pick(FuelPressureKPA, car.FuelPressureKPA, bMax, bFirst);
             OilTempC = Wheel.Pick(OilTempC, car.OilTempC, bMax, bFirst);
             OilPressureKPA = Wheel.Pick(OilPressureKPA, car.OilPressureKPA, bMax, bFirst);
