@@ -185,26 +185,26 @@ namespace SyreBex.BindingModels
 
       // Lap times Position, written both before and after the sector times. For example, lap 3 in
       // position 2 gives 6.
-      int posMed = Lap * Position;
-      // Field order is identifier, "-", posMed, then Sector3, Sector2, Sector1, LapTime, then
-      // posMed again. Each time uses F3 in the invariant culture, so 83.4567 becomes "83.457"
-      // whatever the device locale. Reordering these fields, or changing the format or culture,
-      // changes every checksum.
-      string dataString = $"{sessionIdentifier}-{posMed.ToString(System.Globalization.CultureInfo.InvariantCulture)}{Sector3.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{Sector2.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{Sector1.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{LapTime.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{posMed.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
+      int lapTimesPosition = Lap * Position;
+      // Field order is identifier, "-", lapTimesPosition, then Sector3, Sector2, Sector1, LapTime,
+      // then lapTimesPosition again. Each time uses F3 in the invariant culture, so 83.4567 becomes
+      // "83.457" whatever the device locale. Reordering these fields, or changing the format or
+      // culture, changes every checksum.
+      string dataString = $"{sessionIdentifier}-{lapTimesPosition.ToString(System.Globalization.CultureInfo.InvariantCulture)}{Sector3.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{Sector2.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{Sector1.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{LapTime.ToString("F3", System.Globalization.CultureInfo.InvariantCulture)}{lapTimesPosition.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
 
-      int i = 0;
+      int checksumValue = 0;
       for (int x = 0; x < dataString.Length; x++)
       {
         // Each char is cast to byte, so any character above 255 keeps only its low 8 bits. Worked
-        // example for "ab": after 'a' (97), i = 97; after 'b' (98), i = 98 + 97*98 = 9604. The
-        // modulo keeps i below 16777215.
-        i = ((byte)dataString[x] + (i * ((byte)dataString[x]))) % 16777215;
+        // example for "ab": after 'a' (97), checksumValue = 97; after 'b' (98), checksumValue =
+        // 98 + 97*98 = 9604. The modulo keeps checksumValue below 16777215.
+        checksumValue = ((byte)dataString[x] + (checksumValue * ((byte)dataString[x]))) % 16777215;
       }
 
       // The code is "value-dataString-ticks". DateTime.Now.Ticks is local time, so two calls on
       // the same lap give the same value but different codes.
-      string format = $"{i.ToString(System.Globalization.CultureInfo.InvariantCulture)}-{dataString}-{DateTime.Now.Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
-      return (i, format);
+      string checksumCode = $"{checksumValue.ToString(System.Globalization.CultureInfo.InvariantCulture)}-{dataString}-{DateTime.Now.Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
+      return (checksumValue, checksumCode);
     }
     
     /// <summary>
