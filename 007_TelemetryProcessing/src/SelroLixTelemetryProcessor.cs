@@ -824,18 +824,18 @@ namespace TelemetryProcessing
                 var sessionTimeRemaning = telemetry.SessionInfo.SessionTimeRemaining;
 
                 // Round up to 5 minutes, or 1 minute for F1 games
-                var whatInt = 300;
+                var roundingStepSecs = 300;
                 if (this._telemetryInterface.GameInterface.ToString().StartsWith("F1_20"))
                 {
-                    whatInt = 60;
+                    roundingStepSecs = 60;
                 }
 
-                if ((sessionTimeRemaning % whatInt) > 0)
+                if ((sessionTimeRemaning % roundingStepSecs) > 0)
                 {
                     // Rounds the remaining seconds up to the next whole step before converting to
                     // minutes. For example, 1750 s with a 300 s step gives 1750 - 250 + 300 = 1800
                     // s, which is 30 minutes. A value that is already a multiple stays as it is.
-                    sessionRef.SessionDurationMins = RSTXConverter.ToInt((sessionTimeRemaning - (sessionTimeRemaning % whatInt)) + whatInt, -1, 86400);
+                    sessionRef.SessionDurationMins = RSTXConverter.ToInt((sessionTimeRemaning - (sessionTimeRemaning % roundingStepSecs)) + roundingStepSecs, -1, 86400);
                 }
                 else
                 {
