@@ -434,14 +434,12 @@ namespace TelemetryProcessing
                     {
                         case SyncQueueItem.JsonDataType.Telemetry_SessionBindingModel:
                             {
-                                var mreSessionDelay = await this.SyncWithServer_Session(pending);
-                                mreWaitTime = mreSessionDelay;
+                                mreWaitTime = await this.SyncWithServer_Session(pending);
                             }
                             break;
                         case SyncQueueItem.JsonDataType.Analysis_LapBindingModel:
                             {
-                                var mreLapDelay = await this.SyncWithServer_AnalysisLap(pending);
-                                mreWaitTime = mreLapDelay;                                
+                                mreWaitTime = await this.SyncWithServer_AnalysisLap(pending);
                             }
                             break;
                         default:
@@ -1416,7 +1414,7 @@ namespace TelemetryProcessing
                         // Status codes for race sessions.. note these are populated from CURRENT RaceState and HasLeftTrack status,
                         // which is best suited for production quality work, rather than just the end sof the session.
 
-                        if (sessionRef.SessionType == 5) // Race
+                        if (sessionRef.SessionType == (int)SessionTypes.Race)
                         {
 
                             if (driver.RaceState == TelemetryEngine.Telemetry.RaceStates.Disqualified)
@@ -1497,7 +1495,7 @@ namespace TelemetryProcessing
 
             var pendingCount = await _storage.PendingCount(null);
 
-            this.SetStatus((int)pendingCount);
+            this.SetStatus(pendingCount);
 
             List<SyncQueueItem> everything = null;
             if (pendingCount > 0)

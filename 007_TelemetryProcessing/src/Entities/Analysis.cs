@@ -224,9 +224,9 @@ namespace TelemetryProcessing.Entities
                 c.Gear,
                 c.RPM,
                 c.SpeedKPH,
-                (float)p.X,
-                (float)p.Y,
-                (float)p.Z,
+                p.X,
+                p.Y,
+                p.Z,
                 c.GForceLat,
                 c.GForceLong
             );

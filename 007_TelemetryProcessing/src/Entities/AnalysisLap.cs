@@ -380,10 +380,10 @@ namespace TelemetryProcessing.Entities
             {
                 // The last slot is forced to the final time, and later slots above it are lowered
                 // until one no longer exceeds it.
-                int lastVal = (int)Samples - 1;
-                for (int i = lastVal; i >= 0; i--)
+                int lastSlot = (int)Samples - 1;
+                for (int i = lastSlot; i >= 0; i--)
                 {
-                    if (i == lastVal)
+                    if (i == lastSlot)
                         LapTime[i] = _finalLapTime; //always set last to be final lap time
                     else
                     {
