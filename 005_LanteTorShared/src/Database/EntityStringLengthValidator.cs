@@ -56,18 +56,17 @@ namespace LanteTor.Shared.Database
                 var prop = ToValidate.Key;
                 var maxLen = ToValidate.Value;
 
-                var val = prop.GetValue(entity);
-                var val2 = (string)val;
+                var stringValue = (string)prop.GetValue(entity);
 
                 // Null and empty values are never changed.
-                if (!String.IsNullOrEmpty(val2))
+                if (!String.IsNullOrEmpty(stringValue))
                 {
-                    if (val2.Length > maxLen)
+                    if (stringValue.Length > maxLen)
                     {
                         // Example: "ABCDEFG" with StringLength(5) is stored as "ABCDE".
-                        var Newval2 = val2.Substring(0, maxLen);
-                        prop.SetValue(entity, Newval2);
-                        warningMessage += prop.Name + " [StringLengthAttribute(" + maxLen + ")] value of " + val2 + " exceeds maxLen, truncating to " + Newval2 + "\r\n";
+                        var truncatedValue = stringValue.Substring(0, maxLen);
+                        prop.SetValue(entity, truncatedValue);
+                        warningMessage += prop.Name + " [StringLengthAttribute(" + maxLen + ")] value of " + stringValue + " exceeds maxLen, truncating to " + truncatedValue + "\r\n";
                     }
                 }
             }

@@ -28,12 +28,11 @@ namespace LanteTor.Shared.Helpers
             SocketAddress address = remoteEndPoint.Serialize();
             // The serialized socket address is copied into a byte array because IOControl takes
             // raw buffers.
-            var ll = new byte[address.Size];
+            var req = new byte[address.Size];
             for (int i = 0; i < address.Size; i++) {
-                ll[i] = address[i];
+                req[i] = address[i];
             }
 
-            var req = ll;
             // The reply is a socket address of the same family, so a buffer the size of the
             // request is enough to hold it.
             var res = new byte[req.Length];

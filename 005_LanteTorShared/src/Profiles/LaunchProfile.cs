@@ -115,10 +115,10 @@ namespace LanteTor.Shared.Profiles
             ReadOnlyInterfaceReaderWrapper wrapper = new ReadOnlyInterfaceReaderWrapper(this.InterfaceReader);
 
             //Clone the dashboard
-            Dashboard _dashboard = Dashboard.Clone(true);
+            Dashboard clonedDashboard = Dashboard.Clone(true);
 
             //Return a new launch profile with the wrapper and the cloned dash, but no playback or sync - so this doesn't interfere with our original dashboard state or overwrite or delete our archived sessions
-            return new LaunchProfile(this.LicensingHelper, _dashboard, wrapper, null, null, DeviceID, DeviceName, UOM_Fuel, UOM_Pressure, UOM_Speed, UOM_Temperature, ShiftAlertOption);
+            return new LaunchProfile(this.LicensingHelper, clonedDashboard, wrapper, null, null, DeviceID, DeviceName, UOM_Fuel, UOM_Pressure, UOM_Speed, UOM_Temperature, ShiftAlertOption);
         }
     }
 }

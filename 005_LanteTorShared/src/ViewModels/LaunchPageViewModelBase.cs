@@ -241,17 +241,16 @@ namespace LanteTor.Shared.ViewModels
 
                 invokeOnMainThread(() =>
                 {
-                    // The child view models pick their selection from StartParams; the casts
-                    // assume they hold these entity types.
-                    SelectedGameInterface = (GameInterfaceEntity)_gameInterfaces.SelectedGameInterface;
-                    SelectedRecordingOption = (RecordingOptionEntity)_recordingOptions.SelectedRecordingOption;
+                    // The child view models pick their selection from StartParams.
+                    SelectedGameInterface = _gameInterfaces.SelectedGameInterface;
+                    SelectedRecordingOption = _recordingOptions.SelectedRecordingOption;
                 });
 
                 await _dashboards.ExecuteLoadItemsCommand(_helper, _startParams, invokeOnMainThread);
 
                 invokeOnMainThread(() =>
                 {
-                    SelectedDashboard = (DashboardEntity)_dashboards.SelectedDashboard;
+                    SelectedDashboard = _dashboards.SelectedDashboard;
                 });
             }
             catch (Exception)
