@@ -124,7 +124,7 @@ namespace LanteTor.Views
                         // Get the popup, based on the game interface
                         switch (_viewModel.SelectedGameInterface.GameInterface)
                         {
-                            // Interfaces not listed keep the AC_Alceron popup set above as the
+                            // Interfaces not listed keep the TelemetryRelayRequired popup set above as the
                             // default.
                             case TelemetryEngine.Telemetry.GameInterfaces.ACC:
                                 {

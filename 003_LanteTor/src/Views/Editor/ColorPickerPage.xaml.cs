@@ -154,7 +154,7 @@ namespace LanteTor.Views.Editor
                 using (SKPixmap pixels = surface.PeekPixels())
                 {
                     SKPoint? closestPixel = null;
-                    int? smallestDot = null;
+                    int? smallestDistance = null;
                     for (int y = 0; y < h; y++)
                     {
                         for (int x = 0; x < w; x++)
@@ -168,15 +168,15 @@ namespace LanteTor.Views.Editor
 
                             // City-block distance over RGB, ranging from 0 to 765. Alpha is
                             // ignored. For example, (10,20,30) against (12,18,30) gives 4.
-                            int dot = Math.Abs(color.Red - pixelColor.Red)
+                            int distance = Math.Abs(color.Red - pixelColor.Red)
                                       + Math.Abs(color.Green - pixelColor.Green)
                                       + Math.Abs(color.Blue - pixelColor.Blue);
 
-                            if (!smallestDot.HasValue || dot < smallestDot.Value)
+                            if (!smallestDistance.HasValue || distance < smallestDistance.Value)
                             {
-                                smallestDot = dot;
+                                smallestDistance = distance;
                                 closestPixel = new SKPoint(x, y);
-                                if (dot == 0)
+                                if (distance == 0)
                                     break;
                             }
                         }

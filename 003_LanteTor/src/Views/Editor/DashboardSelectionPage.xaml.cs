@@ -301,9 +301,9 @@ namespace LanteTor.Views.Editor
             {
                 // A fresh GUID gives the new dashboard its identity before the editor opens, so
                 // the save creates a new entry rather than updating one.
-                var page = new TelemetryRendering.Layouts.Dashboard { DashboardID = Guid.NewGuid(), DashboardName = "New Dashboard" };
+                var dashboard = new TelemetryRendering.Layouts.Dashboard { DashboardID = Guid.NewGuid(), DashboardName = "New Dashboard" };
 
-                var dashboardData = new TelemetryRendering.Editor.SelectableDashboard(page, true);
+                var dashboardData = new TelemetryRendering.Editor.SelectableDashboard(dashboard, true);
 
                 // The third argument marks the editor as creating rather than updating.
                 CreateOrUpdateDashboard editPage = new CreateOrUpdateDashboard(_editorHelper, dashboardData, true);

@@ -88,7 +88,7 @@ namespace LanteTor.Views.Editor.LapTiming
                 return;
 
             // Switch the list to keep the last item visible just while the new layout is appended,
-            // so the view scrolls to it; line 89 restores the normal mode so later edits don't
+            // so the view scrolls to it; the last line restores the normal mode so later edits don't
             // jump to the end.
             listLayouts.ItemsUpdatingScrollMode = Xamarin.Forms.ItemsUpdatingScrollMode.KeepLastItemInView;
 

@@ -51,7 +51,7 @@ namespace LanteTor.Views.Editor.RPMIndicator
 
             // A 70-unit reference face drives every size below. For example, at area 140 the scale
             // is 2, so the font is 40 and the outer inset is 6.
-            var scale = (double)area / 70d;
+            var scale = area / 70d;
             int fontSize = (int)(20 * scale);
 
             using (SKFont font = new SKFont(SKTypeface.Default, fontSize))

@@ -50,9 +50,9 @@ public partial class AnalogTachoParamsView : ContentView, IComponentParamsEditor
                                 (e.Info.Height - BaseSize) / 2, BaseSize,
                                 BaseSize);
 
-    // Drawing sizes are given on a 70-unit face; BaseSize 140 gives iScale 2 and font size 40.
-    double iScale = BaseSize / 70.0;
-    int fontSize = (int)(20 * iScale);
+    // Drawing sizes are given on a 70-unit face; BaseSize 140 gives scale 2 and font size 40.
+    double scale = BaseSize / 70.0;
+    int fontSize = (int)(20 * scale);
     using SKFont font =
         new(SKTypeface.Default, fontSize, /*scaleX*/ 1, /*skewX*/ 0);
     using SKPaint paint = new(font);
@@ -63,18 +63,18 @@ public partial class AnalogTachoParamsView : ContentView, IComponentParamsEditor
     paint.IsStroke = false;
     canvas.DrawCircle(rect.MidX, rect.MidY, BaseSize / 2, paint);
 
-    rect.Inflate((int)(-3 * iScale), (int)(-3 * iScale));
+    rect.Inflate((int)(-3 * scale), (int)(-3 * scale));
 
     paint.Color = SKColors.Black;
     paint.IsStroke = true;
     paint.StrokeCap = SKStrokeCap.Round;
 
-    paint.StrokeWidth = (int)(4 * iScale);
+    paint.StrokeWidth = (int)(4 * scale);
     canvas.DrawCircle(rect.MidX, rect.MidY, BaseSize / 2, paint);
 
-    rect.Inflate((int)(-4 * iScale), (int)(-4 * iScale));
+    rect.Inflate((int)(-4 * scale), (int)(-4 * scale));
 
-    paint.StrokeWidth = (int)(6 * iScale);
+    paint.StrokeWidth = (int)(6 * scale);
     paint.Color = SKColors.Red;
     // Skia measures arc angles clockwise from 3 o'clock, so adding 90 makes StartAngle count from
     // the bottom; StartAngle 300 gives 390 % 360 = 30.

@@ -72,8 +72,8 @@ namespace LanteTor.Views.Editor.SessionTiming
 			listColumns.ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepLastItemInView;
 			// New columns sort after every existing one: with SortIDs 1, 2 and 5 the new column
 			// gets 6; an empty list starts at 1.
-			int maxSortId = ( _editModel.Columns.Count == 0 ? 0 : _editModel.Columns.Max( e => e.SortID ) ) + 1;
-			var newItem = new SessionTimingColumnViewModel( new SessionTimingColumnParams() { ColumnType = foundEnum.EnumValue, SortID = maxSortId} );
+			int newSortId = ( _editModel.Columns.Count == 0 ? 0 : _editModel.Columns.Max( e => e.SortID ) ) + 1;
+			var newItem = new SessionTimingColumnViewModel( new SessionTimingColumnParams() { ColumnType = foundEnum.EnumValue, SortID = newSortId} );
 			_editModel.AddColumn( newItem );
 			_editModel.SelectedColumn = newItem;
 			listColumns.ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepItemsInView;

@@ -105,7 +105,7 @@ namespace LanteTor.Views.Editor.SessionTiming
 
             // The layout is removed only after the user confirms with Ok.
             if (!await PopupManager.ShowAlert(this,
-                (string)TelemetryRendering.Strings.Editor_Prompt_Delete_Header,
+                TelemetryRendering.Strings.Editor_Prompt_Delete_Header,
                 Shared.Strings.Editor_Description_DeleteLayout,
                 Shared.Strings.Message_Button_Ok,
                 Shared.Strings.Message_Button_Cancel))
@@ -117,12 +117,12 @@ namespace LanteTor.Views.Editor.SessionTiming
         private async void EditLayout_Clicked(object sender, System.EventArgs e)
         {
             Button btn = (Button)sender;
-            var layoutView = (SessionTimingLayoutViewModel)btn.BindingContext;
-            if (layoutView == null)
+            var layout = (SessionTimingLayoutViewModel)btn.BindingContext;
+            if (layout == null)
                 return;
 
             // The existing layout view model is passed to the editor rather than a new one.
-            var paramsView = new SessionTimingLayoutParamsView(layoutView);
+            var paramsView = new SessionTimingLayoutParamsView(layout);
             var page = new ComponentPropertiesPage(new List<ContentView> { paramsView });
             bool success = await Services.PopupManager.ShowPageAsPopup(page);
             if (success == false)

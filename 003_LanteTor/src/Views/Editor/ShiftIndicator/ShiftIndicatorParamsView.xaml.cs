@@ -41,22 +41,22 @@ namespace LanteTor.Views.Editor.ShiftIndicator
         {
             // A new light copies the RPM offset and colour of the last light in the list; with an
             // empty list it starts at offset 0 in teal.
-            int RPMOffset = 0;
-            var SKColor = (SKColorEx)SkiaSharp.SKColors.Teal;
+            int rpmOffset = 0;
+            var color = (SKColorEx)SkiaSharp.SKColors.Teal;
 
             foreach (var light in _viewModel.Lights)
             {
-                RPMOffset = light.RPMOffset;
-                SKColor = light.AsLightSkColorEx;
+                rpmOffset = light.RPMOffset;
+                color = light.AsLightSkColorEx;
             }
 
             // Switch to KeepLastItemInView only while the light is added, so the list scrolls to
             // the new last entry, then switch back to KeepItemsInView so later edits don't jump
             // the scroll.
             listColorRanges.ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepLastItemInView;
-            var _newLight = new ShiftIndicatorLightViewModel(new ShiftIndicatorLightParams { RPMOffset = RPMOffset, Color = SKColor });
-            _viewModel.AddLight(_newLight);
-            _viewModel.SelectedLight = _newLight;
+            var newLight = new ShiftIndicatorLightViewModel(new ShiftIndicatorLightParams { RPMOffset = rpmOffset, Color = color });
+            _viewModel.AddLight(newLight);
+            _viewModel.SelectedLight = newLight;
             listColorRanges.ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepItemsInView;
         }
 

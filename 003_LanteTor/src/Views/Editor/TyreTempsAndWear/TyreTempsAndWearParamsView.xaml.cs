@@ -45,13 +45,13 @@ namespace LanteTor.Views.Editor.TyreTempsAndWear
         {
             // Starts at zero, so bands at or below zero never win and the teal default is kept.
             var maxValue = 0m;
-            var maxTemp = Xamarin.Forms.Color.Teal;
+            var maxColor = Xamarin.Forms.Color.Teal;
             foreach (var tempColor in _viewModel.TyreTempColorRanges)
             {
                 if (tempColor.TyreTempC > maxValue)
                 {
                     maxValue = tempColor.TyreTempC;
-                    maxTemp = tempColor.TyreColor;
+                    maxColor = tempColor.TyreColor;
                 }
             }
 
@@ -62,7 +62,7 @@ namespace LanteTor.Views.Editor.TyreTempsAndWear
             // Newest band starts 100 degrees above the current highest and inherits its colour,
             // e.g. a top band at 90 gives a new band at 190; with no bands above zero it starts at
             // 100 in teal.
-            var tyreTempColor = new TyreTempColorRangeViewModel(maxValue + 100, maxTemp);
+            var tyreTempColor = new TyreTempColorRangeViewModel(maxValue + 100, maxColor);
             _viewModel.AddTempColorRange(tyreTempColor);
             _viewModel.SelectedTyreTempColorRange = tyreTempColor;
             listTyreTemps.ItemsUpdatingScrollMode = Xamarin.Forms.ItemsUpdatingScrollMode.KeepItemsInView;
@@ -73,33 +73,33 @@ namespace LanteTor.Views.Editor.TyreTempsAndWear
             var but = (Xamarin.Forms.Button)sender;
             // The button's BindingContext is the band row it sits in, which identifies the band to
             // delete.
-            var selectedColor = (TyreTempColorRangeViewModel)but.BindingContext;
+            var range = (TyreTempColorRangeViewModel)but.BindingContext;
 
             var response = await PopupManager.ShowAlert(this, TelemetryRendering.Strings.Editor_Prompt_Delete_Header, Shared.Strings.Editor_Description_DeleteEntry, Shared.Strings.Message_Button_Ok, Shared.Strings.Message_Button_Cancel);
             // Cancel leaves the list unchanged.
             if (!response)
                 return;
 
-            _viewModel.RemoveTempColorRange(selectedColor);
+            _viewModel.RemoveTempColorRange(range);
         }
 
         private void AddSurfaceTempColorRange_Clicked(object sender, EventArgs e)
         {
             var maxValue = 0m;
-            var maxTemp = Xamarin.Forms.Color.Teal;
+            var maxColor = Xamarin.Forms.Color.Teal;
             foreach (var tempColor in _viewModel.SurfaceTempColorRanges)
             {
                 if (tempColor.TyreSurfaceTempC > maxValue)
                 {
                     maxValue = tempColor.TyreSurfaceTempC;
-                    maxTemp = tempColor.TyreColor;
+                    maxColor = tempColor.TyreColor;
                 }
             }
             
             listSurfaceTemps.ItemsUpdatingScrollMode = Xamarin.Forms.ItemsUpdatingScrollMode.KeepLastItemInView;
             // Same rule as for tyre bands: 100 degrees above the highest surface band, taking its
             // colour.
-            var surfaceTyreTempColor = new TyreSurfaceTempColorRangeViewModel(maxValue + 100, maxTemp);
+            var surfaceTyreTempColor = new TyreSurfaceTempColorRangeViewModel(maxValue + 100, maxColor);
             _viewModel.AddSurfaceTempColorRange(surfaceTyreTempColor);
             _viewModel.SelectedTyreSurfaceTempColorRange = surfaceTyreTempColor;
             listSurfaceTemps.ItemsUpdatingScrollMode = Xamarin.Forms.ItemsUpdatingScrollMode.KeepItemsInView;
@@ -108,13 +108,13 @@ namespace LanteTor.Views.Editor.TyreTempsAndWear
         private async void DeleteSurfaceTempColorRange_Clicked(object sender, EventArgs e)
         {
             var but = (Xamarin.Forms.Button)sender;
-            var selectedColor = (TyreSurfaceTempColorRangeViewModel)but.BindingContext;
+            var range = (TyreSurfaceTempColorRangeViewModel)but.BindingContext;
 
             var response = await PopupManager.ShowAlert(this, TelemetryRendering.Strings.Editor_Prompt_Delete_Header, Shared.Strings.Editor_Description_DeleteEntry, Shared.Strings.Message_Button_Ok, Shared.Strings.Message_Button_Cancel);
             if (!response)
                 return;
 
-            _viewModel.RemoveSurfaceTempColorRange(selectedColor);
+            _viewModel.RemoveSurfaceTempColorRange(range);
         }
     }
 }
