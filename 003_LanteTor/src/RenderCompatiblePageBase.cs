@@ -80,7 +80,7 @@ namespace LanteTor
             _helper.OnAudioPlaybackRequired += RenderLayoutHelper_OnAudioPlaybackRequired;
             _helper.OnOrientationChanged += OnOrientationChanged;
             _helper.OnLayoutItemsChanged += OnLayoutItemsChanged;
-            // The first flag is on for Both or Popup, the second for Both or Audio.
+            // The first flag is on for All or BackgroundOnly, the second for All or BeepOnly.
             _helper.SetOptions(shiftAlertOption == ShiftAlertOptions.All
                                 || shiftAlertOption == ShiftAlertOptions.BackgroundOnly,
                 shiftAlertOption == ShiftAlertOptions.All

@@ -193,16 +193,16 @@ namespace LanteTor.Services
 		/// <param name="pageWidth">Width of the calling page or view</param>
 		/// <param name="actionTitle">Action title</param>
 		/// <param name="actionMessage">Action message</param>
-		/// <param name="buttonTexts">Selectable buttons</param>
+		/// <param name="actions">Selectable buttons</param>
 		/// <returns>Selected action</returns>
-		private static async Task<SelectableAction> ShowActionSheet_Internal(double pageWidth, string actionTitle, string actionMessage, List<SelectableAction> buttonTexts)
+		private static async Task<SelectableAction> ShowActionSheet_Internal(double pageWidth, string actionTitle, string actionMessage, List<SelectableAction> actions)
 		{
 			var header = actionTitle ?? "";
 			var body = actionMessage ?? "";
 
 			// Unlike the alert path, this popup is built and pushed on the calling thread and is
 			// not marshalled to the UI thread.
-			var popup = new RGActionPage(header, body, buttonTexts, 320);
+			var popup = new RGActionPage(header, body, actions, 320);
 
 			try
 			{

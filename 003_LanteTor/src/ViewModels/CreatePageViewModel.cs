@@ -78,9 +78,9 @@ namespace LanteTor.ViewModels
             // A stable sort that only moves Default to the top; the other modes keep the order
             // Enum.GetValues returned.
             pageresizeModes = pageresizeModes.OrderBy(e => e.EnumValue == TelemetryRendering.Layouts.PageResizeMethods.AspectScaleThenResize ? 0 : 1).ToList();
-            foreach (var image in pageresizeModes)
+            foreach (var resizeMode in pageresizeModes)
             {
-                PageResizeMethods.Add(image);
+                PageResizeMethods.Add(resizeMode);
             }
 
             // set up design size collection

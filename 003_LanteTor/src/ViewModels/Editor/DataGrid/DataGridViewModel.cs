@@ -182,8 +182,8 @@ namespace LanteTor.ViewModels.Editor.DataGrid
             _componentParams.Rows = new Dictionary<int, DataGridRowParams>();
             for (int r = 0; r < RowParams.Count; r ++)
             {
-                var column = RowParams[r];
-                _componentParams.Rows.Add(r, column);
+                var row = RowParams[r];
+                _componentParams.Rows.Add(r, row);
             }
         }
 

@@ -99,7 +99,7 @@ namespace LanteTor.ViewModels.Editor.Driver
 
         public override void SaveParams()
         {
-            // If nothing is selected, None is saved rather than keeping the previously stored
+            // If nothing is selected, Wheel is saved rather than keeping the previously stored
             // type.
             _componentParams.IndicatorType = SelectedIndicatorType?.EnumValue ?? SteeringIndicatorType.Wheel;
             _componentParams.BackgroundColor = BackgroundColor == Color.Transparent ? null : ToSKColorEx(BackgroundColor);

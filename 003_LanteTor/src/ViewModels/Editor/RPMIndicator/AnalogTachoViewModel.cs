@@ -52,12 +52,12 @@ namespace LanteTor.ViewModels.Editor.RPMIndicator
             set { SetProperty(ref _selectedGearStyle, value); }
         }
 
-        private SelectableEnum<AnalogTachoSpeedoStyle> _selectedSpeedIndicatorStyle;
+        private SelectableEnum<AnalogTachoSpeedoStyle> _selectedSpeedoStyle;
 
         public SelectableEnum<AnalogTachoSpeedoStyle> SelectedSpeedoStyle
         {
-            get { return _selectedSpeedIndicatorStyle; }
-            set { SetProperty(ref _selectedSpeedIndicatorStyle, value); }
+            get { return _selectedSpeedoStyle; }
+            set { SetProperty(ref _selectedSpeedoStyle, value); }
         }
 
         private SelectableEnum<AnalogTachoShiftIndicatorStyle> _selectedShiftStyle;

@@ -82,7 +82,7 @@ namespace LanteTor.ViewModels.Editor.RPMIndicator
         }
 
         /// <summary>
-        /// If no type is selected, BarFilled is saved rather than the enum default.
+        /// If no type is selected, Rectangle is saved rather than the enum default.
         /// </summary>
         public override void SaveParams()
         {

@@ -136,7 +136,7 @@ namespace LanteTor.ViewModels.Editor.ShiftIndicator
 
         public override void SaveParams()
         {
-            // With no style selected, Classic is saved.
+            // With no style selected, LEDRectangle is saved.
             _componentParams.LightStyle = SelectedLightStyle?.EnumValue ?? ShiftIndicatorLightStyle.LEDRectangle;
             // Transparent is saved as null, so no background colour is stored and a reload shows
             // it as transparent again.

@@ -111,7 +111,7 @@ namespace LanteTor.ViewModels.Editor.Text
             if (_dataSource is TextValueAlertParams)
             {
                 TextValueAlertParams ds = _dataSource as TextValueAlertParams;
-                // With no selection, the comparer saves as GreaterThanEqual.
+                // With no selection, the comparer saves as GreaterThanOrEqual.
                 ds.CompareMethod = SelectedAlertComparer?.EnumValue ?? TelemetryValueAlertComparer.GreaterThanOrEqual;
                 ds.Value = Value;
                 // Transparent is stored as null, meaning no colour.

@@ -327,7 +327,7 @@ namespace LanteTor.ViewModels.Editor.Text
             {
                 TextParams ds = _dataSource as TextParams;
 
-                // A null selection is stored as CustomText, General or TopLeft. This matches the
+                // A null selection is stored as CustomText, Default or TopLeft. This matches the
                 // IsCustomText rule that treats null as custom text.
                 ds.ValueType = SelectedValueType?.EnumValue ?? TelemetryValueTypes.None;
                 ds.FontType = SelectedFont?.EnumValue ?? TextFontTypes.Default;
@@ -394,15 +394,15 @@ namespace LanteTor.ViewModels.Editor.Text
                 Alerts.Add(a);
         }
 
-        public void AddAlert(TextValueAlertViewModel light)
+        public void AddAlert(TextValueAlertViewModel alert)
         {
-            _sortableAlerts.Add(light);
+            _sortableAlerts.Add(alert);
             UpdateView();
         }
 
-        public void RemoveAlert(TextValueAlertViewModel light)
+        public void RemoveAlert(TextValueAlertViewModel alert)
         {
-            _sortableAlerts.Remove(light);
+            _sortableAlerts.Remove(alert);
             UpdateView();
         }
 

@@ -69,8 +69,8 @@ namespace LanteTor.ViewModels.Editor.TrackMap
 
         public override void SaveParams()
         {
-            // With nothing selected, the view saves as PlayerFocus and the labels save as
-            // Position.
+            // With nothing selected, the view saves as TrackPlayer_NoOrientation and the labels
+            // save as All_Short.
             _componentParams.MapViewMode = SelectedTrackView?.EnumValue ?? TrackMapViewMode.TrackPlayer_NoOrientation;
             _componentParams.DriverLabelMode = SelectedLabelView?.EnumValue ?? TrackMapLabelMode.All_Short;
 

@@ -67,7 +67,7 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
             // The value whose number is 0 sorts first, because false sorts before true; the rest
             // follow by name. LoadParams falls back to the first entry, so this value is the
             // default selection.
-            foreach(SelectableEnum<TelemetryValueTypes> type in unordered.OrderBy((e) => (int)e.EnumValue != 0).ThenBy((e) => e.Name))
+            foreach(SelectableEnum<TelemetryValueTypes> type in unordered.OrderBy((e) => e.EnumValue != TelemetryValueTypes.None).ThenBy((e) => e.Name))
                 ValueTypes.Add(type);
 
             PageTitle = "Value Bar Properties";
@@ -299,11 +299,11 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
             // A fresh list replaces the stored one, so alerts removed in the editor are dropped.
             // The order follows Alerts, which mirrors _sortableAlerts.
             _componentParams.Alerts = new List<TextValueAlertParams>();
-            foreach (TextValueAlertViewModel light in Alerts)
+            foreach (TextValueAlertViewModel alert in Alerts)
             {
                 // Each alert writes its own edits before its params are collected.
-                light.SaveParams();
-                _componentParams.Alerts.Add(light.ComponentParams);
+                alert.SaveParams();
+                _componentParams.Alerts.Add(alert.ComponentParams);
             }
         }
 
@@ -315,22 +315,22 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
             // The visible collection is fully rebuilt to match _sortableAlerts. This is simpler
             // than moving items one by one, but it raises a reset on every change.
             Alerts.Clear();
-            foreach (TextValueAlertViewModel light in _sortableAlerts)
-                Alerts.Add(light);
+            foreach (TextValueAlertViewModel alert in _sortableAlerts)
+                Alerts.Add(alert);
         }
 
 
         // Alert Operations
 
-        public void AddAlert(TextValueAlertViewModel light)
+        public void AddAlert(TextValueAlertViewModel alert)
         {
-            _sortableAlerts.Add(light);
+            _sortableAlerts.Add(alert);
             UpdateView();
         }
 
-        public void RemoveAlert(TextValueAlertViewModel light)
+        public void RemoveAlert(TextValueAlertViewModel alert)
         {
-            _sortableAlerts.Remove(light);
+            _sortableAlerts.Remove(alert);
             UpdateView();
         }
 

@@ -66,7 +66,7 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
             }
             // The value-0 type sorts first, and the rest are sorted by name. LoadParams uses the
             // first entry as its fallback.
-            foreach (SelectableEnum<TelemetryValueTypes> type in unordered.OrderBy((e) => (int)e.EnumValue != 0).ThenBy((e) => e.Name))
+            foreach (SelectableEnum<TelemetryValueTypes> type in unordered.OrderBy((e) => e.EnumValue != TelemetryValueTypes.None).ThenBy((e) => e.Name))
                 ValueTypes.Add(type);
 
             // Ring types
@@ -218,7 +218,7 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
         {
             _componentParams.ValueType = SelectedValueType?.EnumValue ?? TelemetryValueTypes.None;
 
-            // A missing ring selection is saved as Percent, not as the first list entry that
+            // A missing ring selection is saved as Silver, not as the first list entry that
             // LoadParams uses.
             _componentParams.RingType = SelectedRingType?.EnumValue ?? ValueIndicatorRingType.Silver;
 
@@ -233,10 +233,10 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
 
             // The alerts are rebuilt in display order, and each one saves its own edits first.
             _componentParams.Alerts = new List<TextValueAlertParams>();
-            foreach (TextValueAlertViewModel light in Alerts)
+            foreach (TextValueAlertViewModel alert in Alerts)
             {
-                light.SaveParams();
-                _componentParams.Alerts.Add(light.ComponentParams);
+                alert.SaveParams();
+                _componentParams.Alerts.Add(alert.ComponentParams);
             }
         }
 
@@ -246,22 +246,22 @@ namespace LanteTor.ViewModels.Editor.ValueIndicator
         private void UpdateView()
         {
             Alerts.Clear();
-            foreach (TextValueAlertViewModel light in _sortableAlerts)
-                Alerts.Add(light);
+            foreach (TextValueAlertViewModel alert in _sortableAlerts)
+                Alerts.Add(alert);
         }
 
 
         // Alert Operations
 
-        public void AddAlert(TextValueAlertViewModel light)
+        public void AddAlert(TextValueAlertViewModel alert)
         {
-            _sortableAlerts.Add(light);
+            _sortableAlerts.Add(alert);
             UpdateView();
         }
 
-        public void RemoveAlert(TextValueAlertViewModel light)
+        public void RemoveAlert(TextValueAlertViewModel alert)
         {
-            _sortableAlerts.Remove(light);
+            _sortableAlerts.Remove(alert);
             UpdateView();
         }
 
