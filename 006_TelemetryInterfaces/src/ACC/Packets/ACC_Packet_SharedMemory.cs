@@ -406,13 +406,12 @@ namespace TelemetryInterfaces.ACC.Packets
                                         CurrentPosition, LastSectorTime, CurrentLapInvalid, IsInPit);
                                     break;
                                 case 3:
-                                    // Despite the variable name, this value is stored as sector 2.
                                     // The subtraction treats LastSectorTime at sector-3 entry as
                                     // time since lap start. For example, 62.4 s minus a stored
                                     // sector 1 of 30.1 s gives 32.3 s.
-                                    var lastSector3Time = LastSectorTime - driver.CurrentSector1Time;
+                                    var lastSector2Time = LastSectorTime - driver.CurrentSector1Time;
                                     driver.UpdateCurrentLapSectorTime(CurrentLapNumber, 2, 
-                                        CurrentPosition, lastSector3Time, CurrentLapInvalid, IsInPit);
+                                        CurrentPosition, lastSector2Time, CurrentLapInvalid, IsInPit);
                                     break;
                             }
 

@@ -14,24 +14,24 @@ namespace TelemetryInterfaces.ACCUDP.Helpers
         public static string ExtractString(byte[] source, bool bApplyFormatting)
         {
             // Encoding.Unicode is UTF-16 little-endian, so each character takes two bytes.
-            string sLap = Encoding.Unicode.GetString(source);
-            int index = sLap.IndexOf('%');
+            string result = Encoding.Unicode.GetString(source);
+            int index = result.IndexOf('%');
 
             if (index > -1)
             {
                 // Without a '%', the whole buffer is kept, padding included.
-                sLap = sLap.Substring(0, index);
+                result = result.Substring(0, index);
             }
 
             if (!bApplyFormatting)
             {
-                return sLap;
+                return result;
             }
 
-            sLap = sLap.Replace('_', ' ');
+            result = result.Replace('_', ' ');
             // "ferrari_488_gt3" becomes "Ferrari 488 Gt3". Words in all capitals are left
             // unchanged.
-            return _textInfo.ToTitleCase(sLap);
+            return _textInfo.ToTitleCase(result);
         }
     }
 }

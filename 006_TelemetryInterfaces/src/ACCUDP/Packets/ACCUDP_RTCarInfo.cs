@@ -382,7 +382,7 @@ namespace TelemetryInterfaces.ACCUDP.Packets
             {
                 var player = telemetry.Drivers[playerName];
 
-                byte currentSector = 0;
+                byte currentPosition = 0;
                 bool currentLapInvalid = false;
 
                 player.CurrentLapNum = LapNumber;
@@ -404,11 +404,11 @@ namespace TelemetryInterfaces.ACCUDP.Packets
                 // it is skipped.
                 if (LapNumber > 1)
                 {
-                    player.UpdatePreviousLap(LastLapTime, currentSector, null, null, true);
+                    player.UpdatePreviousLap(LastLapTime, currentPosition, null, null, true);
                 }
 
                 // This function manages all valid sector times for us - not the game.
-                player.UpdateCurrentLapSectorTime(LapNumber, 1, currentSector, 0.0M, currentLapInvalid, _bIsInPit);
+                player.UpdateCurrentLapSectorTime(LapNumber, 1, currentPosition, 0.0M, currentLapInvalid, _bIsInPit);
 
                 // The player is placed first in race order, which matches the single-player count
                 // set above.

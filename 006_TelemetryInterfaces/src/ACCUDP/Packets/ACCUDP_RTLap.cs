@@ -92,17 +92,17 @@ namespace TelemetryInterfaces.ACCUDP.Packets
             }
 
             // The entry is guaranteed to exist here, because a missing one was just added above.
-            var player = telemetry.Drivers[driverName];
-            player.Car.CarRaceNumber = CarIdentifierNumber.ToString();
+            var driver = telemetry.Drivers[driverName];
+            driver.Car.CarRaceNumber = CarIdentifierNumber.ToString();
 
-            player.CurrentLapNum = LapNumber;
-            player.CurrentSectorNum = 1;
-            player.CurrentLapTime = LapTime; // Current lap time (ToString mm:ss.mmm).
-            player.CurrentLapInvalid = false;
+            driver.CurrentLapNum = LapNumber;
+            driver.CurrentSectorNum = 1;
+            driver.CurrentLapTime = LapTime; // Current lap time (ToString mm:ss.mmm).
+            driver.CurrentLapInvalid = false;
 
-            player.CurrentSector1Time = 0.0M; // Current lap sector Time (ToString mm:ss.mmm).
-            player.CurrentSector2Time = 0.0M; // Current lap sector Time (ToString mm:ss.mmm).
-            player.CurrentSector3Time = 0.0M; // Current lap sector Time (ToString mm:ss.mmm).
+            driver.CurrentSector1Time = 0.0M; // Current lap sector Time (ToString mm:ss.mmm).
+            driver.CurrentSector2Time = 0.0M; // Current lap sector Time (ToString mm:ss.mmm).
+            driver.CurrentSector3Time = 0.0M; // Current lap sector Time (ToString mm:ss.mmm).
         }
 
         /// <summary>

@@ -20,10 +20,10 @@ namespace TelemetryInterfaces.ACUDP.Helpers
             string result = Encoding.Unicode.GetString(source);
             // The text is cut at the first '%'. Without one, the whole decoded buffer is returned,
             // including any padding.
-            int firstNull = result.IndexOf('%');
-            if (firstNull > -1)
+            int terminatorIndex = result.IndexOf('%');
+            if (terminatorIndex > -1)
             {
-                result = result.Substring(0, firstNull);
+                result = result.Substring(0, terminatorIndex);
             }
 
             if (!bApplyFormatting)

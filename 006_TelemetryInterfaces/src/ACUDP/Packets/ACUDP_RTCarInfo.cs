@@ -394,8 +394,8 @@ namespace TelemetryInterfaces.ACUDP.Packets
 
                 // The packet has no sector data, so the lap is treated as one sector with zero
                 // sector times.
-                byte trackedDriverSectorNumber = 0;
-                bool trackedDriverIsNewSector = false;
+                byte trackedDriverPosition = 0;
+                bool trackedDriverLapInvalid = false;
                 byte currentLapSectorNum = 1;
 
                 trackedDriver.CurrentLapNum = this.LapNumber;
@@ -415,10 +415,10 @@ namespace TelemetryInterfaces.ACUDP.Packets
                 // onward.
                 if (this.LapNumber > 1)
                 {
-                    trackedDriver.UpdatePreviousLap(this.LastLapTime, trackedDriverSectorNumber, null);
+                    trackedDriver.UpdatePreviousLap(this.LastLapTime, trackedDriverPosition, null);
                 }
 
-                trackedDriver.UpdateCurrentLapSectorTime(this.LapNumber, currentLapSectorNum, trackedDriverSectorNumber, 0, trackedDriverIsNewSector, this._bIsInPit);
+                trackedDriver.UpdateCurrentLapSectorTime(this.LapNumber, currentLapSectorNum, trackedDriverPosition, 0, trackedDriverLapInvalid, this._bIsInPit);
 
                 // Only one player is reported, so the tracked driver always fills the first
                 // race-order slot.

@@ -13,7 +13,7 @@ namespace TelemetryInterfaces.PCARS1.Packets
         {
             // The packet must be exactly 1028 bytes: header, one offset byte and 16 names of 64
             // bytes (1024), which leaves 3 bytes for the header.
-            if (r.BaseStream.Length != 1028)
+            if (r.BaseStream.Length != _PACKET_STRINGSADDITIONAL_SIZE_)
                 throw new InvalidDataException(
                     $"PCARS1_Packet_StringsAdditional(r): Unexpected stream length! {r.BaseStream.Length} != {_PACKET_STRINGSADDITIONAL_SIZE_}");
 
@@ -27,7 +27,7 @@ namespace TelemetryInterfaces.PCARS1.Packets
                 Participants[i] = new PCARS1_ParticipantNameHelper(index, PCARS1_StringHelper.CleanString(r.ReadBytes(64), $"Driver {index + 1}", false));
             }
 
-            if (r.BaseStream.Position != 1028)
+            if (r.BaseStream.Position != _PACKET_STRINGSADDITIONAL_SIZE_)
                 throw new InvalidDataException(
                     $"PCARS1_Packet_StringsAdditional(r): Unexpected stream position! {r.BaseStream.Position} != {_PACKET_STRINGSADDITIONAL_SIZE_}");
         }

@@ -25,7 +25,7 @@ namespace TelemetryInterfaces.PCARS2.Packets
             if (r.BaseStream.Length != _PACKET_TIME_STATS_DATA_SIZE_)
                 throw new InvalidDataException(string.Format("PCARS2_Struct_sTimeStatsData(r): Unexpected stream length! {0} != {1}", r.BaseStream.Length, _PACKET_TIME_STATS_DATA_SIZE_));
             PopulateHeader(r);
-            if (r.BaseStream.Position != 12)
+            if (r.BaseStream.Position != PCARS2_PacketConstants._PACKET_HEADER_SIZE_)
                 throw new Exception("PCARS2_Struct_sTimeStatsData(r): Unexpected stream position, expected header to have been read!");
             sParticipantsChangedTimestamp = r.ReadUInt32();
             for (int p = 0; p < 32; p++)
@@ -66,35 +66,34 @@ namespace TelemetryInterfaces.PCARS2.Packets
                 PCARS2_sParticipantStatsInfo ParticipantInfo = Participants[i];
 
                 //Create slot for driver if it doesn't exist
-                Driver laster;
+                Driver driver;
                 if (!telemetry.Drivers.ContainsKey(ParticipantInfo.DriverID))
                 {
-                    bool Player = false;
-                    telemetry.Drivers.Add(ParticipantInfo.DriverID, new Driver(ParticipantInfo.DriverID, "Driver " + ParticipantInfo.DriverID, Player));
+                    telemetry.Drivers.Add(ParticipantInfo.DriverID, new Driver(ParticipantInfo.DriverID, "Driver " + ParticipantInfo.DriverID, false));
                 }
                 // CurrentSectorNum and CurrentLapNum come from the timings packet. LastSectorTime
                 // therefore belongs to the sector before the current one: in sector 2 it is sector
                 // 1's time.
-                laster = telemetry.Drivers[ParticipantInfo.DriverID];
+                driver = telemetry.Drivers[ParticipantInfo.DriverID];
 
                 //current sector
-                if (laster.CurrentSectorNum == 2
+                if (driver.CurrentSectorNum == 2
                     && ParticipantInfo.LastSectorTime > 0)
-                    laster.GetOrCreateLapInfo(laster.CurrentLapNum).Sector1Time = ParticipantInfo.LastSectorTime;
-                else if (laster.CurrentSectorNum == 3
+                    driver.GetOrCreateLapInfo(driver.CurrentLapNum).Sector1Time = ParticipantInfo.LastSectorTime;
+                else if (driver.CurrentSectorNum == 3
                     && ParticipantInfo.LastSectorTime > 0)
-                    laster.GetOrCreateLapInfo(laster.CurrentLapNum).Sector2Time = ParticipantInfo.LastSectorTime;
+                    driver.GetOrCreateLapInfo(driver.CurrentLapNum).Sector2Time = ParticipantInfo.LastSectorTime;
 
                 //Minisector 1 is not the same as Sector 3.  The Sector 3 time does not get sent until the lap is completed (so pit laps will have no sector 3 time)
-                else if (laster.CurrentSectorNum == 1
-                    && laster.CurrentLapNum > 1)
+                else if (driver.CurrentSectorNum == 1
+                    && driver.CurrentLapNum > 1)
                 {
                     // Back in sector 1 on lap 2 or later, the last sector and last lap times close
                     // out the previous lap and feed the theoretical best.
-                    LapInfo OldLapInfo = laster.GetOrCreateLapInfo(laster.CurrentLapNum - 1);
+                    LapInfo OldLapInfo = driver.GetOrCreateLapInfo(driver.CurrentLapNum - 1);
                     OldLapInfo.Sector3Time = ParticipantInfo.LastSectorTime;
                     OldLapInfo.LapTime = ParticipantInfo.LastLapTime;
-                    laster.TheoreticalBestLap.UpdateTimingAsTheoreticalBest(OldLapInfo.Sector1Time, OldLapInfo.Sector2Time, OldLapInfo.Sector3Time);
+                    driver.TheoreticalBestLap.UpdateTimingAsTheoreticalBest(OldLapInfo.Sector1Time, OldLapInfo.Sector2Time, OldLapInfo.Sector3Time);
                 }
 
                 //session best lap
@@ -102,22 +101,22 @@ namespace TelemetryInterfaces.PCARS2.Packets
                 {
                     // A LapTime of zero means no best is recorded yet, so the first positive
                     // fastest time always fills it.
-                    if (laster.SessionBestLap.LapTime == 0 
-                        || ParticipantInfo.FastestLapTime < laster.SessionBestLap.LapTime)
-                        laster.SessionBestLap.UpdateTiming(0, ParticipantInfo.FastestLapTime, ParticipantInfo.FastestSector1Time, ParticipantInfo.FastestSector2Time, ParticipantInfo.FastestSector3Time, false);
+                    if (driver.SessionBestLap.LapTime == 0 
+                        || ParticipantInfo.FastestLapTime < driver.SessionBestLap.LapTime)
+                        driver.SessionBestLap.UpdateTiming(0, ParticipantInfo.FastestLapTime, ParticipantInfo.FastestSector1Time, ParticipantInfo.FastestSector2Time, ParticipantInfo.FastestSector3Time, false);
                 }
 
                 //personal best lap
                 if (ParticipantInfo.FastestLapTime > 0)
                 {
-                    if (laster.PersonalBestLap.LapTime == 0 
-                        || ParticipantInfo.FastestLapTime < laster.PersonalBestLap.LapTime)
-                        laster.PersonalBestLap.UpdateTiming(0, ParticipantInfo.FastestLapTime, ParticipantInfo.FastestSector1Time, ParticipantInfo.FastestSector2Time, ParticipantInfo.FastestSector3Time, false);
+                    if (driver.PersonalBestLap.LapTime == 0 
+                        || ParticipantInfo.FastestLapTime < driver.PersonalBestLap.LapTime)
+                        driver.PersonalBestLap.UpdateTiming(0, ParticipantInfo.FastestLapTime, ParticipantInfo.FastestSector1Time, ParticipantInfo.FastestSector2Time, ParticipantInfo.FastestSector3Time, false);
                 }
 
                 //theoretical best lap
                 if (ParticipantInfo.FastestLapTime > 0)
-                    laster.TheoreticalBestLap.UpdateTimingAsTheoreticalBest(ParticipantInfo.FastestSector1Time, ParticipantInfo.FastestSector2Time, ParticipantInfo.FastestSector3Time);                
+                    driver.TheoreticalBestLap.UpdateTimingAsTheoreticalBest(ParticipantInfo.FastestSector1Time, ParticipantInfo.FastestSector2Time, ParticipantInfo.FastestSector3Time);                
             }
         }
     }

@@ -44,7 +44,7 @@ namespace TelemetryInterfaces.PCARS2.Packets
             if (r.BaseStream.Length != PCARS2_PacketBase._PACKET_TIMINGS_DATA_SIZE_)
                 throw new System.IO.InvalidDataException(string.Format("PCARS2_Struct_sTimingsData(r): Unexpected stream length! {0} != {1}", r.BaseStream.Length, _PACKET_TIMINGS_DATA_SIZE_));
             PopulateHeader(r);
-            if (r.BaseStream.Position != 12)
+            if (r.BaseStream.Position != PCARS2_PacketConstants._PACKET_HEADER_SIZE_)
                 throw new System.Exception("PCARS2_Struct_sTimingsData(r): Unexpected stream position, expected header to have been read!");
             NumParticipants = r.ReadSByte();
             ParticipantsChangedTimestamp = r.ReadUInt32();

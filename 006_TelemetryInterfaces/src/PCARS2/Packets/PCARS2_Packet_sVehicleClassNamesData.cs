@@ -23,7 +23,7 @@ namespace TelemetryInterfaces.PCARS2.Packets
                 throw new System.IO.InvalidDataException(string.Format("PCARS2_Struct_sVehicleClassNamesData(r): Unexpected stream length! {0} != {1}",
                     r.BaseStream.Length, _PACKET_VEHICLE_CLASS_NAMES_DATA_SIZE_));
             PopulateHeader(r);
-            if (r.BaseStream.Position != 12)
+            if (r.BaseStream.Position != PCARS2_PacketConstants._PACKET_HEADER_SIZE_)
                 throw new System.Exception("PCARS2_Struct_sVehicleClassNamesData(r): Unexpected stream position, expected header to have been read!");
             for (int p = 0; p < 60; p++)
             {
