@@ -720,7 +720,7 @@ namespace TelemetryRendering
                     // Scale the picture's natural bounds (CullRect) to the target rect, then
                     // translate to its top-left. Example: a 24×24 picture into a 48×12 rect gives
                     // scale 2 × 0.5.
-                    var scaledMatrix = SKMatrix.CreateScale((float)rect.Width / svg.Picture.CullRect.Width, (float)rect.Height / svg.Picture.CullRect.Height);
+                    var scaledMatrix = SKMatrix.CreateScale(rect.Width / svg.Picture.CullRect.Width, rect.Height / svg.Picture.CullRect.Height);
                     scaledMatrix.TransX = rect.Left;
                     scaledMatrix.TransY = rect.Top;
 

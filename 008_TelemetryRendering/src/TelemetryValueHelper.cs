@@ -1827,7 +1827,7 @@ namespace TelemetryRendering
                             // This keeps the sign used in the text form. A car ahead returns minus
                             // the number of laps or minus the time gap, and having no gap returns
                             // 0.
-                            return (decimal)(-Math.Abs(telemetry.Player.DeltaDriverAheadLaps));
+                            return -Math.Abs(telemetry.Player.DeltaDriverAheadLaps);
                         }
 
                         if (telemetry.Player.DeltaDriverAhead > 0)
@@ -1845,7 +1845,7 @@ namespace TelemetryRendering
                         {
                             // A car behind returns a positive number of laps or a positive time
                             // gap, mirroring DriverAheadDelta.
-                            return (decimal)Math.Abs(telemetry.Player.DeltaDriverBehindLaps);
+                            return Math.Abs(telemetry.Player.DeltaDriverBehindLaps);
                         }
 
                         if (telemetry.Player.DeltaDriverBehind < 0)

@@ -147,8 +147,8 @@ namespace TelemetryRendering.LayoutEntities
             int cCentreX = (512);
             int cCentreY = (512);
 
-            int cMaxRadius = (int)(512 * 0.74m); // vach that meets where the speed names should be placed
-            int cMinRadius = (int)(512 * 0.80m);
+            int cTickInnerRadius = (int)(512 * 0.74m); // vach that meets where the speed names should be placed
+            int cTickOuterRadius = (int)(512 * 0.80m);
 
             int cMaxSpeed = MaxSpeed; // units per hour
 
@@ -168,7 +168,7 @@ namespace TelemetryRendering.LayoutEntities
             _baseRotation = ComponentParams.StartAngle;
             // Degrees per speed unit, which is the tick angle times 0.4. For example, 2.10 * 0.4 =
             // 0.84, and 320 * 0.84 = 268.8, so the needle's full scale matches the last tick.
-            _needleRatio = ((double)cAngle * 8.0) * 0.05;
+            _needleRatio = (cAngle * 8.0) * 0.05;
 
             double cNumberMultiplier = (Math.PI / 180.0);
 
@@ -201,7 +201,7 @@ namespace TelemetryRendering.LayoutEntities
 
                     // Both ends lie on the same ray, so each tick is a radial line from 378 px to
                     // 409 px out from the centre.
-                    canvas.DrawLine(cCentreX + x0 * cMaxRadius, cCentreY + y0 * cMaxRadius, cCentreX + x1 * cMinRadius, cCentreY + y1 * cMinRadius, aPainter);
+                    canvas.DrawLine(cCentreX + x0 * cTickInnerRadius, cCentreY + y0 * cTickInnerRadius, cCentreX + x1 * cTickOuterRadius, cCentreY + y1 * cTickOuterRadius, aPainter);
 
                     const int rrOffset = 8;
 
@@ -224,7 +224,7 @@ namespace TelemetryRendering.LayoutEntities
 
                         // Labels are centred 314 px from the centre, inside the ticks, in an 80 x
                         // 80 box.
-                        int rly = cMaxRadius - 64;
+                        int rly = cTickInnerRadius - 64;
                         int digitFontSize = 40;
 
                         using (var strPainter = baseCanvas.GetStringPainter(intervals.ToString(), TextEntity.Font_Default, digitFontSize, new SKColor(25, 25, 25), true, false))
@@ -460,8 +460,8 @@ namespace TelemetryRendering.LayoutEntities
             if (_redLED == null || _yellowLED == null)
             {
                 // prevent dup builds since we change the 'look' often
-                int sX = (int)((decimal)160 * xScale);
-                int sY = (int)((decimal)160 * yScale);
+                int sX = (int)(160 * xScale);
+                int sY = (int)(160 * yScale);
 
                 _redLED = new SKBitmap(sX, sY);
                 _yellowLED = new SKBitmap(sX, sY);

@@ -347,20 +347,20 @@ namespace TelemetryRendering.LayoutEntities
 
             // Positions are scaled to output pixels and truncated to whole pixels; with xScale
             // 0.25 the gear box lands at x 96.
-            _yellowPos = new SKPoint((int)(((int)((decimal)_yellowPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
-            _redPos = new SKPoint((int)(((int)((decimal)_redPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
+            _yellowPos = new SKPoint((int)((decimal)_yellowPos.X * xScale), (int)((decimal)_redPos.Y * yScale));
+            _redPos = new SKPoint((int)((decimal)_redPos.X * xScale), (int)((decimal)_redPos.Y * yScale));
 
             _gearBaseRect = SKRect.Create(
-                                (int)(((int)((decimal)gearBasePos.X * xScale))),
-                                (int)(((int)((decimal)gearBasePos.Y * yScale))),
-                                (int)(((int)((decimal)gearSizeBase.Width * xScale))),
-                                (int)(((int)((decimal)gearSizeBase.Height * yScale))));
+                                (int)((decimal)gearBasePos.X * xScale),
+                                (int)((decimal)gearBasePos.Y * yScale),
+                                (int)((decimal)gearSizeBase.Width * xScale),
+                                (int)((decimal)gearSizeBase.Height * yScale));
 
             _speedBaseRect = SKRect.Create(
-                                (int)(((int)((decimal)speedBasePos.X * xScale))),
-                                (int)(((int)((decimal)speedBasePos.Y * yScale))),
-                                (int)(((int)((decimal)speedSizeBase.Width * xScale))),
-                                (int)(((int)((decimal)speedSizeBase.Height * yScale))));
+                                (int)((decimal)speedBasePos.X * xScale),
+                                (int)((decimal)speedBasePos.Y * yScale),
+                                (int)((decimal)speedSizeBase.Width * xScale),
+                                (int)((decimal)speedSizeBase.Height * yScale));
         }
 
 
@@ -397,20 +397,20 @@ namespace TelemetryRendering.LayoutEntities
                 RenderNotches(buildCanvas, canvas);
             }
            
-            _yellowPos = new SKPoint((int)(((int)((decimal)_yellowPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
-            _redPos = new SKPoint((int)(((int)((decimal)_redPos.X * xScale))), (int)(((int)((decimal)_redPos.Y * yScale))));
+            _yellowPos = new SKPoint((int)((decimal)_yellowPos.X * xScale), (int)((decimal)_redPos.Y * yScale));
+            _redPos = new SKPoint((int)((decimal)_redPos.X * xScale), (int)((decimal)_redPos.Y * yScale));
 
             _gearBaseRect = SKRect.Create(
-                                (int)(((int)((decimal)gearBasePos.X * xScale))),
-                                (int)(((int)((decimal)gearBasePos.Y * yScale))),
-                                (int)(((int)((decimal)gearSizeBase.Width * xScale))),
-                                (int)(((int)((decimal)gearSizeBase.Height * yScale))));
+                                (int)((decimal)gearBasePos.X * xScale),
+                                (int)((decimal)gearBasePos.Y * yScale),
+                                (int)((decimal)gearSizeBase.Width * xScale),
+                                (int)((decimal)gearSizeBase.Height * yScale));
 
             _speedBaseRect = SKRect.Create(
-                                (int)(((int)((decimal)speedBasePos.X * xScale))),
-                                (int)(((int)((decimal)speedBasePos.Y * yScale))),
-                                (int)(((int)((decimal)speedSizeBase.Width * xScale))),
-                                (int)(((int)((decimal)speedSizeBase.Height * yScale))));
+                                (int)((decimal)speedBasePos.X * xScale),
+                                (int)((decimal)speedBasePos.Y * yScale),
+                                (int)((decimal)speedSizeBase.Width * xScale),
+                                (int)((decimal)speedSizeBase.Height * yScale));
         }
 
         private void PreRender(RenderLayoutSkiaCanvasRendererBase canvas)
@@ -426,10 +426,10 @@ namespace TelemetryRendering.LayoutEntities
             _tachoForeground = new SKBitmap((int)bounds.Width, (int)bounds.Height, false);
 
             // Scales
-            var xScale = (decimal)_tachoBackground.Width / (decimal)1024;
+            var xScale = (decimal)_tachoBackground.Width / 1024;
             // Everything is composed at 1024x1024 and scaled down; a Width of 256 gives xScale
             // 0.25.
-            var yScale = (decimal)_tachoBackground.Height / (decimal)1024;
+            var yScale = (decimal)_tachoBackground.Height / 1024;
 
             // Create a square master buffer complete transparent and render at a base resolution of 1024
             using (var buildBuffer = new SKBitmap(1024, 1024, false))

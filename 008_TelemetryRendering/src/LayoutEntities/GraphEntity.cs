@@ -58,9 +58,9 @@ namespace TelemetryRendering.LayoutEntities
             float x = X + xOffset, y = Y + yOffset;
 
             SKRect graphRect = SKRect.Create(x, y, Width, Height);
-            SKColor borderColor = SKColors.DarkGray, lineColor = SKColors.Gray, textColor = SKColors.White;
+            SKColor boundsFillColor = SKColors.DarkGray, lineColor = SKColors.Gray, textColor = SKColors.White;
 
-            canvas.DrawFilledRectangle(graphRect, lineColor, borderColor, borderLineWidth: 1);
+            canvas.DrawFilledRectangle(graphRect, lineColor, boundsFillColor, borderLineWidth: 1);
 
             canvas.DrawLine(graphRect.Left, graphRect.Top, graphRect.Left, graphRect.Bottom, lineColor, 1, null);
             canvas.DrawLine(graphRect.Left, graphRect.Top, graphRect.Right, graphRect.Top, lineColor, 1, null);

@@ -51,12 +51,12 @@ namespace TelemetryRendering.LayoutEntities
             float rectY = this.Y + yOffset;
             var r = SKRect.Create(rectX, rectY, this.Width, this.Height);
             var totalSupportedVal = RangeMaxValue - RangeMinValue;
-            int minWidth = 8;
+            int segmentCount = 8;
             int padding = (int)(_fontSize * 0.6);
             // This reduces to (width - padding) / 8, so there are always eight segments; the range
             // only cancels out. Example: width 100, height 16 gives padding 9 and segW 11.
-            int segW = (int)((r.Width - padding) / totalSupportedVal * (totalSupportedVal / minWidth));
-            int totalW = segW * minWidth;
+            int segW = (int)((r.Width - padding) / totalSupportedVal * (totalSupportedVal / segmentCount));
+            int totalW = segW * segmentCount;
             int lineStartX = (int)(r.Left + (padding / 2));
             // Line width grows by one pixel for every 150 pixels of bar.
             int widthScale = Math.Max(1, totalW / 150);

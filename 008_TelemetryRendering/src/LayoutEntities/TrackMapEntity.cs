@@ -413,7 +413,7 @@ namespace TelemetryRendering.LayoutEntities
             float angle;
             SKRect canvasRect;
             SKPoint pivot, offset;
-            float baseMarkerDiameter;
+            float markerZoom;
 
             if (zoomFactor == 0)
             {
@@ -456,7 +456,7 @@ namespace TelemetryRendering.LayoutEntities
 
             // Passing fit zoom over tracking zoom keeps markers the same size on screen as zoom
             // changes.
-            baseMarkerDiameter = !AutoTrack
+            markerZoom = !AutoTrack
                 ? 1f
                 : autoZoom / zoomFactor;
 
@@ -469,13 +469,13 @@ namespace TelemetryRendering.LayoutEntities
                 {
                     if (!_markers[i].IsFocused)
                     {
-                        RenderMarker(canvas, _markers[i], baseMarkerDiameter);
+                        RenderMarker(canvas, _markers[i], markerZoom);
                     }
                 }
 
                 if (_playerMarker != null)
                 {
-                    RenderMarker(canvas, _playerMarker, baseMarkerDiameter);
+                    RenderMarker(canvas, _playerMarker, markerZoom);
                 }
             }
         }

@@ -196,21 +196,21 @@ namespace TelemetryRendering.Layouts
 
             Components.ForEach(e =>
             {
-                int oX = (int)((decimal)e.Width * scale);
-                int oY = (int)((decimal)e.Height * scale);
+                int scaledWidth = (int)((decimal)e.Width * scale);
+                int scaledHeight = (int)((decimal)e.Height * scale);
 
                 // Sizes are rounded down to even numbers, presumably so halving gives whole
                 // pixels.
-                oX = oX - (oX % 2);
-                oY = oY - (oY % 2);
+                scaledWidth = scaledWidth - (scaledWidth % 2);
+                scaledHeight = scaledHeight - (scaledHeight % 2);
 
                 e.X = (int)((decimal)e.X * scale);
                 e.Y = (int)((decimal)e.Y * scale);
 
                 // A zero size stays zero; any other size is kept at least 1 so it never disappears
                 // after scaling.
-                e.Width = e.Width == 0 ? 0 : Math.Max(1, oX);
-                e.Height = e.Height == 0 ? 0 : Math.Max(1, oY);
+                e.Width = e.Width == 0 ? 0 : Math.Max(1, scaledWidth);
+                e.Height = e.Height == 0 ? 0 : Math.Max(1, scaledHeight);
 
                 e.Scale = scale;
             });

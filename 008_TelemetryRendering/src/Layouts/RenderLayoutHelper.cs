@@ -1755,7 +1755,7 @@ namespace TelemetryRendering.Layouts
                 var backgroundShiftIndicator = GetBackgroundShiftIndicator();
                 if (backgroundShiftIndicator != null)
                 {
-                    (backgroundShiftIndicator as IComponent).Render(canvas);
+                    backgroundShiftIndicator.Render(canvas);
                 }
 
                 // Render each component
