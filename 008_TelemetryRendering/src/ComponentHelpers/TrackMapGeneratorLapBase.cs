@@ -299,7 +299,7 @@ namespace TelemetryRendering.ComponentHelpers
 					else
 					{
 						uint lastTrelIndex = (uint)lastSampleWithData;
-						uint nextTrelIndex = (uint)nextSampleWithData;
+						uint nextTrelIndex = nextSampleWithData;
 
 						Update_Internal(i, InterpolateDouble(i, lastTrelIndex, nextTrelIndex, _x[lastTrelIndex], _x[nextTrelIndex]), 0, InterpolateDouble(i, lastTrelIndex, nextTrelIndex, _z[lastTrelIndex], _z[nextTrelIndex]));
 					}

@@ -1066,7 +1066,7 @@ namespace TelemetryRendering.Components
                 Height = (int)_baseHeight,
                 IsHidden = _hidden,
                 Anchor = _anchor,
-                ComponentParams = (object)ComponentParams,
+                ComponentParams = ComponentParams,
             };
         }
 

@@ -132,8 +132,8 @@ namespace TelemetryRendering.Components
 
             // Left wheels sit at source x 0 and right wheels at source x 600 of the 720-wide
             // image, so a 120-wide front wheel reaches the right edge.
-            int iRearX = iIconWidth + (int)(0M * dScaleWidth);
-            int iFrontX = iIconWidth + (int)(600M * dScaleWidth);
+            int iLeftX = iIconWidth + (int)(0M * dScaleWidth);
+            int iRightX = iIconWidth + (int)(600M * dScaleWidth);
             int iFrontY = (int)(54M * dScaleHeight);
             int iRearY = (int)(1036M * dScaleHeight);
 
@@ -142,31 +142,31 @@ namespace TelemetryRendering.Components
                 "resource://TelemetryRendering.Resources.drivetrain.png");
 
             _frontLeft = new ImageEntity(
-                iRearX, iFrontY, iWheelIconWidth, iWheelIconHeight,
+                iLeftX, iFrontY, iWheelIconWidth, iWheelIconHeight,
                 "resource://TelemetryRendering.Resources.drivetrain_front_wheel.png");
             // The left wheels reuse the right-hand image mirrored. The tinted copies share the
             // same position and size, so a tint overlays its wheel exactly.
             _frontLeft.FlipX = true;
             _frontRight = new ImageEntity(
-                iFrontX, iFrontY, iWheelIconWidth, iWheelIconHeight,
+                iRightX, iFrontY, iWheelIconWidth, iWheelIconHeight,
                 "resource://TelemetryRendering.Resources.drivetrain_front_wheel.png");
 
             // Every tinted wheel starts with the 80 °C colour (green), but this tint is replaced
             // on each update and the images stay hidden until a wheel locks or spins.
             SKColor? tyreTempColor = GetTyreTemperatureColor(80);
             _frontLeftTinted = new ImageEntity(
-                iRearX, iFrontY, iWheelIconWidth, iWheelIconHeight,
+                iLeftX, iFrontY, iWheelIconWidth, iWheelIconHeight,
                 "resource://TelemetryRendering.Resources.drivetrain_front_wheel_white.png", tyreTempColor);
             _frontLeftTinted.FlipX = true;
             _frontRightTinted = new ImageEntity(
-                iFrontX, iFrontY, iWheelIconWidth, iWheelIconHeight,
+                iRightX, iFrontY, iWheelIconWidth, iWheelIconHeight,
                 "resource://TelemetryRendering.Resources.drivetrain_front_wheel_white.png", tyreTempColor);
             _rearLeftTinted = new ImageEntity(
-                iRearX, iRearY, iRearWheelWidth, iRearWheelHeight,
+                iLeftX, iRearY, iRearWheelWidth, iRearWheelHeight,
                 "resource://TelemetryRendering.Resources.drivetrain_rear_wheel_white.png", tyreTempColor);
             _rearLeftTinted.FlipX = true;
             _rearRightTinted = new ImageEntity(
-                iFrontX - 10, iRearY, iRearWheelWidth, iRearWheelHeight,
+                iRightX - 10, iRearY, iRearWheelWidth, iRearWheelHeight,
                 "resource://TelemetryRendering.Resources.drivetrain_rear_wheel_white.png", tyreTempColor);
             //tint
             _frontLeftTinted.Visible = false;

@@ -89,11 +89,11 @@ namespace TelemetryRendering.Components
             // Fit the 520x1300 raw car image inside the component, leaving 16 px of height spare.
             // Aspect is 0.4, so a 500x650 component gets 500/0.4 = 1250 px height by width, which
             // exceeds 634, so the height-bound size is used: 253x634.
-            var ri_aspSize = (float)MFD_RawImageSize.Width / (float)MFD_RawImageSize.Height;
-            var size_wc = (float)Width;
-            var size_hfw = (float)((float)Width / ri_aspSize);
-            var size_wth = (float)((float)(Height - 16) * ri_aspSize);
-            var size_h = (float)(Height - 16);
+            var ri_aspSize = MFD_RawImageSize.Width / MFD_RawImageSize.Height;
+            var size_wc = Width;
+            var size_hfw = Width / ri_aspSize;
+            var size_wth = (Height - 16) * ri_aspSize;
+            var size_h = Height - 16;
 
             // Use the full width only when the height that follows from it fits in Height - 16;
             // otherwise take the full spare height and derive the width from it. Both lines must
@@ -137,7 +137,7 @@ namespace TelemetryRendering.Components
             // Keep the dot size even so the later halving for vertical centring stays in whole
             // pixels.
             refl_sz_px -= refl_sz_px % 2;
-            var refl_w_px = (int)(ri_x_px - iwhsize_px);
+            var refl_w_px = ri_x_px - iwhsize_px;
             // Trim the line length to a whole number of dots so the dotted line does not end in a
             // partial dot.
             refl_w_px -= refl_w_px % refl_sz_px;
@@ -145,16 +145,16 @@ namespace TelemetryRendering.Components
 
             // Left lines start one dot past the left gauge's right edge. Right lines start one dot
             // inside the right gauge's left edge and run leftwards toward the car.
-            var refl_xf_px = (int)(refl_x_px + availw_px) + refl_sz_px;
-            var refl_xb_px = (int)(refr_x_px) - refl_sz_px;
-            var refl_yf_px = (int)(reft_y_px) + iwhsize_px - refl_hsz_px / 2;
-            var refl_yr_px = (int)(refb_y_px) + iwhsize_px - refl_hsz_px / 2;
+            var refl_xf_px = refl_x_px + availw_px + refl_sz_px;
+            var refl_xb_px = refr_x_px - refl_sz_px;
+            var refl_yf_px = reft_y_px + iwhsize_px - refl_hsz_px / 2;
+            var refl_yr_px = refb_y_px + iwhsize_px - refl_hsz_px / 2;
 
             var refl_color = new SKColor(59, 85, 106);
             // Both y values end up at the gauge centre rows: offset minus half height plus half
             // height. A change to refl_hsz_px therefore does not move the lines.
-            var refl_yfe_px = (int)(refl_yf_px + (refl_hsz_px / 2));
-            var refl_yrc_px = (int)(refl_yr_px + (refl_hsz_px / 2));
+            var refl_yfe_px = refl_yf_px + (refl_hsz_px / 2);
+            var refl_yrc_px = refl_yr_px + (refl_hsz_px / 2);
 
             var refl_effect = new PathEffect(PathEffect.LineEffect.Dots, refl_sz_px);
 
@@ -482,32 +482,32 @@ namespace TelemetryRendering.Components
             // Visibility is toggled only when the resizing state changes or on the first render
             // after layout. Null forces the first pass, and CreateComponentLayout resets it so a
             // rebuilt layout gets its visibility applied again.
-            var nIs = EditMode == ComponentEditMode.Resizing;
-            if (_bLastIsResizing == null || nIs != (bool)_bLastIsResizing)
+            var isResizing = EditMode == ComponentEditMode.Resizing;
+            if (_bLastIsResizing == null || isResizing != (bool)_bLastIsResizing)
             {
-                _bLastIsResizing = nIs;
+                _bLastIsResizing = isResizing;
                 // While resizing, the whole-layer outlines replace the part crops. The crops were
                 // cut at the old size and would be misplaced until the layout is rebuilt.
-                _tiresAndEngine.Visible = nIs;
-                _bodyWork1.Visible = nIs;
-                _bodyWork2.Visible = nIs;
-                _brakeDiscFL.Visible = !nIs;
-                _brakeDiscFR.Visible = !nIs;
-                _brakeDiscRL.Visible = !nIs;
-                _brakeDiscRR.Visible = !nIs;
-                _diffuser.Visible = !nIs;
-                _engine.Visible = !nIs;
-                _floor.Visible = !nIs;
-                _floor2.Visible = !nIs;
-                _frontWingLeft.Visible = !nIs;
-                _frontWingRight.Visible = !nIs;
-                _gearbox.Visible = !nIs;
-                _rearWing.Visible = !nIs;
-                _sidepods.Visible = !nIs;
-                _tyreFL.Visible = !nIs;
-                _tyreFR.Visible = !nIs;
-                _tyreRL.Visible = !nIs;
-                _tyreRR.Visible = !nIs;
+                _tiresAndEngine.Visible = isResizing;
+                _bodyWork1.Visible = isResizing;
+                _bodyWork2.Visible = isResizing;
+                _brakeDiscFL.Visible = !isResizing;
+                _brakeDiscFR.Visible = !isResizing;
+                _brakeDiscRL.Visible = !isResizing;
+                _brakeDiscRR.Visible = !isResizing;
+                _diffuser.Visible = !isResizing;
+                _engine.Visible = !isResizing;
+                _floor.Visible = !isResizing;
+                _floor2.Visible = !isResizing;
+                _frontWingLeft.Visible = !isResizing;
+                _frontWingRight.Visible = !isResizing;
+                _gearbox.Visible = !isResizing;
+                _rearWing.Visible = !isResizing;
+                _sidepods.Visible = !isResizing;
+                _tyreFL.Visible = !isResizing;
+                _tyreFR.Visible = !isResizing;
+                _tyreRL.Visible = !isResizing;
+                _tyreRR.Visible = !isResizing;
             }
             
             // The car layers are drawn first and the gauges after, so the gauges sit on top.

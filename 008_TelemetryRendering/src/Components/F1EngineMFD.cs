@@ -66,11 +66,11 @@ namespace TelemetryRendering.Components
 
             // Fit the 520x1300 raw car image inside the component, leaving 16 px of height spare,
             // the same way as the damage page: a 500x650 component gets a 253x634 image.
-            var ri_aspSize = (float)MFD_RawImageSize.Width / (float)MFD_RawImageSize.Height;
-            var size_wc = (float)Width;
-            var size_hfw = (float)((float)Width / ri_aspSize);
-            var size_wth = (float)((float)(Height - 16) * ri_aspSize);
-            var size_h = (float)(Height - 16);
+            var ri_aspSize = MFD_RawImageSize.Width / MFD_RawImageSize.Height;
+            var size_wc = Width;
+            var size_hfw = Width / ri_aspSize;
+            var size_wth = (Height - 16) * ri_aspSize;
+            var size_h = Height - 16;
 
             int ri_w_px = size_hfw <= (Height - 16) ? (int)size_wc : (int)size_wth;
             int ri_h_px = size_hfw <= (Height - 16) ? (int)size_hfw : (int)size_h;
@@ -103,8 +103,8 @@ namespace TelemetryRendering.Components
             // The engine line runs from one dot past the left gauge to the left edge of the engine
             // crop (x 160 of 520); the gearbox line from one dot inside the right gauge to the
             // right edge of the gearbox crop (x 360). Both are trimmed to whole dots.
-            var refl_xe_px = (int)(refl_x_px + availw_px) + refl_sz_px;
-            var refl_xg_px = (int)(refr_x_px) - refl_sz_px;
+            var refl_xe_px = refl_x_px + availw_px + refl_sz_px;
+            var refl_xg_px = refr_x_px - refl_sz_px;
             var refl_we_px = ri_x_px + (int)(ri_w_px * 160 / MFD_RawImageSize.Width) - refl_xe_px;
             var refl_wg_px = refl_xg_px - (ri_x_px + (int)(ri_w_px * 360 / MFD_RawImageSize.Width));
             refl_we_px -= refl_we_px % refl_sz_px;
@@ -255,13 +255,13 @@ namespace TelemetryRendering.Components
 
             // While resizing, the whole sprite sheet replaces the two crops, which were cut at the
             // old size; visibility changes only when the resizing state does.
-            var nIs = EditMode == ComponentEditMode.Resizing;
-            if (_bLastIsResizing == null || nIs != (bool)_bLastIsResizing)
+            var isResizing = EditMode == ComponentEditMode.Resizing;
+            if (_bLastIsResizing == null || isResizing != (bool)_bLastIsResizing)
             {
-                _bLastIsResizing = nIs;
-                _tiresAndEngine.Visible = nIs;
-                _engine.Visible = !nIs;
-                _gearbox.Visible = !nIs;
+                _bLastIsResizing = isResizing;
+                _tiresAndEngine.Visible = isResizing;
+                _engine.Visible = !isResizing;
+                _gearbox.Visible = !isResizing;
             }
 
             // The car layers are drawn first and the gauges after, so the gauges sit on top.

@@ -204,8 +204,8 @@ namespace TelemetryRendering.Components
             // outside it: left of the left icon, right of the right icon.
             int txt_tireCarcassPosX1 = tempIconPosX1 + (isTallComponent ? (tempIconSize / 2 - tempTextWidthEngine / 2) : (-tempTextWidthEngine));
             int txt_tireCarcassPosX2 = tempIconPosX2 + (isTallComponent ? (tempIconSize / 2 - tempTextWidthEngine / 2) : (tempIconSize));
-            int txt_tireCarcassPosY1 = tempFrontRearY1 + (isTallComponent ? ((int)(tempIconSize / 2) + tempTextHeight) : 0);
-            int txt_tireCarcassPosY2 = tempFrontRearY2 + (isTallComponent ? ((int)(tempIconSize / 2) + tempTextHeight) : 0) - (isTallComponent ? tempIconSize / 2 : 0);
+            int txt_tireCarcassPosY1 = tempFrontRearY1 + (isTallComponent ? (tempIconSize / 2 + tempTextHeight) : 0);
+            int txt_tireCarcassPosY2 = tempFrontRearY2 + (isTallComponent ? (tempIconSize / 2 + tempTextHeight) : 0) - (isTallComponent ? tempIconSize / 2 : 0);
 
             // Icons, labels and lines only show when they fit in the gap beside the car art. In a
             // tall widget the left label must end before imageX; in a wide one the left icon must.
@@ -735,22 +735,22 @@ namespace TelemetryRendering.Components
             _lastUpdateDateTimeUTC = DateTime.UtcNow;
 
             // Set Tint for visible elements
-            _brakeDiscFL.Tint = GetBrakeTempColor((int)((CarCommonBase)telemetry.Car).FrontLeft.BrakeTempC);
-            _brakeDiscFR.Tint = GetBrakeTempColor((int)((CarCommonBase)telemetry.Car).FrontRight.BrakeTempC);
-            _brakeDiscRL.Tint = GetBrakeTempColor((int)((CarCommonBase)telemetry.Car).RearLeft.BrakeTempC);
-            _brakeDiscRR.Tint = GetBrakeTempColor((int)((CarCommonBase)telemetry.Car).RearRight.BrakeTempC);
+            _brakeDiscFL.Tint = GetBrakeTempColor((int)telemetry.Car.FrontLeft.BrakeTempC);
+            _brakeDiscFR.Tint = GetBrakeTempColor((int)telemetry.Car.FrontRight.BrakeTempC);
+            _brakeDiscRL.Tint = GetBrakeTempColor((int)telemetry.Car.RearLeft.BrakeTempC);
+            _brakeDiscRR.Tint = GetBrakeTempColor((int)telemetry.Car.RearRight.BrakeTempC);
 
-            _engine.Tint = GetEngineTempColor((int)((CarCommonBase)telemetry.Car).WaterTempC);
+            _engine.Tint = GetEngineTempColor((int)telemetry.Car.WaterTempC);
 
-            _tyreCarcassFL.Tint = GetTyreCarcassTempColor((int)((CarCommonBase)telemetry.Car).FrontLeft.TyreTempC);
-            _tyreCarcassFR.Tint = GetTyreCarcassTempColor((int)((CarCommonBase)telemetry.Car).FrontRight.TyreTempC);
-            _tyreCarcassRL.Tint = GetTyreCarcassTempColor((int)((CarCommonBase)telemetry.Car).RearLeft.TyreTempC);
-            _tyreCarcassRR.Tint = GetTyreCarcassTempColor((int)((CarCommonBase)telemetry.Car).RearRight.TyreTempC);
+            _tyreCarcassFL.Tint = GetTyreCarcassTempColor((int)telemetry.Car.FrontLeft.TyreTempC);
+            _tyreCarcassFR.Tint = GetTyreCarcassTempColor((int)telemetry.Car.FrontRight.TyreTempC);
+            _tyreCarcassRL.Tint = GetTyreCarcassTempColor((int)telemetry.Car.RearLeft.TyreTempC);
+            _tyreCarcassRR.Tint = GetTyreCarcassTempColor((int)telemetry.Car.RearRight.TyreTempC);
 
-            _tyreSurfaceFL.Tint = GetTyreSurfaceTempColor((int)((CarCommonBase)telemetry.Car).FrontLeft.TyreSurfaceTempC);
-            _tyreSurfaceFR.Tint = GetTyreSurfaceTempColor((int)((CarCommonBase)telemetry.Car).FrontRight.TyreSurfaceTempC);
-            _tyreSurfaceRL.Tint = GetTyreSurfaceTempColor((int)((CarCommonBase)telemetry.Car).RearLeft.TyreSurfaceTempC);
-            _tyreSurfaceRR.Tint = GetTyreSurfaceTempColor((int)((CarCommonBase)telemetry.Car).RearRight.TyreSurfaceTempC);
+            _tyreSurfaceFL.Tint = GetTyreSurfaceTempColor((int)telemetry.Car.FrontLeft.TyreSurfaceTempC);
+            _tyreSurfaceFR.Tint = GetTyreSurfaceTempColor((int)telemetry.Car.FrontRight.TyreSurfaceTempC);
+            _tyreSurfaceRL.Tint = GetTyreSurfaceTempColor((int)telemetry.Car.RearLeft.TyreSurfaceTempC);
+            _tyreSurfaceRR.Tint = GetTyreSurfaceTempColor((int)telemetry.Car.RearRight.TyreSurfaceTempC);
 
             // Icons copy the tint of the matching car piece so both always show the same band.
             // This must run after the pieces are tinted above.

@@ -63,7 +63,7 @@ namespace TelemetryRendering.Components
 
             _bg = new BackgroundEntity(0, 0, Width, Height, bg);
             _line = new BackgroundEntity(0, Height - 2, Width, 2, line);
-            _sessionName = new TextEntity((int)(margin), 0, sessionNameW, Height, 1.0f,
+            _sessionName = new TextEntity(margin, 0, sessionNameW, Height, 1.0f,
                 TextFontTypes.Default,
                 fontHeight, AlignmentMethods.Center, false);
             _sessionLapsOrTimeLeft = new TextEntity(Width - sessionLapsW - margin, 0, sessionLapsW, Height, 1.0f,

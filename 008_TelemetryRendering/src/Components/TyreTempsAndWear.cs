@@ -142,7 +142,7 @@ namespace TelemetryRendering.Components
             int tireImageYBothAdjust = ((partHeight - tireImageSize) / 2);
 
             int x1col = tireImageXLeftAdjust;
-            int x2col = (int)(partWidth) + tireImageXLeftAdjust;
+            int x2col = partWidth + tireImageXLeftAdjust;
             // The temperature text sits above the tyre, so the tyres move down only when that text
             // is shown.
             int y1row = ComponentParams.ShowTyreTemp ? textHeightTemp : 0;

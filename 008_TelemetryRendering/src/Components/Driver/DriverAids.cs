@@ -129,17 +129,17 @@ namespace TelemetryRendering.Components.Driver
                         break;
                     case DriverAidType.Headlights:
                         var headlightSize = Math.Min(w, h);
-                        int iconSize2 = (int)(headlightSize * 0.8f);
-                        var headlightY = y + (headlightSize - iconSize2) / 2;
-                        _headlightIcon = new ImageEntity(x, headlightY, iconSize2, iconSize2, "resource://TelemetryRendering.Resources.headlight.png");
+                        int headlightIconSize = (int)(headlightSize * 0.8f);
+                        var headlightY = y + (headlightSize - headlightIconSize) / 2;
+                        _headlightIcon = new ImageEntity(x, headlightY, headlightIconSize, headlightIconSize, "resource://TelemetryRendering.Resources.headlight.png");
                         x += (int)_headlightIcon.Width + 8;
                         Elements.Add(_headlightIcon);
                         break;
                     case DriverAidType.Handbrake:
                         var handbrakeSize = Math.Min(w, h);
-                        int iconSize3 = (int)(handbrakeSize * 0.8f);
-                        var handbrakeY = y + (handbrakeSize - iconSize3) / 2;
-                        _handbrakeIcon = new ImageEntity(x, handbrakeY, iconSize3, iconSize3, "resource://TelemetryRendering.Resources.handbrake.png");
+                        int handbrakeIconSize = (int)(handbrakeSize * 0.8f);
+                        var handbrakeY = y + (handbrakeSize - handbrakeIconSize) / 2;
+                        _handbrakeIcon = new ImageEntity(x, handbrakeY, handbrakeIconSize, handbrakeIconSize, "resource://TelemetryRendering.Resources.handbrake.png");
                         x += (int)_handbrakeIcon.Width + 8;
                         Elements.Add(_handbrakeIcon);
                         break;

@@ -61,7 +61,7 @@ namespace TelemetryRendering.Components.TrackMapping
 
             _trackMap = new TrackMapEntity(0, 0, Width, Height);
 
-            _text = new TextEntity((int)(5 * (decimal)Scale), Height - (int)(25 * (decimal)Scale), Width - (int)(10 * (decimal)Scale), (int)(20 * (decimal)Scale), (float)Scale, AlignmentMethods.Left, false);
+            _text = new TextEntity((int)(5 * Scale), Height - (int)(25 * Scale), Width - (int)(10 * Scale), (int)(20 * Scale), (float)Scale, AlignmentMethods.Left, false);
                 _text.Value = "<Track Name>";
                 _text.IsHidden = !ComponentParams.ShowTrackName;
 
@@ -90,9 +90,9 @@ namespace TelemetryRendering.Components.TrackMapping
 
             // Both buttons are 64 scaled pixels square. Each slot is 72 wide, which leaves an 8
             // pixel gap from the edge or from the next button.
-            int iconSize = (int)(64 * (decimal)Scale);
-            float offsetX_ModeIcon = Width - (int)(72 * (decimal)Scale);
-            float offsetY_ModeIcon = Height - (int)(72 * (decimal)Scale);
+            int iconSize = (int)(64 * Scale);
+            float offsetX_ModeIcon = Width - (int)(72 * Scale);
+            float offsetY_ModeIcon = Height - (int)(72 * Scale);
             _modeText = new TextEntity(offsetX_ModeIcon, offsetY_ModeIcon, iconSize, iconSize, (float)Scale, _fontAwesome, 48, AlignmentMethods.Center, false);
             _modeText.BackgroundColor = Skins.TrackMap_BG_Button;
             _modeText.TextColor = Skins.TrackMap_Text_Button;
@@ -101,7 +101,7 @@ namespace TelemetryRendering.Components.TrackMapping
             // When the view-mode button is shown, the label button moves one slot (72 scaled) to
             // its left. When it is not shown, the label button takes the corner slot.
             if (ComponentParams.ShowMapModeToggle)
-                offsetX_ModeIcon -= (int)(72 * (decimal)Scale);
+                offsetX_ModeIcon -= (int)(72 * Scale);
 
             _labelModeText = new TextEntity(offsetX_ModeIcon, _modeText.Y, _modeText.Width, _modeText.Height, (float)Scale, _fontAwesome,
                 48, AlignmentMethods.Center, false);
@@ -111,7 +111,7 @@ namespace TelemetryRendering.Components.TrackMapping
 
             // The size overlay sits 42 scaled pixels below the top of the label button and is 32
             // high, so it covers the lower part of that 64-high button.
-            _labelSizeText = new TextEntity(_labelModeText.X, _labelModeText.Y + (int)(42 * (decimal)Scale), _labelModeText.Width, (int)(32 * (decimal)Scale), (float)Scale, _fontAwesome,
+            _labelSizeText = new TextEntity(_labelModeText.X, _labelModeText.Y + (int)(42 * Scale), _labelModeText.Width, (int)(32 * Scale), (float)Scale, _fontAwesome,
                 24, AlignmentMethods.Center, false);
             _labelSizeText.BackgroundColor = Skins.Transparent;
             _labelSizeText.TextColor = Skins.TrackMap_Text_ButtonOverlay;

@@ -132,7 +132,7 @@ namespace TelemetryRendering.Components.Tuning
                 if (telemetry.Player.CurrentLapNum > 1 && telemetry.Player.LastLap != null)
                 {
                     if (_lines.ContainsKey(telemetry.Player.CurrentLapNum - 1))
-                        _lines[(int)(telemetry.Player.CurrentLapNum - 1)].UpdateLastLap(telemetry.Player.LastLap.LapTime);
+                        _lines[telemetry.Player.CurrentLapNum - 1].UpdateLastLap(telemetry.Player.LastLap.LapTime);
                 }
                 // Starts at 0, which has no row and is skipped by the key check. Every earlier row
                 // is highlighted against the same minimums.
@@ -147,7 +147,7 @@ namespace TelemetryRendering.Components.Tuning
                 _summaryLine.UpdateAverages(telemetry.TuningResults.SlipAverages.Get(_slipSource));
                 _fastestSummaryLine.UpdateFastest(telemetry.TuningResults.SlipFastest.Get(_slipSource));
 
-                _lastLap = (int)telemetry.Player.CurrentLapNum;
+                _lastLap = telemetry.Player.CurrentLapNum;
             }
 
             if (_lines.ContainsKey(telemetry.Player.CurrentLapNum))

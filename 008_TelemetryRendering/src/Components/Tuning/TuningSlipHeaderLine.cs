@@ -86,56 +86,56 @@ namespace TelemetryRendering.Components.Tuning
             var combinedBF_BR_Width = standardColumnWidth * 2;
 
             var headerTextCol = SKColors.Yellow;
-            var mainCellBGCol = SKColors.White;
-            var headerCellCharSpacing = 2;
+            var mainCellBorderCol = SKColors.White;
+            var headerCellBorderWidth = 2;
 
             // The lap cell is 28 narrower than a standard column (52); the other lines use this
             // same width so their columns line up.
-            _lap = new CellEntity<string>(currentX, currentY, standardColumnWidth - 28, rowHeight * 2, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _lap = new CellEntity<string>(currentX, currentY, standardColumnWidth - 28, rowHeight * 2, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
             currentX += standardColumnWidth - 28;
 
             //Corner Entry
-            _cornerEntry = new CellEntity<string>(currentX, currentY, combinedOF_IF_BF__IR_OR_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _cornerEntry = new CellEntity<string>(currentX, currentY, combinedOF_IF_BF__IR_OR_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
             // Each wheel cell sits on the second row, one standard width to the right of the one
             // before it, in the order OF, IF, BF, IR, OR, BR.
-            _cornerEntryOF = new CellEntity<string>(currentX, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerEntryIF = new CellEntity<string>(currentX + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerEntryBF = new CellEntity<string>(currentX + (standardColumnWidth * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerEntryIR = new CellEntity<string>(currentX + (standardColumnWidth * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerEntryOR = new CellEntity<string>(currentX + (standardColumnWidth * 4), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerEntryBR = new CellEntity<string>(currentX + (standardColumnWidth * 5), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _cornerEntryOF = new CellEntity<string>(currentX, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerEntryIF = new CellEntity<string>(currentX + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerEntryBF = new CellEntity<string>(currentX + (standardColumnWidth * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerEntryIR = new CellEntity<string>(currentX + (standardColumnWidth * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerEntryOR = new CellEntity<string>(currentX + (standardColumnWidth * 4), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerEntryBR = new CellEntity<string>(currentX + (standardColumnWidth * 5), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
             
 
             //Mid Corner
-            _midCorner = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width, currentY, combinedOF_IF_BF__IR_OR_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _midCornerOF = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _midCornerIF = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _midCornerBF = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _midCornerIR = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _midCornerOR = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 4), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _midCornerBR = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 5), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _midCorner = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width, currentY, combinedOF_IF_BF__IR_OR_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _midCornerOF = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _midCornerIF = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _midCornerBF = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _midCornerIR = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _midCornerOR = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 4), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _midCornerBR = new CellEntity<string>(currentX + combinedOF_IF_BF__IR_OR_BR_Width + (standardColumnWidth * 5), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
 
             //Corner Exit
-            _cornerExit = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2), currentY, combinedOF_IF_BF__IR_OR_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerExitOF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerExitIF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerExitBF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerExitIR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerExitOR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 4), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _cornerExitBR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 5), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _cornerExit = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2), currentY, combinedOF_IF_BF__IR_OR_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerExitOF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerExitIF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerExitBF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 2), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerExitIR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerExitOR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 4), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _cornerExitBR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 2) + (standardColumnWidth * 5), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
 
             //Accelerating
-            _accel = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3), currentY, combinedBF_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _accelBF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _accelBR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _accel = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3), currentY, combinedBF_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _accelBF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3), currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _accelBR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
 
             //Decelerating
-            _braking = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + combinedBF_BR_Width, currentY, combinedBF_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _brakingBF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + combinedBF_BR_Width, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
-            _brakingBR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + combinedBF_BR_Width + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _braking = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + combinedBF_BR_Width, currentY, combinedBF_BR_Width, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _brakingBF = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + combinedBF_BR_Width, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
+            _brakingBR = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + combinedBF_BR_Width + standardColumnWidth, currentY + rowHeight, standardColumnWidth, rowHeight, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
 
             //LapTime
-            _lapTime = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + (combinedBF_BR_Width * 2), currentY, standardColumnWidth + 10, rowHeight * 2, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBGCol, headerCellCharSpacing);
+            _lapTime = new CellEntity<string>(currentX + (combinedOF_IF_BF__IR_OR_BR_Width * 3) + (combinedBF_BR_Width * 2), currentY, standardColumnWidth + 10, rowHeight * 2, font, headerFontSize, AlignmentMethods.Center, headerTextCol, mainCellBorderCol, headerCellBorderWidth);
 
 
             _lap.Value = "Lap";

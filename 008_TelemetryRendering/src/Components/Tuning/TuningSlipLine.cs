@@ -104,7 +104,7 @@ namespace TelemetryRendering.Components.Tuning
                 // Shades alternate groups of six. For example, col 13 gives floor(13/6) = 2, which
                 // is even, so it is shaded. Cols 0-5 and 12-17 are shaded, 6-11 and 18-19 are not,
                 // and 20-21 are shaded through the second test.
-                if (Math.Floor((decimal)col / (decimal)6) % 2 == 0 || col >= 20)
+                if (Math.Floor((decimal)col / 6) % 2 == 0 || col >= 20)
                 {
                     cell.BackgroundColor = SKColors.DarkSlateGray;
                 }

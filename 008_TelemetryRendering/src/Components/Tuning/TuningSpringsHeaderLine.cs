@@ -88,76 +88,76 @@ namespace TelemetryRendering.Components.Tuning
             var wBrake = wTimes * 2;
 
             var objectColor = SkiaSharp.SKColors.Yellow;
-            var backgroundColor = SkiaSharp.SKColors.White;
+            var borderColor = SkiaSharp.SKColors.White;
             var strokeWidth = 2;
 
             // Lap is 16 px narrower than a standard column. LapTime is 16 px wider, so the total
             // stays the same as with two standard columns.
-            _lap = new CellEntity<string>(xx, yy, wTimes - 16, rowHeight * 2, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _lap = new CellEntity<string>(xx, yy, wTimes - 16, rowHeight * 2, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
             // xx now holds the left edge of the data columns: 54, then 124 after Range. Every
             // later cell is placed from this value, not by advancing xx further.
             xx += wTimes - 16;
 
-            _minMax = new CellEntity<string>(xx, yy, wTimes, rowHeight * 2, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _minMax = new CellEntity<string>(xx, yy, wTimes, rowHeight * 2, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
             xx += wTimes;
 
             // The group title spans the four wheel columns below it. Sub-cells are offset by 0..3
             // * wTimes, so with xx = 124 they start at 124, 194, 264 and 334.
-            _cornerEntry = new CellEntity<string>(xx, yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerEntryOF = new CellEntity<string>(xx, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerEntryIF = new CellEntity<string>(xx + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerEntryIR = new CellEntity<string>(xx + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerEntryOR = new CellEntity<string>(xx + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _cornerEntry = new CellEntity<string>(xx, yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerEntryOF = new CellEntity<string>(xx, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerEntryIF = new CellEntity<string>(xx + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerEntryIR = new CellEntity<string>(xx + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerEntryOR = new CellEntity<string>(xx + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
             // Mid Corner starts right after Corner Entry, at xx + wCorner = 404.
-            _midCorner = new CellEntity<string>(xx + wCorner, yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _midCornerOF = new CellEntity<string>(xx + wCorner, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _midCornerIF = new CellEntity<string>(xx + wCorner + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _midCornerIR = new CellEntity<string>(xx + wCorner + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _midCornerOR = new CellEntity<string>(xx + wCorner + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _midCorner = new CellEntity<string>(xx + wCorner, yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _midCornerOF = new CellEntity<string>(xx + wCorner, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _midCornerIF = new CellEntity<string>(xx + wCorner + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _midCornerIR = new CellEntity<string>(xx + wCorner + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _midCornerOR = new CellEntity<string>(xx + wCorner + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
             // Corner Exit starts at 684 and ends at 964.
-            _cornerExit = new CellEntity<string>(xx + (2 * wCorner), yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerExitOF = new CellEntity<string>(xx + (2 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerExitIF = new CellEntity<string>(xx + (2 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerExitIR = new CellEntity<string>(xx + (2 * wCorner) + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _cornerExitOR = new CellEntity<string>(xx + (2 * wCorner) + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _cornerExit = new CellEntity<string>(xx + (2 * wCorner), yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerExitOF = new CellEntity<string>(xx + (2 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerExitIF = new CellEntity<string>(xx + (2 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerExitIR = new CellEntity<string>(xx + (2 * wCorner) + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _cornerExitOR = new CellEntity<string>(xx + (2 * wCorner) + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
 
             // Accelerating is placed before Braking even though the fields are declared in the
             // other order. The on-screen order follows these x offsets, not the field order.
             // Accelerating runs 964..1104 and Braking runs 1104..1244.
-            _accel = new CellEntity<string>(xx + (3 * wCorner), yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _accelBF = new CellEntity<string>(xx + (3 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _accelBR = new CellEntity<string>(xx + (3 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _accel = new CellEntity<string>(xx + (3 * wCorner), yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _accelBF = new CellEntity<string>(xx + (3 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _accelBR = new CellEntity<string>(xx + (3 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
-            _braking = new CellEntity<string>(xx + (3 * wCorner) + wBrake, yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _brakingBF = new CellEntity<string>(xx + (3 * wCorner) + wBrake, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _brakingBR = new CellEntity<string>(xx + (3 * wCorner) + wBrake + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _braking = new CellEntity<string>(xx + (3 * wCorner) + wBrake, yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _brakingBF = new CellEntity<string>(xx + (3 * wCorner) + wBrake, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _brakingBR = new CellEntity<string>(xx + (3 * wCorner) + wBrake + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
 
             // This uses 4 * wCorner because Accelerating plus Braking (2 * wBrake) fill the fourth
             // wCorner slot. The group starts at 124 + 1120 = 1244.
-            _hardAccel = new CellEntity<string>(xx + (4 * wCorner), yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _hardAccelBF = new CellEntity<string>(xx + (4 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _hardAccelBR = new CellEntity<string>(xx + (4 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _hardAccel = new CellEntity<string>(xx + (4 * wCorner), yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _hardAccelBF = new CellEntity<string>(xx + (4 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _hardAccelBR = new CellEntity<string>(xx + (4 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
             // Hard Braking runs 1384..1524, which closes the fifth wCorner slot.
-            _hardBraking = new CellEntity<string>(xx + (4 * wCorner) + wBrake, yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _hardBrakingBF = new CellEntity<string>(xx + (4 * wCorner) + wBrake, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _hardBrakingBR = new CellEntity<string>(xx + (4 * wCorner) + wBrake + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _hardBraking = new CellEntity<string>(xx + (4 * wCorner) + wBrake, yy, wBrake, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _hardBrakingBF = new CellEntity<string>(xx + (4 * wCorner) + wBrake, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _hardBrakingBR = new CellEntity<string>(xx + (4 * wCorner) + wBrake + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
             // Travel Limits takes a full four-wheel width at 1524..1804.
-            _limit = new CellEntity<string>(xx + (5 * wCorner), yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _limitFL = new CellEntity<string>(xx + (5 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _limitFR = new CellEntity<string>(xx + (5 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _limitRL = new CellEntity<string>(xx + (5 * wCorner) + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
-            _limitRR = new CellEntity<string>(xx + (5 * wCorner) + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _limit = new CellEntity<string>(xx + (5 * wCorner), yy, wCorner, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _limitFL = new CellEntity<string>(xx + (5 * wCorner), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _limitFR = new CellEntity<string>(xx + (5 * wCorner) + wTimes, yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _limitRL = new CellEntity<string>(xx + (5 * wCorner) + (2 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
+            _limitRR = new CellEntity<string>(xx + (5 * wCorner) + (3 * wTimes), yy + rowHeight, wTimes, rowHeight, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
 
             // LapTime starts at 1804. With its 86 px width it ends at 1890, the right edge of the
             // header.
-            _lapTime = new CellEntity<string>(xx + (6 * wCorner), yy, wTimes + 16, rowHeight * 2, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, backgroundColor, strokeWidth);
+            _lapTime = new CellEntity<string>(xx + (6 * wCorner), yy, wTimes + 16, rowHeight * 2, fontName, fontSizeMain, AlignmentMethods.Center, objectColor, borderColor, strokeWidth);
 
 
             // Header text is constant. It is set once here, and Update never changes it.

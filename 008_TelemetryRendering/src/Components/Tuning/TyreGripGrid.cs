@@ -32,7 +32,7 @@ namespace TelemetryRendering.Components.Tuning
         {
             // Each label row is 17% of the height, so at the default 250 px a row is 42 px and
             // labels sit at 5, 47 and 89.
-            int sectionHeight = (int)((float)Height * 0.17);
+            int sectionHeight = (int)(Height * 0.17);
 
             _tyreGrip = new TyreGripEntity(0, 0, Width, 24, 1);
 
@@ -41,9 +41,9 @@ namespace TelemetryRendering.Components.Tuning
             _textAF = new TextEntity(0, 5 + (2 * sectionHeight), Width, 20, (float)Scale, AlignmentMethods.Left);
 
             // Rear labels start at half the height, so at 250 px they sit at 130, 172 and 214.
-            _textTSR = new TextEntity(0, ((float)Height / 2) + 5, Width, 20, (float)Scale, AlignmentMethods.Left);
-            _textRR = new TextEntity(0, ((float)Height / 2) + 5 + sectionHeight, Width, 20, (float)Scale, AlignmentMethods.Left);
-            _textAR = new TextEntity(0, ((float)Height / 2) + 5 + (2 * sectionHeight), Width, 20, (float)Scale, AlignmentMethods.Left);
+            _textTSR = new TextEntity(0, (Height / 2) + 5, Width, 20, (float)Scale, AlignmentMethods.Left);
+            _textRR = new TextEntity(0, (Height / 2) + 5 + sectionHeight, Width, 20, (float)Scale, AlignmentMethods.Left);
+            _textAR = new TextEntity(0, (Height / 2) + 5 + (2 * sectionHeight), Width, 20, (float)Scale, AlignmentMethods.Left);
 
             _textTSF.Value = "Tyre Slip";
             _textRF.Value = "Ratio";

@@ -26,7 +26,7 @@ namespace TelemetryRendering.Components.Tuning
         {
             // At the default 250 px height each gauge is 83 px square, leaving 1 px unused at the
             // bottom.
-            int sectionHeight = (int)((float)Height / 3f);
+            int sectionHeight = (int)(Height / 3f);
 
             _yaw = new YawPitchRollEntity(YawPitchRollEntity.IsYawPitchOrRoll.Yaw, 0, 0, sectionHeight, sectionHeight, 20, 1);
             _pitch = new YawPitchRollEntity(YawPitchRollEntity.IsYawPitchOrRoll.Pitch, 0, sectionHeight, sectionHeight, sectionHeight, 20, 1);

@@ -68,7 +68,7 @@ namespace TelemetryRendering.Components.ValueIndicator {
             // type's range when a value is inverted below.
             var (minValue,maxValue) = MinAndMaxForValueType(ComponentParams.ValueType);
             _bar = new BarEntity (
-                barY, barX, barWidth, barHeight, 
+                barX, barY, barWidth, barHeight, 
                 fontSize,
                 ComponentParams.TextAlignment,
                 minValue, 
@@ -87,14 +87,14 @@ namespace TelemetryRendering.Components.ValueIndicator {
             // The icon is a square of 90% of the shorter side, centred in both directions. For
             // example, at 64x256 it is 57 pixels, placed at x 3 and y 99.
             int imageSize = ( int )( Math.Min ( Width, Height ) * 0.9f );
-            int magicX = ( int ) ( ( Width - imageSize ) / 2.0 );
-            int magicY = ( int ) ( ( Height - imageSize ) / 2.0 );
+            int imageX = ( int ) ( ( Width - imageSize ) / 2.0 );
+            int imageY = ( int ) ( ( Height - imageSize ) / 2.0 );
             
             var imageResourceString = ImageResourceStringForValueType ( ComponentParams.ValueType );
             // Only the three damage types have an icon. For every other type, _image stays null
             // and is left out of Elements.
             if ( !string.IsNullOrEmpty ( imageResourceString ) ) {
-                _image = new ImageEntity ( magicX, magicY, imageSize, imageSize,
+                _image = new ImageEntity ( imageX, imageY, imageSize, imageSize,
                     imageResourceString );
             }
 

@@ -51,41 +51,41 @@ namespace TelemetryRendering.Components.Tuning.SlipAngle
             var bgColor = Skins.TimingHeader_BG;
             var textColor = Skins.TimingHeader_Text;
             var textFont = TextEntity.Font_Default;
-            var fontScale = 18;
+            var fontSize = 18;
 
             _bg = new BackgroundEntity(cx, cy, width, rowHeight * 2, bgColor);
 
             var singleColSize = 80;
             // A phase spans four single columns, so a phase is 320 px wide.
-            var doubleColSize = 4 * singleColSize;
+            var phaseColSize = 4 * singleColSize;
 
-            var white = SkiaSharp.SKColors.Yellow;
-            var textWhite = SkiaSharp.SKColors.White;
+            var cellTextColor = SkiaSharp.SKColors.Yellow;
+            var cellBorderColor = SkiaSharp.SKColors.White;
             // These values are passed to the cell in the same argument position that the row cells
             // fill with 1.
-            var darkGreen = 2;
+            var cellBorderWidth = 2;
 
             // The lap column is 28 px narrower than a data column, so it is 52 px wide, and every
             // later column shifts left by 28.
-            _lap = new CellEntity<string>(cx, cy, singleColSize - 28, rowHeight * 2, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
+            _lap = new CellEntity<string>(cx, cy, singleColSize - 28, rowHeight * 2, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
             cx += singleColSize - 28;
-            _cornerEntry = new CellEntity<string>(cx, cy, doubleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerEntryOF = new CellEntity<string>(cx, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerEntryIF = new CellEntity<string>(cx + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerEntryIR = new CellEntity<string>(cx + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerEntryOR = new CellEntity<string>(cx + singleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _midCorner = new CellEntity<string>(cx + doubleColSize, cy, doubleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _midCornerOF = new CellEntity<string>(cx + doubleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _midCornerIF = new CellEntity<string>(cx + doubleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _midCornerIR = new CellEntity<string>(cx + doubleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _midCornerOR = new CellEntity<string>(cx + doubleColSize + singleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerExit = new CellEntity<string>(cx + doubleColSize + doubleColSize, cy, doubleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerExitOF = new CellEntity<string>(cx + doubleColSize + doubleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerExitIF = new CellEntity<string>(cx + doubleColSize + doubleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerExitIR = new CellEntity<string>(cx + doubleColSize + doubleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
-            _cornerExitOR = new CellEntity<string>(cx + doubleColSize + doubleColSize + singleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
+            _cornerEntry = new CellEntity<string>(cx, cy, phaseColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerEntryOF = new CellEntity<string>(cx, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerEntryIF = new CellEntity<string>(cx + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerEntryIR = new CellEntity<string>(cx + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerEntryOR = new CellEntity<string>(cx + singleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _midCorner = new CellEntity<string>(cx + phaseColSize, cy, phaseColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _midCornerOF = new CellEntity<string>(cx + phaseColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _midCornerIF = new CellEntity<string>(cx + phaseColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _midCornerIR = new CellEntity<string>(cx + phaseColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _midCornerOR = new CellEntity<string>(cx + phaseColSize + singleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerExit = new CellEntity<string>(cx + phaseColSize + phaseColSize, cy, phaseColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerExitOF = new CellEntity<string>(cx + phaseColSize + phaseColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerExitIF = new CellEntity<string>(cx + phaseColSize + phaseColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerExitIR = new CellEntity<string>(cx + phaseColSize + phaseColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
+            _cornerExitOR = new CellEntity<string>(cx + phaseColSize + phaseColSize + singleColSize + singleColSize + singleColSize, cy + rowHeight, singleColSize, rowHeight, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
             // LapTime starts after three phase groups, at 52 + 960 = 1012, and is 90 px wide.
-            _lapTime = new CellEntity<string>(cx + doubleColSize + doubleColSize + doubleColSize, cy, singleColSize + 10, rowHeight * 2, textFont, fontScale, AlignmentMethods.Center, white, textWhite, darkGreen);
+            _lapTime = new CellEntity<string>(cx + phaseColSize + phaseColSize + phaseColSize, cy, singleColSize + 10, rowHeight * 2, textFont, fontSize, AlignmentMethods.Center, cellTextColor, cellBorderColor, cellBorderWidth);
 
             _lap.Value = "Lap";
             _cornerEntry.Value = "Corner Entry";
@@ -116,7 +116,7 @@ namespace TelemetryRendering.Components.Tuning.SlipAngle
 
             // Background width is 3 × 320 + 80 + 80 = 1120, which covers the columns through
             // LapTime at 1102 px.
-            _bg.Width = (doubleColSize * 3) + singleColSize + singleColSize;
+            _bg.Width = (phaseColSize * 3) + singleColSize + singleColSize;
         }
 
         public void Reset()
