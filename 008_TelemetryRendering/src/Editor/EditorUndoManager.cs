@@ -1,147 +1,214 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
-using Newtonsoft.Json;
+using System.Linq;
 using TelemetryRendering.Layouts;
+using Newtonsoft.Json;
 
 namespace TelemetryRendering.Editor
 {
-    /// <summary>
-    /// Keeps track of page state changes and allows the global editor to rollback changes
-    /// to a limited number of state changes
-    /// </summary>
-    /// <remarks>
-    /// Stored as serialised states in memory, roughly equating to 100bytes per page state
-    /// </remarks>
-    public class EditorUndoManager
-    {
-        /// <summary>
-        /// Snapshot of undo and redo availability, raised after each push, undo or redo.
-        /// </summary>
-        public class EditorUndoManagerEventArgs : EventArgs
-        {
-            public bool CanUndo { get; }
-            public bool CanRedo { get; }
+	/// <summary>
+	/// Keeps JSON snapshots of a page: the current state plus undo and redo stacks, each capped at
+	/// 128 entries.
+	/// </summary>
+	public class EditorUndoManager
+	{
+		/// <summary>
+		/// Serialising at capture time freezes the snapshot, so later edits to the live page don't
+		/// alter history.
+		/// </summary>
+		private class PageStateEntity
+		{
+			public Guid? SelectedComponentID { get; set; }
+			public string? PageDataJSON { get; set; }
 
-            public EditorUndoManagerEventArgs(bool canUndo, bool canRedo)
-            {
-                CanUndo = canUndo;
-                CanRedo = canRedo;
-            }
-        }
+			public PageStateEntity(Page? page, Guid? selectedComponentID)
+			{
+				SelectedComponentID = selectedComponentID;
+				PageDataJSON = page == null ? null : JsonConvert.SerializeObject(page);
+			}
+		}
+		public class EditorUndoManagerEventArgs:EventArgs
+		{
+			public bool CanUndo { get; set; }
+			public bool CanRedo { get; set; }
 
-        public event EventHandler<EditorUndoManagerEventArgs> OnUpdated;
+			public EditorUndoManagerEventArgs() { }
+		}
+		public event EventHandler<EditorUndoManagerEventArgs>? OnUpdated;
 
-        /// <summary>
-        /// Returns true if the undo stack has changes
-        /// </summary>
-        public bool CanUndo { get { return _cursorPosition > 0; } }
-        /// <summary>
-        /// Returns true if the redo stack has changes
-        /// </summary>
-        public bool CanRedo { get { return Items.Count > 0  && _cursorPosition < Items.Count - 1; } }
+		private object _lock = new object();
+		private int _maxUndoSize = 128;
+		private List<PageStateEntity> _undoStack = new List<PageStateEntity>();
+		private List<PageStateEntity> _redoStack = new List<PageStateEntity>();
+		private PageStateEntity? _currentState;
 
-        private int _cursorPosition = 0;
+		public EditorUndoManager()
+		{
+		}
 
-        /// <summary>
-        /// At most 48 states are kept, including the current one. The oldest state is dropped
-        /// first.
-        /// </summary>
-        private const int MAX_CHANGES = 48;
-        private List<string> Items { get; } = new List<string>();
+		/// <summary>
+		/// The arguments are built under the lock, but the handlers run outside it.
+		/// </summary>
+		private void NotifyUpdated()
+		{
+			EditorUndoManagerEventArgs? e;
+			lock (_lock)
+				e = new EditorUndoManagerEventArgs()
+				{
+					CanRedo = _redoStack.Count > 0,
+					CanUndo = _undoStack.Count > 0
+				};
+			OnUpdated?.Invoke(this, e);
+		}
+		public void Clear()
+		{
+			lock( _lock)
+			{
+				_undoStack.Clear();
+				_redoStack.Clear();
+				_currentState = null;
+				DebugOutput("Undo and Redo stack cleared.");
+			}
+			NotifyUpdated();
+		}
 
-        /// <summary>
-        /// Resets the cursor position and starts a new stack
-        /// </summary>
-        public void Reset(Page newPage)
-        {
-            Items.Clear();
-            _cursorPosition = 0;
-            // The initial state records no selection, so undoing back to it leaves nothing
-            // selected.
-            PushChange(newPage, null); // Do NOT forward selected component as we want it to deselect
-        }
+		/// <summary>
+		/// Clear and PushChange each raise OnUpdated, so this notifies twice. The nested lock works
+		/// because C# locks are reentrant.
+		/// </summary>
+		public void Reset(Page page)
+		{
+			lock(_lock)
+			{
+				Clear();
+				PushChange(page, null);
+			}
+		}
 
-        /// <summary>
-        /// Push page changes for undo/redo
-        /// </summary>
-        public void PushChange(Page newPage, Guid? selectedComponentID)
-        {
-            // Each state is a page serialised to a string, wrapped together with the selection ID,
-            // and serialised again.
-            var change = new EditorUndoManagerState()
-            {
-                Page = newPage.Serialise(),
-                SelectedComponentID = selectedComponentID,
-            };
+		public void PushChange(Page page, Guid? selectedComponentID)
+		{
+			lock ( _lock)
+			{
+				// Equality is by JSON only, so a change that only moves the selection is not
+				// recorded.
+				PageStateEntity newState = new PageStateEntity(page, selectedComponentID);
 
-            // Discard any redo states after the cursor
-            if (Items.Count > 0 && _cursorPosition < Items.Count - 1)
-            {
-                var safeCount = Items.Count - (_cursorPosition + 1);
-                Items.RemoveRange(_cursorPosition + 1, safeCount);
-            }
+				// If the page is the same as the current, don't update
+				if (_currentState != null && _currentState.PageDataJSON == newState.PageDataJSON)
+					return;
 
-            // This runs after the truncation, so the cursor still ends on the newest state once
-            // the oldest is dropped.
-            if (Items.Count == MAX_CHANGES)
-            {
-                //FIFO - discard first item
-                Items.RemoveAt(0);
-            }
+				// This is a new change so can't redo anything.
+				_redoStack.Clear();
 
-            Items.Add(
-                JsonConvert.SerializeObject(change)
-           );
-            _cursorPosition = Items.Count - 1;
+				if (_currentState != null)
+				{
+					_undoStack.Add(_currentState);
 
-            OnUpdated?.Invoke(this, new EditorUndoManagerEventArgs(CanUndo, CanRedo));
-        }
+					DebugOutput("PushChange: Pushed existing state to Undo stack.");
 
-        /// <summary>
-        /// Traverses one undo state backwards into the undo stack
-        /// </summary>
-        public (Page Page, Guid? SelectedComponentID) Undo()
-        {
-            if (CanUndo == false)
-            {
-                return (null, null);
-            }
-            // The cursor moves before the state is read, so Undo returns the state before the
-            // current one.
-            _cursorPosition--;
-            var page = GetCurrentPage();
+					// Drops the oldest entries; with 128 kept, pushing a 129th removes index 0.
+					if (_undoStack.Count > _maxUndoSize)
+					{
+						// We are over limit so remove some off the bottom.
+						_undoStack.RemoveRange(0, _undoStack.Count - _maxUndoSize);
+					}
+				}
 
-            OnUpdated?.Invoke(this, new EditorUndoManagerEventArgs(CanUndo, CanRedo));
+				_currentState = new PageStateEntity(page, selectedComponentID);
 
-            return (page.Page, page.SelectedComponentID);
-        }
-        /// <summary>
-        /// Traverses one redo state forwards into the redo stack
-        /// </summary>
-        public (Page Page, Guid? SelectedComponentID) Redo()
-        {
-            if (CanRedo == false)
-            {
-                return (null, null);
-            }
-            _cursorPosition++;
-            var page = GetCurrentPage();
+				DebugOutput("PushChange : Updated existing state, redo stack has been cleared.");
+			}
+			NotifyUpdated();
+		}
 
-            OnUpdated?.Invoke(this, new EditorUndoManagerEventArgs(CanUndo, CanRedo));
+		public bool CanUndo
+		{
+			get
+			{
+				lock( _lock)
+					return _undoStack.Count > 0;
+			}
+		}
 
-            return (page.Page, page.SelectedComponentID);
-        }
+		/// <summary>
+		/// Returns (null, null) when there is nothing to undo. The page is a fresh deserialised
+		/// copy the caller may edit.
+		/// </summary>
+		public (Page Page, Guid? SelectedComponentID) Undo()
+		{
+			Guid? ret_selectedComponentID;
+			Page? ret_page;
 
-        /// <summary>
-        /// Returns the current state as a page with selected componentID
-        /// </summary>
-        private (Page Page, Guid? SelectedComponentID) GetCurrentPage()
-        {
+			lock ( _lock)
+			{
+				if (_undoStack.Count == 0)
+					return (null, null);
 
-            EditorUndoManagerState state = JsonConvert.DeserializeObject<EditorUndoManagerState>(Items[_cursorPosition]);
+				if (_currentState != null)
+				{
+					_redoStack.Add(_currentState);
 
-            // Each call returns a new Page instance, never one shared with the stack.
-            return (state.Page.Deserialise<Page>(), state.SelectedComponentID);
-        }
-    }
+					if (_redoStack.Count > _maxUndoSize)
+					{
+						// We are over limit so remove some off the bottom.
+						_redoStack.RemoveRange(0, _redoStack.Count - _maxUndoSize);
+					}
+				}
+
+				_currentState = _undoStack.Last();
+				_undoStack.RemoveAt(_undoStack.Count - 1);
+
+				DebugOutput("Undo: page state popped from Undo stack, previous state pushed to redo stack");
+
+				ret_page = JsonConvert.DeserializeObject<Page>(_currentState.PageDataJSON);
+				ret_selectedComponentID = _currentState.SelectedComponentID;
+			}
+			NotifyUpdated();
+			return (ret_page, ret_selectedComponentID);
+		}
+
+		public bool CanRedo
+		{
+			get
+			{
+				lock( _lock)
+					return _redoStack.Count > 0;
+			}
+		}
+		public (Page Page, Guid? SelectedComponentID) Redo()
+		{
+			Guid? ret_selectedComponentID;
+			Page? ret_page;
+
+			lock ( _lock)
+			{
+				if (_redoStack.Count == 0)
+					return (null, null);
+				if (_currentState != null)
+				{
+					_undoStack.Add(_currentState);
+					if (_undoStack.Count > _maxUndoSize)
+					{
+						// We are over limit so remove some off the bottom.
+						_undoStack.RemoveRange(0, _undoStack.Count - _maxUndoSize);
+					}
+				}
+
+				_currentState = _redoStack.Last();
+				_redoStack.RemoveAt(_redoStack.Count - 1);
+
+				DebugOutput("Undo: page state popped from Redo stack, previous state pushed to undo stack");
+
+				ret_page = JsonConvert.DeserializeObject<Page>(_currentState.PageDataJSON);
+				ret_selectedComponentID = _currentState.SelectedComponentID;
+			}
+			NotifyUpdated();
+			return (ret_page, ret_selectedComponentID);
+		}
+
+		private void DebugOutput(string message)
+		{
+		}
+	}
 }
