@@ -1,4 +1,4 @@
-// Stand-in for Android itself, the device that runs 004's app: the start. As Android does, it
+// Stand-in for Android itself, the device that runs LanteTor.Droid's app: the start. As Android does, it
 // creates the launcher activity, LanteTor.Droid.MainActivity, and runs its lifecycle (create,
 // start, resume; pause on quit) on the main looper, and it is the phone's screen and touch: a
 // screen of 2340x1080 pixels at density 2.75 (landscape; --portrait turns it, --screen WxHxD sets

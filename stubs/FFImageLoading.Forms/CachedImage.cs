@@ -1,5 +1,5 @@
 // Stand-in for FFImageLoading.Forms' CachedImage (package FFImageLoading.Forms, not served here),
-// written from 003's use: a view that holds its image source and display settings. Nothing is
+// written from LanteTor's use: a view that holds its image source and display settings. Nothing is
 // decoded or drawn here; the host reads Source when it shows the view.
 using Xamarin.Forms;
 

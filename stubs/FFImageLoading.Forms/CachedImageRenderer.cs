@@ -1,5 +1,5 @@
 // Stand-in for FFImageLoading.Forms.Platform's Android CachedImageRenderer (package
-// FFImageLoading.Forms, not served here), the two calls 004's MainActivity makes. There is no
+// FFImageLoading.Forms, not served here), the two calls LanteTor.Droid's MainActivity makes. There is no
 // Android renderer on this machine: the host shows CachedImage views itself, so there is nothing
 // to register.
 namespace FFImageLoading.Forms.Platform

@@ -1,5 +1,5 @@
 // Stand-in for FFImageLoading.Forms' EmbeddedResourceImageSource (package FFImageLoading.Forms,
-// not served here), written from 003's ResourceHelper: an image source for a resource embedded
+// not served here), written from LanteTor's ResourceHelper: an image source for a resource embedded
 // in an assembly. It is a stream image source whose stream is that resource.
 using System.Reflection;
 using System.Threading.Tasks;

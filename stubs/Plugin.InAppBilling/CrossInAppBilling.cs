@@ -1,5 +1,5 @@
 // Stand-in for Plugin.InAppBilling's CrossInAppBilling and its store (package Plugin.InAppBilling,
-// not served here), written from 003's LicensingHelper. This machine has no app store, so the
+// not served here), written from LanteTor's LicensingHelper. This machine has no app store, so the
 // store answers unpaid: it sells no product, knows no purchase, and a purchase fails with
 // PurchaseError.ItemUnavailable, which LicensingHelper turns into its message. Only a test's own
 // call to AddPurchase puts a purchase in it; nothing in the app, the host or this stand-in does.

@@ -1,5 +1,5 @@
 // Stand-in for Plugin.InAppBilling's data types (package Plugin.InAppBilling, not served here),
-// with the members 003's LicensingHelper, SelvoVan service and subscription views use.
+// with the members LanteTor's LicensingHelper, SelvoVan service and subscription views use.
 // PurchaseState and ConsumptionState carry the numbers of SyreBex's LicensePurchaseState and
 // LicenseConsumptionState, the wire enums the service client maps them onto.
 using System;
@@ -130,7 +130,7 @@ namespace Plugin.InAppBilling
     }
 
     /// <summary>
-    /// Verifies a purchase on the platform; 003 asks DependencyService for one and calls none of
+    /// Verifies a purchase on the platform; LanteTor asks DependencyService for one and calls none of
     /// its members.
     /// </summary>
     public interface IInAppBillingVerifyPurchase

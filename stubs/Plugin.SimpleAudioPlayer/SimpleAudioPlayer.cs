@@ -1,5 +1,5 @@
 // Stand-in for Plugin.SimpleAudioPlayer (package Plugin.SimpleAudioPlayer, not served here),
-// written from 003's AudioHelper. This machine has no speaker: a player reads the WAV stream it
+// written from LanteTor's AudioHelper. This machine has no speaker: a player reads the WAV stream it
 // is given, and once Play is called it reports playing for the sound's length (taken from the
 // WAV header), or until further notice when Loop is set; the host hears of each sound started
 // (Played).

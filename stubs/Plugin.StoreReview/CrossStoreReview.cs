@@ -1,5 +1,5 @@
 // Stand-in for Plugin.StoreReview (package Plugin.StoreReview, not served here), written from
-// 003's MainPageViewModel: this machine has no app store, so review requests are not supported.
+// LanteTor's MainPageViewModel: this machine has no app store, so review requests are not supported.
 using System;
 using System.Threading.Tasks;
 

@@ -1,5 +1,5 @@
 // Stand-in for Rg.Plugins.Popup's Popup class (package Rg.Plugins.Popup, not served here), the two
-// calls 004's MainActivity makes. Init's parameter is an Android Context in the package; it is
+// calls LanteTor.Droid's MainActivity makes. Init's parameter is an Android Context in the package; it is
 // typed object here so this project needs no Android stand-in.
 using System;
 using System.Linq;

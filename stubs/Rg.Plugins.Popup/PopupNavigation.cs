@@ -1,7 +1,7 @@
 // Stand-in for Rg.Plugins.Popup's PopupNavigation and its INavigation extension (package
-// Rg.Plugins.Popup, not served here), written from 003's use: a real stack of popup pages. The
+// Rg.Plugins.Popup, not served here), written from LanteTor's use: a real stack of popup pages. The
 // host shows the pages of PopupStack, bottom first, above the current page. A pushed page gets
-// OnAppearing, a removed page OnDisappearing (003's popups set Completed there). There is no
+// OnAppearing, a removed page OnDisappearing (LanteTor's popups set Completed there). There is no
 // animation on this machine, so the animate flags change nothing.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for Rg.Plugins.Popup's PopupPage (package Rg.Plugins.Popup, not served here), written
-// from 003's use: a ContentPage shown above the current page through PopupNavigation, with the
+// from LanteTor's use: a ContentPage shown above the current page through PopupNavigation, with the
 // three bindable settings the XAML and code set. The host reads them when it shows the popup and
 // when the user taps its background.
 using Xamarin.Forms;

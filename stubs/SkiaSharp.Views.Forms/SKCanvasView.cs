@@ -1,5 +1,5 @@
 // Stand-in for SkiaSharp.Views.Forms' SKCanvasView (package SkiaSharp.Views.Forms, not served
-// here), written from 003's use. It really draws: InvalidateSurface (and a change of the view's
+// here), written from LanteTor's use. It really draws: InvalidateSurface (and a change of the view's
 // size) paints on the main thread a raster SKSurface of the view's laid-out size in pixels,
 // raises PaintSurface with it and keeps what was drawn in LastImage, which the host saves as PNG.
 // Touches come from the host through SendTouch.

@@ -1,5 +1,5 @@
 // Stand-in for SkiaSharp.Views.Forms' event argument types (package SkiaSharp.Views.Forms, not
-// served here), with the members 003's handlers read and set.
+// served here), with the members LanteTor's handlers read and set.
 using System;
 
 namespace SkiaSharp.Views.Forms

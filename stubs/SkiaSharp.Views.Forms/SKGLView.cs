@@ -1,5 +1,5 @@
 // Stand-in for SkiaSharp.Views.Forms' SKGLView (package SkiaSharp.Views.Forms, not served here),
-// written from 003's use. There is no GL on this machine, so it draws like SKCanvasView: on
+// written from LanteTor's use. There is no GL on this machine, so it draws like SKCanvasView: on
 // InvalidateSurface (and a change of the view's size) it paints on the main thread a raster
 // SKSurface of the view's laid-out size in pixels, raises PaintSurface with it and keeps what was
 // drawn in LastImage, which the host saves as PNG. HasRenderLoop is kept: on a phone the loop

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.CommunityToolkit's AsyncCommand (package Xamarin.CommunityToolkit, not
-// served here), written from 003's view models: a command that runs an asynchronous action,
+// served here), written from LanteTor's view models: a command that runs an asynchronous action,
 // awaited through ExecuteAsync or started by a bound control through ICommand.Execute.
 using System;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials' Connectivity (package Xamarin.Essentials, whose served build
-// only throws off a device), written from 003's DashLayoutForm and CreateButtonMapPage: the
-// connection profiles (Wi-Fi, Ethernet: the two 003 asks about) of this machine's network
+// only throws off a device), written from LanteTor's DashLayoutForm and CreateButtonMapPage: the
+// connection profiles (Wi-Fi, Ethernet: the two LanteTor asks about) of this machine's network
 // interfaces that are up, and a ConnectivityChanged event raised when the machine's network
 // addresses or availability change.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' DeviceDisplay, DisplayInfo and DisplayOrientation (package
-// Xamarin.Essentials, whose served build only throws off a device), written from 003's and 004's
+// Xamarin.Essentials, whose served build only throws off a device), written from LanteTor's and LanteTor.Droid's
 // use. The screen is the host's: it sets MainDisplayInfo (host hook) before the app starts and
 // again when it turns or resizes the screen, which raises MainDisplayInfoChanged.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' DeviceInfo, DevicePlatform and DeviceIdiom (package
-// Xamarin.Essentials, whose served build only throws off a device), written from 003's use. The
+// Xamarin.Essentials, whose served build only throws off a device), written from LanteTor's use. The
 // app runs here as its Android head on a phone-sized screen, so Platform is Android and Idiom
 // Phone; the rest is read from this machine.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' Launcher (package Xamarin.Essentials, whose served build only
-// throws off a device), written from 003's MainPage and MoreOptionsPage: opening a URI hands it
+// throws off a device), written from LanteTor's MainPage and MoreOptionsPage: opening a URI hands it
 // to the host through UriOpened (host hook), which prints it. With no host listening there is no
 // app to open it, and OpenAsync fails as a device without one does.
 using System;

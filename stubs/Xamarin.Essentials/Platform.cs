@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' Platform (package Xamarin.Essentials, whose served build only
-// throws off a device), the two calls 004's MainActivity makes. Their Android parameters (the
+// throws off a device), the two calls LanteTor.Droid's MainActivity makes. Their Android parameters (the
 // Activity, the Bundle and the Permission[] results) are typed object here so this project needs
 // no Android stand-in. Nothing in this stand-in keeps the activity or asks for permissions, so
 // neither call has anything to do.

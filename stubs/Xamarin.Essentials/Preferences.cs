@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' Preferences (package Xamarin.Essentials, whose served build
-// only throws off a device), written from 003's DeviceIDHelper: string settings kept in a JSON
+// only throws off a device), written from LanteTor's DeviceIDHelper: string settings kept in a JSON
 // file, preferences.json, in the app's folder. That folder is FolderPath (host hook), by default
 // the app's personal folder (Environment.SpecialFolder.Personal), where the Android head keeps
 // its files.

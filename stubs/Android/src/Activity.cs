@@ -1,4 +1,4 @@
-// Stand-in for Android.App's Activity and ActivityAttribute (Mono.Android), the members 004's
+// Stand-in for Android.App's Activity and ActivityAttribute (Mono.Android), the members LanteTor.Droid's
 // MainActivity uses and overrides. The host plays Android's part: it creates the activity and
 // runs its lifecycle through the Perform* host hooks (create, start, resume; pause when the app
 // is left), presses back, and sees through IsFinishing when the activity has finished.

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms.Forms (the Android platform part of Xamarin.Forms): Init, which 004's
+// Stand-in for Xamarin.Forms.Forms (the Android platform part of Xamarin.Forms): Init, which LanteTor.Droid's
 // MainActivity calls before loading the app. It gives Xamarin.Forms its platform: services with
 // runtime platform "Android" on the main looper (PlatformServices.cs), the screen of the host
 // through Device.Info, the phone or tablet idiom by the screen's smaller side, and the system

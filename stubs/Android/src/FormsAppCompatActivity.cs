@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms.Platform.Android.FormsAppCompatActivity (the Android platform of
-// Xamarin.Forms), the members 004's MainActivity uses and overrides. LoadApplication shows the app
+// Xamarin.Forms), the members LanteTor.Droid's MainActivity uses and overrides. LoadApplication shows the app
 // on the host's screen: the application's MainPage with its modal pages above it (this activity
 // is the application's modal navigation), each laid out by Xamarin.Forms in the screen less the
 // system bars the window shows, again whenever a page is shown, the screen turns or the window's

@@ -1,4 +1,4 @@
-// Stand-in for Android.Content.PM's Permission and ConfigChanges (Mono.Android), the members 004's
+// Stand-in for Android.Content.PM's Permission and ConfigChanges (Mono.Android), the members LanteTor.Droid's
 // MainActivity names; the numbers are Android's.
 using System;
 

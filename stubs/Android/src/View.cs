@@ -1,4 +1,4 @@
-// Stand-in for Android.Views' View, ViewGroup and ViewTreeObserver (Mono.Android), the members 004's
+// Stand-in for Android.Views' View, ViewGroup and ViewTreeObserver (Mono.Android), the members LanteTor.Droid's
 // MainActivity uses. A view set as an activity's content joins the window's view tree and shares
 // its ViewTreeObserver, whose focus listeners hear each focus change in the window (the host moves
 // the focus when it types into a field). SystemUiVisibility of the window's decor view says which

@@ -1,5 +1,5 @@
 // Stand-in for Android.Views' Window, WindowManagerLayoutParams and the flag enums (Mono.Android),
-// the members 004's MainActivity uses; the flag numbers are Android's. The window's flags and its
+// the members LanteTor.Droid's MainActivity uses; the flag numbers are Android's. The window's flags and its
 // decor view's SystemUiVisibility say whether the status bar and the navigation bar show; the
 // activity lays pages out in the screen less the bars that show.
 using System;

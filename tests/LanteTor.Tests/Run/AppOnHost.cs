@@ -21,7 +21,7 @@ namespace LanteTor.Tests.Run
 
         /// <summary>
         /// The host's data folder: its home is the tests' (AppScope), so the app and the tests of
-        /// 005 share one Sqlite store, migrated once per process.
+        /// LanteTor.Shared share one Sqlite store, migrated once per process.
         /// </summary>
         public static string DataFolder => Path.GetDirectoryName(LanteTor.Tests.Shared.AppScope.Home);
 

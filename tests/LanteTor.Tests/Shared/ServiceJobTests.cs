@@ -15,7 +15,7 @@ using Xunit;
 namespace LanteTor.Tests.Shared
 {
     /// <summary>
-    /// The account jobs through 005's service client and page view-model bases, against the stand-in.
+    /// The account jobs through LanteTor.Shared's service client and page view-model bases, against the stand-in.
     /// </summary>
     [Collection("Shared")]
     public class ServiceJobTests : IClassFixture<StandInFixture>

@@ -15,7 +15,7 @@ using Xunit;
 namespace LanteTor.Tests.Shared
 {
     /// <summary>
-    /// 005 reads the service address (LANTETOR_SERVICE_ADDRESS) and its folders (HOME) from the
+    /// LanteTor.Shared reads the service address (LANTETOR_SERVICE_ADDRESS) and its folders (HOME) from the
     /// process, so these tests run alone, after the parallel ones.
     /// </summary>
     [CollectionDefinition("Shared", DisableParallelization = true)]
@@ -24,9 +24,9 @@ namespace LanteTor.Tests.Shared
     }
 
     /// <summary>
-    /// Points the process at a stand-in and at a temporary home folder (with Documents, where 005
+    /// Points the process at a stand-in and at a temporary home folder (with Documents, where LanteTor.Shared
     /// keeps its settings and its Sqlite store on Android) for one test, and back afterwards. The
-    /// home folder is one per test run: 005 migrates its store once per process (the app run in the
+    /// home folder is one per test run: LanteTor.Shared migrates its store once per process (the app run in the
     /// host inside the test process has the same home).
     /// </summary>
     public sealed class AppScope : IDisposable
@@ -63,8 +63,8 @@ namespace LanteTor.Tests.Shared
     }
 
     /// <summary>
-    /// The app's service client as 003's subclass makes it (platform android), opening the base's
-    /// sign-in and, like 003, the licence update through the signed-in token.
+    /// The app's service client as LanteTor's subclass makes it (platform android), opening the base's
+    /// sign-in and, like LanteTor, the licence update through the signed-in token.
     /// </summary>
     public class TestSelvoVanService : SelvoVanServiceBase
     {
@@ -80,7 +80,7 @@ namespace LanteTor.Tests.Shared
     }
 
     /// <summary>
-    /// The app's service factory as 003's subclass joins it: the signed-in client's sync interface
+    /// The app's service factory as LanteTor's subclass joins it: the signed-in client's sync interface
     /// and dashboard helper, the account's licence and settings, and the Sqlite store (Android).
     /// </summary>
     public class TestServiceFactory : ServiceFactoryBase

@@ -4,7 +4,7 @@ using Xunit;
 namespace LanteTor.Tests.TelemetryModel
 {
     /// <summary>
-    /// Drives the model as the 006 lap-data readers do (F1 LapData, ACC): set the driver's values,
+    /// Drives the model as the TelemetryInterfaces lap-data readers do (F1 LapData, ACC): set the driver's values,
     /// close the previous lap on the first sector-1 update of a new lap, record sectors on sector
     /// changes, then UpdateRaceStatistics.
     /// </summary>
