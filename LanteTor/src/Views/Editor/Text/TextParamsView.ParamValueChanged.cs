@@ -9,6 +9,7 @@ namespace LanteTor.Views.Editor.Text
 	using Shared.Logging;
 
 	using TelemetryRendering.Editor;
+	using TelemetryRendering.Layouts.ComponentParams;
 
 	using LanteTor.ViewModels.Editor;
 	using LanteTor.ViewModels.Editor.Text;
@@ -45,10 +46,11 @@ namespace LanteTor.Views.Editor.Text
 			// Only registered on this class, so the cast holds.
 			var root = (TextParamsView)bindable;
 
-			root.BindingContext = @new;
-			// The item template binds AlertList from this context, so setting it follows the new
-			// value directly; a null value leaves the row list with no source and empty.
-			root.alertsStackLayout.BindingContext = @new;
+			// The view binds to a text view model over the new value, as the constructor does; the
+			// alert rows take the same context.
+			root._viewModel = new TextViewModel(@new as TextParams);
+			root.BindingContext = root._viewModel;
+			root.alertsStackLayout.BindingContext = root._viewModel;
 		}
 	}
 }
