@@ -283,7 +283,9 @@ namespace TelemetryInterfaces.ACCUDP.Packets
             // Negative RPM is clamped to 0 before the unsigned cast.
             telemetry.Car.RPM = (UInt16)(this._engineRPM < 0 ? 0 : this._engineRPM);
 
-            int targetShiftRPM = (int)((float)telemetry.Car.RPM * 0.9);
+            // The packet carries no maximum RPM, so the highest RPM seen stands for it.
+            telemetry.Car.MaxRPM = Math.Max(telemetry.Car.MaxRPM, telemetry.Car.RPM);
+            int targetShiftRPM = (int)((float)telemetry.Car.MaxRPM * 0.9);
 
             if (telemetry.Car.RPM > targetShiftRPM)
             {

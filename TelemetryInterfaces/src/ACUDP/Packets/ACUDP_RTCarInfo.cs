@@ -294,7 +294,9 @@ namespace TelemetryInterfaces.ACUDP.Packets
             // Negative readings are clamped to 0 before the cast to UInt16.
             telemetry.Car.RPM = (UInt16)(_engineRPM < 0 ? 0 : _engineRPM);
 
-            int shiftOn = (int)(telemetry.Car.RPM * 0.9);
+            // The packet carries no maximum RPM, so the highest RPM seen stands for it.
+            telemetry.Car.MaxRPM = Math.Max(telemetry.Car.MaxRPM, telemetry.Car.RPM);
+            int shiftOn = (int)(telemetry.Car.MaxRPM * 0.9);
             if (telemetry.Car.RPM > shiftOn)
             {
                 telemetry.Car.ShiftIndicatorPercentage = 100;

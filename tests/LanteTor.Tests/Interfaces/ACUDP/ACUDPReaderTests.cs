@@ -87,12 +87,13 @@ namespace LanteTor.Tests.Interfaces.ACUDP
                     // G vertical 0.1, horizontal 1.5, frontal -0.5, lap time 12.345 s, last lap
                     // 95.123 s, lap count 1, gas 0.75, brake 0.25, 7200 RPM, raw gear 4 (third).
                     byte[] lap = Datagram(212, w => { w.Write(0); w.Write(1); w.Write(Name("Ann Driver")); w.Write(Name("ks_ferrari")); w.Write(95123); });
-                    byte[] car = Datagram(328, w =>
+                    Func<float, byte[]> carAt = rpm => Datagram(328, w =>
                     {
                         w.Write(Encoding.Unicode.GetBytes("a%")); w.Write(328); w.Write(201.5f); w.Write(new byte[8 + 8]); w.Write(0.1f); w.Write(1.5f); w.Write(-0.5f);
                         w.Write(12345); w.Write(95123); w.Write(95123); w.Write(1);
-                        w.Write(0.75f); w.Write(0.25f); w.Write(0f); w.Write(7200f); w.Write(0f); w.Write(4);
+                        w.Write(0.75f); w.Write(0.25f); w.Write(0f); w.Write(rpm); w.Write(0f); w.Write(4);
                     });
+                    byte[] car = carAt(7200f);
                     console.Send(lap, lap.Length, app);
                     console.Send(car, car.Length, app);
                     Assert.True(UdpGame.WaitFor(() => telemetry?.Car.RPM == 7200 && telemetry.Player?.LastLap.LapTime > 0));
@@ -111,6 +112,13 @@ namespace LanteTor.Tests.Interfaces.ACUDP
                     Assert.Equal(12.345M, player.CurrentLapTime);
                     Assert.Equal(95.123M, player.LastLap.LapTime);
                     Assert.Equal(RaceStates.Racing, telemetry.SessionInfo.RaceState);
+
+                    // The shift light counts from the highest RPM seen (7200): 6000 RPM is 52% up
+                    // the 1000 RPM below 90% of it.
+                    byte[] slower = carAt(6000f);
+                    console.Send(slower, slower.Length, app);
+                    Assert.True(UdpGame.WaitFor(() => telemetry.Car.RPM == 6000 && telemetry.Car.ShiftIndicatorPercentage != 100));
+                    Assert.Equal(52M, telemetry.Car.ShiftIndicatorPercentage);
 
                     // A datagram of no known length is reported, and the reader goes on.
                     console.Send(new byte[7], 7, app);
