@@ -173,11 +173,8 @@ namespace TelemetryRendering.Components.ShiftIndicator
 
                 _gameInterfaceLEDColors = gameLights.Select(e =>
                 {
-                    // The LED's Off colour is used as the tint, and it falls back to transparent
-                    // when the game gives none.
-                    var c = e.Off.HasValue
-                        ? new SKColor(e.Off.Value.R, e.Off.Value.G, e.Off.Value.B, e.Off.Value.A)
-                        : SKColors.Transparent;
+                    // The lit LED's colour is used as the tint.
+                    var c = new SKColor(e.On.R, e.On.G, e.On.B, e.On.A);
                     return (Color: c, CanBeep: e.Beep);
                 }).ToList();
 
