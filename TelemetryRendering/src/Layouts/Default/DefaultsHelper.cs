@@ -204,88 +204,87 @@ namespace TelemetryRendering.Layouts.Default
                 {
                     return;
                 }
-                // The flag is set before the load finishes and outside the lock, so a second
-                // thread can return straight away and read dictionaries that are still empty or
-                // half filled.
+                // The flag is set and the load runs inside the lock, so a second thread waits
+                // until the dictionaries are filled.
                 _preLoadInitialised = true;
-            }
 
-            try
-            {
-                // Clear down
-                _dashboards.Clear();
-                // Clearing only matters on a retry after an earlier failure, when the flag was
-                // reset and partial results may still be present.
-                _pages.Clear();
-
-                // Enumerate all embedded resources
-                var resourcePaths = typeof(DefaultsHelper).Assembly.GetManifestResourceNames();
-
-                // Grab any layouts
-                foreach (var path in resourcePaths)
+                try
                 {
-                    // Manifest resource names are the default namespace plus the folder path with
-                    // dots, so this prefix selects the files under Layouts/Default.
-                    if (!path.StartsWith("TelemetryRendering.Layouts.Default"))
+                    // Clear down
+                    _dashboards.Clear();
+                    // Clearing only matters on a retry after an earlier failure, when the flag was
+                    // reset and partial results may still be present.
+                    _pages.Clear();
+
+                    // Enumerate all embedded resources
+                    var resourcePaths = typeof(DefaultsHelper).Assembly.GetManifestResourceNames();
+
+                    // Grab any layouts
+                    foreach (var path in resourcePaths)
                     {
-                        continue;
-                    }
-                    // Load dashboard
-                    if (path.StartsWith("TelemetryRendering.Layouts.Default.Dashboards"))
-                    {
-                        var dash = GetDashboardFromResource(path);
-                        // Anything that fails to parse, or has no name, is skipped without a
-                        // trace, so a broken embedded file simply leaves that default missing.
-                        if (dash == null || string.IsNullOrEmpty(dash.DashboardName))
+                        // Manifest resource names are the default namespace plus the folder path with
+                        // dots, so this prefix selects the files under Layouts/Default.
+                        if (!path.StartsWith("TelemetryRendering.Layouts.Default"))
                         {
                             continue;
                         }
-                        // TryAdd keeps the first item with a given ID; a later resource with a
-                        // duplicate ID is dropped without any notice.
-                        _dashboards.TryAdd(dash.DashboardID, dash);
-                    }
-                    // Load page
-                    if (path.StartsWith("TelemetryRendering.Layouts.Default.Pages"))
-                    {
-                        var page = GetPageFromResource(path);
-                        if (page == null || string.IsNullOrEmpty(page.PageName))
+                        // Load dashboard
+                        if (path.StartsWith("TelemetryRendering.Layouts.Default.Dashboards"))
                         {
-                            continue;
+                            var dash = GetDashboardFromResource(path);
+                            // Anything that fails to parse, or has no name, is skipped without a
+                            // trace, so a broken embedded file simply leaves that default missing.
+                            if (dash == null || string.IsNullOrEmpty(dash.DashboardName))
+                            {
+                                continue;
+                            }
+                            // TryAdd keeps the first item with a given ID; a later resource with a
+                            // duplicate ID is dropped without any notice.
+                            _dashboards.TryAdd(dash.DashboardID, dash);
                         }
-                        _pages.TryAdd(page.PageID, page);
+                        // Load page
+                        if (path.StartsWith("TelemetryRendering.Layouts.Default.Pages"))
+                        {
+                            var page = GetPageFromResource(path);
+                            if (page == null || string.IsNullOrEmpty(page.PageName))
+                            {
+                                continue;
+                            }
+                            _pages.TryAdd(page.PageID, page);
+                        }
                     }
-                }
 
-                // Go thrugh the dashboards and attach the loaded default pages
-                foreach (var dashboard in _dashboards.Values)
-                {
-                    foreach (var dp in dashboard.DashboardPages_Landscape)
+                    // Go thrugh the dashboards and attach the loaded default pages
+                    foreach (var dashboard in _dashboards.Values)
                     {
-                        // A dashboard page whose PageID has no loaded page keeps whatever Page it
-                        // had after deserialisation.
-                        if (_pages.ContainsKey(dp.PageID))
+                        foreach (var dp in dashboard.DashboardPages_Landscape)
                         {
-                            dp.Page = _pages[dp.PageID];
+                            // A dashboard page whose PageID has no loaded page keeps whatever Page it
+                            // had after deserialisation.
+                            if (_pages.ContainsKey(dp.PageID))
+                            {
+                                dp.Page = _pages[dp.PageID];
+                            }
                         }
-                    }
-                    foreach (var dp in dashboard.DashboardPages_Portrait)
-                    {
-                        if (_pages.ContainsKey(dp.PageID))
+                        foreach (var dp in dashboard.DashboardPages_Portrait)
                         {
-                            dp.Page = _pages[dp.PageID];
+                            if (_pages.ContainsKey(dp.PageID))
+                            {
+                                dp.Page = _pages[dp.PageID];
+                            }
                         }
                     }
                 }
-            }
-            catch (Exception error)
-            {
-                // A failure anywhere resets the flag so that the next constructor retries the
-                // whole load; dashboards and pages already added stay until that retry clears
-                // them.
-                _log.AddExceptionLog("Preload Exception", error);
-                lock (_preloadLock)
+                catch (Exception error)
                 {
-                    _preLoadInitialised = false;
+                    // A failure anywhere resets the flag so that the next constructor retries the
+                    // whole load; dashboards and pages already added stay until that retry clears
+                    // them.
+                    _log.AddExceptionLog("Preload Exception", error);
+                    lock (_preloadLock)
+                    {
+                        _preLoadInitialised = false;
+                    }
                 }
             }
         }
