@@ -442,8 +442,8 @@ namespace TelemetryRendering.Layouts
                 if (component == null || 
                     (component.EditMode == ComponentEditMode.None && component.MouseInRegion(clickX_relativised, clickY_relativised, false).ComponentClickRegion == ComponentClickRegion.None))
                 {
-                    // Try select using click relativised inputs
-                    HandleClick(clickX_relativised, clickY_relativised, false);
+                    // Try select using the click as given; HandleClick relativises it itself
+                    HandleClick(clickX, clickY, false);
                     component = Editor_SelectedComponent;
                     if (component == null)
                     {
@@ -483,8 +483,8 @@ namespace TelemetryRendering.Layouts
                 if (component == null ||
                     (component.EditMode == ComponentEditMode.None && component.MouseInRegion(clickX_relativised, clickY_relativised, false).ComponentClickRegion == ComponentClickRegion.None))
                 {
-                    // Try select using click relativised inputs
-                    HandleClick(clickX_relativised, clickY_relativised, false);
+                    // Try select using the click as given; HandleClick relativises it itself
+                    HandleClick(clickX, clickY, false);
                     component = Runtime_SelectedComponent;
                     if (component == null)
                     {

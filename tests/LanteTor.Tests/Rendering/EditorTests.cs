@@ -23,13 +23,17 @@ namespace LanteTor.Tests.Rendering
     {
         sealed class Editor
         {
-            public readonly RenderLayoutHelper Helper = new RenderLayoutHelper(W, H, W, H, 1f, DeviceType.Phone) { Editor_Enabled = true };
+            public readonly RenderLayoutHelper Helper;
             public readonly TestCanvas Canvas;
             public readonly Page Page = new Page("Edit", W, H);
             public readonly List<EditorBarFunction> BarClicks = new List<EditorBarFunction>();
 
-            public Editor()
+            /// <summary>
+            /// A scale of 2 is a view half the page's size, whose touches come in view units.
+            /// </summary>
+            public Editor(float scale = 1f)
             {
+                Helper = new RenderLayoutHelper((int)(W / scale), (int)(H / scale), W, H, scale, DeviceType.Phone) { Editor_Enabled = true };
                 Canvas = new TestCanvas(Helper, W, H);
                 Helper.OnEditorBar_Click += (s, e) => BarClicks.Add(e.Function);
                 Helper.Editor_LoadPage(Page, UOM_Method_Fuel.Litre, UOM_Method_Pressure.Bar, UOM_Method_Speed.KPH, UOM_Method_Temperature.Celcius);
@@ -79,6 +83,21 @@ namespace LanteTor.Tests.Rendering
             Assert.Empty(editor.Helper.Editor_CurrentPage.Components);
             editor.Helper.Editor_Undo();
             Assert.Single(editor.Helper.Editor_CurrentPage.Components);
+        }
+
+        [Fact]
+        public void ADragOnAViewHalfThePageSize_MovesTheComponentUnderTheFinger()
+        {
+            var editor = new Editor(2f);
+            var text = editor.Helper.Editor_AddComponent(PageComponentTypes.Text);
+            editor.Helper.Editor_ClearSelection();
+            var start = editor.Props(text);
+
+            // The page's centre, in view units.
+            editor.Drag(W / 4, H / 4, 40, 24);
+
+            Assert.Same(text, editor.Helper.Editor_SelectedComponent);
+            Assert.Equal((start.X + 40, start.Y + 24), (editor.Props(text).X, editor.Props(text).Y));
         }
 
         [Fact]
